@@ -1,0 +1,31 @@
+namespace alnedor.Business.Dto
+{
+    /// <summary>
+    /// Encrypt QR request. It has the same fields as DecryptQRCodeDto but a different path.
+    /// </summary>
+    public class EncryptQRCodeDto : HttpBaseModelDto
+    {
+        /**
+         * 第三方平台访问标识（每个应用平台对应一个唯一的标识）
+         */
+        public string platformCode;
+
+        /**
+         * 统一业务标识（存量交易统一备案编号）
+         */
+        public string unifiedTransactionCode;
+
+        /**
+         * 个人业务标识（网签编码）
+         */
+        public string personalTransactionCode;
+
+        public string userType;
+
+        public string url
+        {
+            get { return HttpSvcUrl.GetEncryptQRCode; }
+
+        }
+    }
+}
