@@ -49,7 +49,7 @@ namespace App_SignUtility
         /// </summary>
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormMain));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormMainV2));
             panelHandling = new System.Windows.Forms.Panel();
             panelHand2 = new System.Windows.Forms.Panel();
             buttonOpenfiles = new System.Windows.Forms.Button();
