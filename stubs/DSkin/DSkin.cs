@@ -45,6 +45,11 @@ namespace DSkin.Controls.DSkinComboBoxInn
     /// <summary>The combo's list part.</summary>
     public class InnerListBox : ListBox, ISupportInitialize
     {
+        public InnerListBox()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
+
         public Borders Borders { get; } = new Borders();
         public int ScrollBarWidth { get; set; }
         public double Value { get; set; }

@@ -57,6 +57,11 @@ namespace Sunny.UI
     /// <summary>A clickable image (PictureBox, which is ISupportInitialize).</summary>
     public class UIImageButton : PictureBox
     {
+        public UIImageButton()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
+
         public UIStyle Style { get; set; }
         public bool StyleCustomMode { get; set; }
         public Rectangle ZoomScaleRect { get; set; }
@@ -65,6 +70,11 @@ namespace Sunny.UI
     /// <summary>A horizontal line across the middle of the control.</summary>
     public class UILine : Control
     {
+        public UILine()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
+
         public Color FillColor { get; set; }
         public Color LineColor { get; set; } = Color.Silver;
         public UILineDashStyle LineDashStyle { get; set; }
