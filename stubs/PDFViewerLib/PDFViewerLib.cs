@@ -71,7 +71,7 @@ namespace PDFViewerLib
         public int GetSignCertStatus()
         {
             if (_cert == null) return -1;
-            DateTime t = DateTime.Parse(_rec.time);
+            DateTime t = DateTime.ParseExact(_rec.time, "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             return t >= _cert.NotBefore && t <= _cert.NotAfter ? 0 : 1;
         }
 
@@ -212,12 +212,11 @@ namespace PDFViewerLib
         // Stamps the seal image into each rect (a cross-page rect adds: slice k of n, 1 when cut across the height) as an incremental update.
         public static byte[] Stamp(byte[] pdf, string sealImage, List<float[]> rects)
         {
-            byte[] png = Convert.FromBase64String(sealImage);
+            iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(Convert.FromBase64String(sealImage));
             return Update(pdf, stamper =>
             {
                 foreach (float[] r in rects)
                 {
-                    iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(png);
                     PdfContentByte cb = stamper.GetOverContent((int)r[0]);
                     if (r.Length == 5)
                     {
