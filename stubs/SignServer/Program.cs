@@ -16,7 +16,7 @@ using System.Web;
 
 class User
 {
-    public string Key, Name, Alg, IdCard, Token, Mobile, LegalCode, Ptc, Utc, Seal, ExpertId;
+    public string Key, Name, Alg, IdCard, Token, Mobile, LegalCode, Ptc, Utc, Seal, ExpertId, Ca = "01";
     public RSA Rsa, EncRsa; public X509Certificate2 Cert, EncCert; public byte[] Feature;
     public string CertSn => Cert.SerialNumber; public string EncSn => EncCert.SerialNumber;
     public string PubCert => Convert.ToBase64String(Cert.RawData);
@@ -51,6 +51,7 @@ static class Program
         AddUser("user2", "LI SI", "02", "110101198202020022", false);
         AddUser("expert1", "WANG WU", "01", "110101197503030033", true);
         AddUser("expert2", "ZHAO LIU", "01", "110101197804040044", true);
+        Users[^1].Ca = "00"; // no valid certificate yet: the face library asks faceSignPrepareForCa first
         foreach (var u in Users)
             Console.WriteLine($"USER {u.Key} name=\"{u.Name}\" algorithmType={u.Alg} idCard={u.IdCard} certSn={u.CertSn} accessToken={u.Token} encCertSn={u.EncSn} mobile={u.Mobile}" + (u.ExpertId != null ? $" expertId={u.ExpertId}" : ""));
         var listener = new HttpListener();
@@ -308,19 +309,19 @@ static class Program
                 string card = P.GetValueOrDefault("idCard") ?? P.GetValueOrDefault("expertIdCard");
                 var u = Users.FirstOrDefault(x => x.ExpertId != null && x.IdCard == card);
                 if (u == null) return Err(9004, "未找到专家信息");
-                return Ok(new Dictionary<string, object> { ["expertIdCard"] = u.IdCard, ["expertName"] = u.Name, ["expertMobileNum"] = u.Mobile, ["featureCode"] = u.Feature == null ? null : Convert.ToBase64String(u.Feature), ["sealImageBase64"] = u.Seal, ["caEffective"] = "01" });
+                return Ok(new Dictionary<string, object> { ["expertIdCard"] = u.IdCard, ["expertName"] = u.Name, ["expertMobileNum"] = u.Mobile, ["featureCode"] = u.Feature == null ? null : Convert.ToBase64String(u.Feature), ["sealImageBase64"] = u.Seal, ["caEffective"] = u.Ca });
             }
-            case "facesignprepareforca":
+            case "facesignprepareforca": case "saveexpertfaceinfo":
+            {
+                string card = P.GetValueOrDefault("expertIdCard") ?? P.GetValueOrDefault("idCard");
+                var u = Users.FirstOrDefault(x => x.ExpertId != null && x.IdCard == card);
+                if (u == null) return Err(9004, "未找到专家信息");
+                if (act == "facesignprepareforca") { u.Ca = "01"; Console.WriteLine($"CA ready for {u.Key}"); return Ok(null); }
+                if (!P.TryGetValue("featureCode", out var fc) || string.IsNullOrEmpty(fc)) return Err(9006, "人脸特征为空");
+                u.Feature = Convert.FromBase64String(fc);
+                Console.WriteLine($"FACEFEATURE {u.Key} {u.Feature.Length} bytes");
                 return Ok(null);
-        }
-        if (act.Contains("feature") || act.Contains("face") && (act.Contains("save") || act.Contains("collect") || act.Contains("add") || act.Contains("upload")))
-        {
-            string card = P.GetValueOrDefault("expertIdCard") ?? P.GetValueOrDefault("idCard");
-            var u = Users.FirstOrDefault(x => x.ExpertId != null && x.IdCard == card);
-            if (u == null || !P.TryGetValue("featureCode", out var fc)) return Err(9004, "未找到专家信息");
-            u.Feature = Convert.FromBase64String(fc);
-            Console.WriteLine($"FACEFEATURE {u.Key} {u.Feature.Length} bytes");
-            return Ok(null);
+            }
         }
         return 404;
     }
