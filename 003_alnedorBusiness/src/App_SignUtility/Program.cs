@@ -21,6 +21,8 @@ namespace App_SignUtility
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // 无启动参数时使用上次选择的版本
+            GlobalParams.appType = new FormSettings().AppType;
             Application.Run(new FormMainV2(args));
         }
     }
