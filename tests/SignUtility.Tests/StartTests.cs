@@ -68,6 +68,7 @@ public class StartTests
         Pdf("a.pdf", 1);
         Pdf("b.pdf", 2);
         var form = Start();
+        string cwd = Environment.CurrentDirectory;
         Environment.CurrentDirectory = dir + "src";
         var timer = new Timer { Interval = 300 };
         timer.Tick += (s, e) =>
@@ -83,6 +84,7 @@ public class StartTests
         };
         timer.Start();
         Get<Button>(form, "buttonOpenfiles").PerformClick();
+        Environment.CurrentDirectory = cwd;
 
         var list = Get<ListBox>(form, "listBoxFileList");
         var ocx = Get<IOcxSignPdf>(form, "ocxSignPdf");
