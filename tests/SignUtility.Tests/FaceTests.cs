@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using App_SignUtility;
+using App_SignUtility.Business;
+using App_SignUtility.Business.Vo;
+using ArcFaceSDK;
+using ArcFaceSDK.SDKModels;
+using ExpertFaceLib.BusinessForms;
+using ExpertFaceLib.Core;
+using FaceScanAPP.Core;
+using FaceScanAPP.Core.Comm;
+using Xunit;
+
+/// <summary>
+/// Face sign behind the engine's licence check: the online activation stays refused, so each test initialises the
+/// face cores' engines itself; from there the project's own forms run against the service stand-in and the camera
+/// stand-in (CAMERA_IMAGE, a face drawn here).
+/// </summary>
+[Collection("SignServer")]
+public class FaceTests
+{
+    const string Card1 = "110101197503030033", Card2 = "110101197804040044";
+    readonly SignServerFixture _s;
+    readonly List<string> _boxes = new List<string>();
+    readonly Dictionary<Form, Stopwatch> _seen = new Dictionary<Form, Stopwatch>();
+
+    public FaceTests(SignServerFixture s) { _s = s; }
+
+    [Fact]
+    public void F1_SameFacePassesAndRegistersTheSignAnotherFails()
+    {
+        StoreFace(Card1, Picture(false));
+        var other = Choose(Card1, Picture(true), 12);
+        Assert.NotEqual(DialogResult.OK, other.result);
+        Assert.Null(FaceRecord(other.tid));
+        var same = Choose(Card1, Picture(false), 40);
+        Assert.Equal(DialogResult.OK, same.result);
+        Assert.Equal(Card1, FaceRecord(same.tid));
+    }
+
+    [Fact]
+    public void F2_FaceIsCollectedWhenNoneIsStoredThenVerified()
+    {
+        var collected = Choose(Card2, Picture(false), 40);
+        Assert.Equal(DialogResult.OK, collected.result);
+        Assert.Equal(Card2, FaceRecord(collected.tid));
+        Assert.Contains(_boxes, b => b.Contains("暂无有效证书"));
+        Assert.Equal(DialogResult.OK, Choose(Card2, Picture(false), 40).result);
+    }
+
+    [Fact]
+    public void S6_FaceSignSignsThePdf()
+    {
+        var viewer = SignByFace(() => { });
+        Assert.Equal(1, viewer.GetSignatureCount());
+        Assert.Equal(0, viewer.VerifySignature(0).GetSignatureStatus());
+        Assert.Contains(Card1, viewer.VerifySignature(0).GetSignCertInfo("SubjectCN"));
+    }
+
+    [Fact]
+    public void S7_FaceRemovalRemovesTheSeal()
+    {
+        int before = -1;
+        var viewer = SignByFace(() => { before = Viewer.GetSignatureCount(); Click(Main, "buttonRemoveSign"); });
+        Assert.Equal(1, before);
+        Assert.Equal(0, viewer.GetSignatureCount());
+    }
+
+    // ---- the sign utility: start with appType 2 / verifyType 01, 扫脸签章, the face check, seal, click on the page ----
+    Form Main;
+    AxPDFViewerLib.AxAxPDFViewer Viewer => (AxPDFViewerLib.AxAxPDFViewer)Main.Controls.Find("axAxPDFViewer1", true)[0];
+
+    AxPDFViewerLib.AxAxPDFViewer SignByFace(Action then)
+    {
+        StoreFace(Card1, Picture(false));
+        Environment.SetEnvironmentVariable("CAMERA_IMAGE", Picture(false));
+        string dir = Path.Combine(Path.GetTempPath(), "face-" + Guid.NewGuid().ToString("N")) + "/", pdf = dir + "doc.pdf";
+        Directory.CreateDirectory(dir);
+        using (var fs = File.Create(pdf))
+        {
+            var doc = new iTextSharp.text.Document();
+            iTextSharp.text.pdf.PdfWriter.GetInstance(doc, fs);
+            doc.Open(); doc.Add(new iTextSharp.text.Paragraph("contract")); doc.Close();
+        }
+        GlobalParams.assemblyDir = dir;
+        string json = "{\"appType\":2,\"verifyType\":\"01\",\"serviceUrl\":\"" + _s.Url + "\",\"platformCode\":\"P001\",\"srcPath\":\"" + pdf + "\",\"destPath\":\"" + dir + "out\",\"openPage\":1,"
+            + "\"expertFaceInfoVos\":[{\"expertIdCard\":\"" + Card1 + "\",\"expertMobileNum\":\"13800001002\",\"expertName\":\"WANG WU\"}]}";
+        Ui(() => Main = new FormMainV2(new[] { Convert.ToBase64String(Encoding.UTF8.GetBytes(json)) }), () =>
+        {
+            Assert.Equal("扫脸签章", Main.Controls.Find("buttonScanSign", true)[0].Text);
+            Click(Main, "buttonScanSign");
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Viewer, new object[] { new MouseEventArgs(MouseButtons.Left, 1, Viewer.Width / 2, Viewer.Height / 2, 0) });
+            then();
+        }, f => Pass(f) || f is FormSelectedPic && Once(f) && Click(f, "buttonOK"), 90);
+        return Viewer;
+    }
+
+    // ---- the face library alone, as ScanFaceValidation hands it the experts ----
+    (DialogResult result, string tid) Choose(string card, string picture, int seconds)
+    {
+        Environment.SetEnvironmentVariable("CAMERA_IMAGE", picture);
+        var dto = new AutographDto
+        {
+            ApiAdress = _s.Url, SignApiAddress = _s.Url + "receiveAppLogController/receiveFaceswipingInfo", APPID = "YOUR_APP_ID",
+            SDKKEY32 = "YOUR_SDK_KEY", SDKKEY64 = "YOUR_SDK_KEY", Tid = Guid.NewGuid().ToString("N"),
+            expertInfoDtos = new List<ExpertInfoDto> { new ExpertInfoDto { expertIdCard = card, expertMobileNum = "1", expertName = "X" } }
+        };
+        var result = DialogResult.None;
+        Ui(() => new Form(), () => result = new ExpertChoiceForm(dto).ShowDialog(), f => Pass(f) || GiveUp(f, seconds), seconds + 20);
+        return (result, dto.Tid);
+    }
+
+    /// <summary>What a user does in the face forms: confirm the expert, start the camera, take the photo.</summary>
+    bool Pass(Form f)
+    {
+        if (f.GetType().Name == "MessageBoxForm") { _boxes.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) ?? f.Text); f.Close(); return true; }
+        if (f is ExpertChoiceForm) return Once(f) && Click(f, "btnOk");
+        if (f is FaceForm) return Once(f) && Click(f, "btnStartVideo");
+        if (!(f is InfoCollectionForm)) return false;
+        if (Once(f)) return Click(f, "btnStartVideo");
+        return _seen[f].ElapsedMilliseconds > 2500 && _seen.Remove(f) && Click(f, "btnPhoto");
+    }
+
+    bool GiveUp(Form f, int seconds)
+    {
+        if (!(f is FaceForm) || _seen[f].Elapsed.TotalSeconds < seconds) return false;
+        f.Close();
+        return Click(Application.OpenForms.OfType<ExpertChoiceForm>().First(), "btnClose");
+    }
+
+    bool Once(Form f)
+    {
+        if (_seen.ContainsKey(f)) return false;
+        _seen[f] = Stopwatch.StartNew();
+        return true;
+    }
+
+    static bool Click(Control f, string name)
+    {
+        Control c = f.Controls.Find(name, true)[0];
+        if (c.Enabled) typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+        return true;
+    }
+
+    /// <summary>Runs a UI thread: the host form, start() once it shows, act() on each open form every 250 ms.</summary>
+    void Ui(Func<Form> host, Action start, Func<Form, bool> act, int seconds)
+    {
+        Exception error = null;
+        var t = new Thread(() =>
+        {
+            InitEnginesBehindTheLicenceCheck();
+            // Mono's WindowsFormsSynchronizationContext posts every await continuation to one static control made on
+            // the first UI thread of the process; point it at this thread's.
+            RuntimeHelpers.RunClassConstructor(typeof(WindowsFormsSynchronizationContext).TypeHandle);
+            var sync = new Control();
+            sync.CreateControl();
+            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, sync);
+            Form h = host();
+            var timer = new System.Windows.Forms.Timer { Interval = 250 };
+            timer.Tick += (s, e) =>
+            {
+                try
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                        if (f != h && f.Visible && !f.InvokeRequired) act(f);
+                }
+                catch (Exception ex) { error = error ?? ex; }
+            };
+            h.Shown += (s, e) => h.BeginInvoke(new Action(() =>
+            {
+                timer.Start();
+                try { start(); } catch (Exception ex) { error = ex; }
+                timer.Stop();
+                Application.ExitThread();
+            }));
+            Application.Run(h);
+        });
+        t.SetApartmentState(ApartmentState.STA);
+        t.IsBackground = true;
+        t.Start();
+        Assert.True(t.Join(seconds * 1000), "UI did not finish; message boxes: " + string.Join(" | ", _boxes));
+        if (error != null) throw error;
+    }
+
+    /// <summary>The test's own engine start (the cores' activation is refused): the masks the cores use.</summary>
+    static void InitEnginesBehindTheLicenceCheck()
+    {
+        foreach (Type core in new[] { typeof(FaceAuthenticationCore), typeof(PhotographCore) })
+            foreach (var (name, mask) in new[] { ("imageEngine", 61), ("videoEngine", 5), ("videoRGBImageEngine", 133) })
+            {
+                var engine = (FaceEngine)core.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                if (!engine.GetEngineStatus()) engine.ASFInitEngine(DetectionMode.ASF_DETECT_MODE_VIDEO, ASF_OrientPriority.ASF_OP_ALL_OUT, 16, 1, mask);
+            }
+    }
+
+    void StoreFace(string card, string picture)
+    {
+        InitEnginesBehindTheLicenceCheck();
+        RequestUrl.SubstationUrl = _s.Url.TrimEnd('/');
+        var feature = FaceAuthenticationCore.ExtractFeature(picture).facture;
+        Assert.True(new HttpHelper().SaveExpertFaceInfo(new ExpertInfoDto { expertIdCard = card }, feature.feature, "").Result.success);
+    }
+
+    string FaceRecord(string tid)
+    {
+        Assert.True(HttpRequestManagerV2.GetFaceswipingInfoByTid(_s.Url, tid, out ExpertFaceInfoVo vo, out string desc), desc);
+        return vo?.expertIdCard;
+    }
+
+    /// <summary>A face drawn in code: skin oval, eyes, nose and mouth; the other one has its features elsewhere.</summary>
+    static string Picture(bool other)
+    {
+        string path = Path.Combine(Path.GetTempPath(), other ? "face-other.png" : "face-same.png");
+        using (var b = new Bitmap(400, 300))
+        using (var g = Graphics.FromImage(b))
+        {
+            g.Clear(Color.FromArgb(216, 200, 176));
+            g.FillEllipse(new SolidBrush(Color.FromArgb(232, 184, 144)), 110, 30, 180, 240);
+            if (other) { g.FillEllipse(Brushes.Black, 130, 160, 50, 50); g.FillEllipse(Brushes.Black, 220, 160, 50, 50); g.FillRectangle(Brushes.Black, 140, 70, 120, 25); }
+            else { g.FillEllipse(Brushes.Black, 155, 110, 20, 20); g.FillEllipse(Brushes.Black, 225, 110, 20, 20); g.FillRectangle(Brushes.Black, 170, 200, 60, 10); }
+            b.Save(path, ImageFormat.Png);
+        }
+        return path;
+    }
+}
