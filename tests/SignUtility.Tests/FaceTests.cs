@@ -95,15 +95,17 @@ public class FaceTests
         GlobalParams.assemblyDir = dir;
         string json = "{\"appType\":2,\"verifyType\":\"01\",\"serviceUrl\":\"" + _s.Url + "\",\"platformCode\":\"P001\",\"srcPath\":\"" + pdf + "\",\"destPath\":\"" + dir + "out\",\"openPage\":1,"
             + "\"expertFaceInfoVos\":[{\"expertIdCard\":\"" + Card1 + "\",\"expertMobileNum\":\"13800001002\",\"expertName\":\"WANG WU\"}]}";
+        AxPDFViewerLib.AxAxPDFViewer viewer = null;
         Ui(() => Main = new FormMainV2(new[] { Convert.ToBase64String(Encoding.UTF8.GetBytes(json)) }), () =>
         {
             Assert.Equal("扫脸签章", Main.Controls.Find("buttonScanSign", true)[0].Text);
             Click(Main, "buttonScanSign");
+            viewer = Viewer;
             typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(Viewer, new object[] { new MouseEventArgs(MouseButtons.Left, 1, Viewer.Width / 2, Viewer.Height / 2, 0) });
             then();
         }, f => Pass(f) || f is FormSelectedPic && Once(f) && Click(f, "buttonOK"), 90);
-        return Viewer;
+        return viewer;
     }
 
     // ---- the face library alone, as ScanFaceValidation hands it the experts ----
