@@ -810,7 +810,7 @@ namespace App_SignUtility
             bool isSuccess = false;
             string strDesc;
 
-            if (GlobalParams.appType == 2 && GlobalParams.verifyType.Equals("01"))
+            if (GlobalParams.appType == 2 && "01".Equals(GlobalParams.verifyType))
             {
                 string expertIdCard = "";
                 try
