@@ -166,7 +166,7 @@ public class FaceTests
             // the first UI thread of the process; point it at this thread's.
             RuntimeHelpers.RunClassConstructor(typeof(WindowsFormsSynchronizationContext).TypeHandle);
             var sync = new Control();
-            sync.CreateControl();
+            IntPtr handle = sync.Handle;
             typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, sync);
             Form h = host();
             var timer = new System.Windows.Forms.Timer { Interval = 250 };
@@ -191,7 +191,8 @@ public class FaceTests
         t.SetApartmentState(ApartmentState.STA);
         t.IsBackground = true;
         t.Start();
-        Assert.True(t.Join(seconds * 1000), "UI did not finish; message boxes: " + string.Join(" | ", _boxes));
+        Assert.True(t.Join(seconds * 1000), "UI did not finish; message boxes: " + string.Join(" | ", _boxes) + "; open: "
+            + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + (f.InvokeRequired ? "(other thread)" : ""))));
         if (error != null) throw error;
     }
 
