@@ -33,6 +33,7 @@ public class FaceTests
     readonly SignServerFixture _s;
     readonly List<string> _boxes = new List<string>();
     readonly Dictionary<Form, Stopwatch> _seen = new Dictionary<Form, Stopwatch>();
+    readonly HashSet<Form> _photo = new HashSet<Form>();
 
     public FaceTests(SignServerFixture s) { _s = s; }
 
@@ -131,7 +132,7 @@ public class FaceTests
         if (f is FaceForm) return Once(f) && Click(f, "btnStartVideo");
         if (!(f is InfoCollectionForm)) return false;
         if (Once(f)) return Click(f, "btnStartVideo");
-        return _seen[f].ElapsedMilliseconds > 2500 && _seen.Remove(f) && Click(f, "btnPhoto");
+        return _seen[f].ElapsedMilliseconds > 2500 && _photo.Add(f) && Click(f, "btnPhoto");
     }
 
     bool GiveUp(Form f, int seconds)
