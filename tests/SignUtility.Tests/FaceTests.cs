@@ -164,11 +164,13 @@ public class FaceTests
         {
             InitEnginesBehindTheLicenceCheck();
             // Mono's WindowsFormsSynchronizationContext posts every await continuation to one static control made on
-            // the first UI thread of the process; point it at this thread's.
+            // the first UI thread of the process; point it at this thread's while this one runs.
             RuntimeHelpers.RunClassConstructor(typeof(WindowsFormsSynchronizationContext).TypeHandle);
             var sync = new Control();
             IntPtr handle = sync.Handle;
-            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, sync);
+            FieldInfo field = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+            object previous = field?.GetValue(null);
+            field?.SetValue(null, sync);
             Form h = host();
             var timer = new System.Windows.Forms.Timer { Interval = 250 };
             timer.Tick += (s, e) =>
@@ -188,6 +190,7 @@ public class FaceTests
                 Application.ExitThread();
             }));
             Application.Run(h);
+            field?.SetValue(null, previous);
         });
         t.SetApartmentState(ApartmentState.STA);
         t.IsBackground = true;
