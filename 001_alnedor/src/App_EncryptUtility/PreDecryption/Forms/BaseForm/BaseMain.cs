@@ -15,7 +15,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BaseForm
 
         public BaseMain()
         {
-            pnlTitle = new Panel { Dock = DockStyle.Top, Height = 42, BackColor = Color.FromArgb(40, 120, 255), Name = "pnlTitle" };
+            pnlTitle = new Panel { Dock = DockStyle.Top, Size = new Size(840, 42), BackColor = Color.FromArgb(40, 120, 255), Name = "pnlTitle" };
             lblTitle = new Label { AutoSize = true, Location = new Point(14, 11), ForeColor = Color.White, Font = new Font("微软雅黑", 12F), Name = "lblTitle" };
             btnClose = new PictureBox { Size = new Size(20, 20), Location = new Point(806, 14), Anchor = AnchorStyles.Top | AnchorStyles.Right, Cursor = Cursors.Hand, Name = "btnClose" };
             btnClose.Paint += (s, e) =>

@@ -18,7 +18,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessPage
 
         public static Button AddButton(Control page, string name, string text, int x, int y, EventHandler click, bool primary = true)
         {
-            var button = new Button { Name = name, Text = text, Font = new Font("微软雅黑", 10.5F), Bounds = new Rectangle(x, y, 160, 40), FlatStyle = FlatStyle.Flat, Cursor = Cursors.Hand, BackColor = primary ? Color.FromArgb(40, 120, 255) : Color.White, ForeColor = primary ? Color.White : Color.FromArgb(40, 120, 255) };
+            var button = new Button { Name = name, Text = text, Font = new Font("微软雅黑", 10.5F), Bounds = new Rectangle(x, y, 160, 40), Anchor = AnchorStyles.Top, FlatStyle = FlatStyle.Flat, Cursor = Cursors.Hand, BackColor = primary ? Color.FromArgb(40, 120, 255) : Color.White, ForeColor = primary ? Color.White : Color.FromArgb(40, 120, 255) };
             button.FlatAppearance.BorderColor = Color.FromArgb(40, 120, 255);
             button.Click += click;
             page.Controls.Add(button);

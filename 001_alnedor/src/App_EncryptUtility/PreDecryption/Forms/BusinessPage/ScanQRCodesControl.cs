@@ -31,8 +31,8 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessPage
             this.preDecryptionVo = preDecryptionVo;
             PageHelper.InitPage(this, "扫码解密");
             PageHelper.AddLabel(this, "lblFile", $"加密文件：{preDecryptionVo.SOURCE_FILE ?? preDecryptionVo.EncryptedFileName}", 90);
-            pbxQRCode = new PictureBox { Name = "pbxQRCode", Bounds = new Rectangle(310, 130, 220, 220), SizeMode = PictureBoxSizeMode.Zoom, Cursor = Cursors.Hand };
-            pbxQRCodeStatus = new PictureBox { Name = "pbxQRCodeStatus", Bounds = new Rectangle(390, 210, 60, 60), SizeMode = PictureBoxSizeMode.Zoom, Visible = false };
+            pbxQRCode = new PictureBox { Name = "pbxQRCode", Bounds = new Rectangle(310, 130, 220, 220), Anchor = AnchorStyles.Top, SizeMode = PictureBoxSizeMode.Zoom, Cursor = Cursors.Hand };
+            pbxQRCodeStatus = new PictureBox { Name = "pbxQRCodeStatus", Bounds = new Rectangle(390, 210, 60, 60), Anchor = AnchorStyles.Top, SizeMode = PictureBoxSizeMode.Zoom, Visible = false };
             Controls.Add(pbxQRCodeStatus);
             Controls.Add(pbxQRCode);
             lblStatus = PageHelper.AddLabel(this, "lblStatus", "正在加载二维码...", 370);
@@ -100,7 +100,9 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessPage
                 using (var aes = Aes.Create())
                 {
                     aes.Key = Convert.FromBase64String(decryptStr);
-                    aes.IV = new ArraySegment<byte>(enc, 0, 16).ToArray();
+                    byte[] iv = new byte[16];
+                    Array.Copy(enc, iv, 16);
+                    aes.IV = iv;
                     aes.Mode = CipherMode.CBC;
                     aes.Padding = PaddingMode.PKCS7;
                     using (var decryptor = aes.CreateDecryptor())
