@@ -1,5 +1,4 @@
 using log4net;
-using SunnyUI;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
