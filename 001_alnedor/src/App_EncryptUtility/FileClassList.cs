@@ -298,17 +298,16 @@ namespace App_EncryptUtility
                             this.itemSelected.textBoxNodeX_Class.KeyUp += CancelKey;
                             this.tip.Show("文件名不能包含下列\n任何字符:/\\:*?\"<>|", this.itemSelected, 100, -70, 1000);
                         }
-                        else if (keyArgs.Shift)
-                        {
-                            if (keyArgs.KeyCode == Keys.OemSemicolon || keyArgs.KeyCode == Keys.D8
+                        else if (keyArgs.Shift && (keyArgs.KeyCode == Keys.OemSemicolon || keyArgs.KeyCode == Keys.D8
                                 || keyArgs.KeyCode == Keys.OemQuotes || keyArgs.KeyCode == Keys.Oemcomma
-                                || keyArgs.KeyCode == Keys.OemPeriod)
-                            {//包含文件命名非法字符
-                                this.itemSelected.textBoxNodeX_Class.KeyUp += CancelKey;
-                                this.tip.Show("文件名不能包含下列\n任何字符:/\\:*?\"<>|", this.itemSelected, 100, -70, 1000);
-                            }
+                                || keyArgs.KeyCode == Keys.OemPeriod))
+                        {//包含文件命名非法字符
+                            this.itemSelected.textBoxNodeX_Class.KeyUp += CancelKey;
+                            this.tip.Show("文件名不能包含下列\n任何字符:/\\:*?\"<>|", this.itemSelected, 100, -70, 1000);
                         }
-                        else if (this.itemSelected.textBoxNodeX_Class.Text.Length >= 20)
+                        // Only keys that type a character, with no selection to replace, are checked against the length.
+                        else if (this.itemSelected.textBoxNodeX_Class.Text.Length >= 20 && this.itemSelected.textBoxNodeX_Class.SelectionLength == 0 && (keyArgs.KeyCode == Keys.Space
+                            || keyArgs.KeyCode >= Keys.D0 && keyArgs.KeyCode <= Keys.Z || keyArgs.KeyCode >= Keys.NumPad0 && keyArgs.KeyCode <= Keys.Divide || keyArgs.KeyCode >= Keys.OemSemicolon))
                         {
                             this.itemSelected.textBoxNodeX_Class.KeyUp += CancelKey;
                             this.tip.Show("分类名长度不超过20！", this.itemSelected, 100, -50, 1000);

@@ -48,7 +48,7 @@ namespace App_EncryptUtility
             this.panelModule.BackColor = System.Drawing.Color.White;
             this.panelModule.Dock = System.Windows.Forms.DockStyle.Left;
             this.panelModule.Name = "panelModule";
-            this.panelModule.Size = new System.Drawing.Size(227, 600);
+            this.panelModule.Size = new System.Drawing.Size(300, 600);
             // 
             // panelHandling
             // 

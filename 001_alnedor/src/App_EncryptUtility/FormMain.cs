@@ -40,7 +40,7 @@ namespace App_EncryptUtility
             {
                 fileClassLists[i] = new FileClassList(panelModule.Controls, i + 1);
                 fileClassLists[i].Dock = DockStyle.None;
-                fileClassLists[i].SetBounds(0, i * 200, 227, 200);
+                fileClassLists[i].SetBounds(0, i * 200, panelModule.Width, 200);
                 foreach (DirectoryInfo dir in new DirectoryInfo(fileClassLists[i].pathbase).GetDirectories().OrderBy(d => d.CreationTime))
                 {
                     ShowClass(fileClassLists[i], dir.Name);
