@@ -14,10 +14,10 @@ namespace App_EncryptUtility
         {
             this.fileInfo = fileInfo;
             BackColor = Color.White;
-            Size = new Size(740, 36);
+            Size = new Size(640, 36);
             Font = new Font("微软雅黑", 10.5F);
             Controls.Add(new Label { Text = "📄 " + fileInfo.fileName, Location = new Point(10, 8), Size = new Size(260, 22), ForeColor = Color.FromArgb(49, 79, 99) });
-            Controls.Add(new Label { Text = step == 1 ? fileInfo.fileCopyPath : fileInfo.fileEcodedPath, Location = new Point(280, 8), Size = new Size(450, 22), ForeColor = Color.FromArgb(128, 147, 166) });
+            Controls.Add(new Label { Text = step == 1 ? fileInfo.fileCopyPath : fileInfo.fileEcodedPath, Location = new Point(280, 8), Size = new Size(350, 22), ForeColor = Color.FromArgb(128, 147, 166) });
             controlCollection.Add(this);
         }
     }

@@ -51,6 +51,7 @@ namespace App_EncryptUtility
                 }
             }
             FileOpened(false);
+            flowLayoutPanel1.Controls.Clear();
         }
 
         /// <summary>
@@ -71,6 +72,14 @@ namespace App_EncryptUtility
                     {
                         activeList = null;
                     }
+                }
+            }
+            // 同一时间只有一个列表有选中的分类
+            foreach (FileClassList list in fileClassLists)
+            {
+                if (list != null && activeList != null && list != activeList && list.itemSelected != null)
+                {
+                    list.SelectedCancel();
                 }
             }
             buttonAddFile.Enabled = activeList != null && activeList == fileClassLists[0];
