@@ -44,6 +44,20 @@ namespace App_EncryptUtility.PreDecryption.Forms.BaseForm
             base.OnLoad(e);
         }
 
+        /// <summary>
+        /// 子窗体的SizeChanged按标题栏宽度摆放按钮：标题栏停靠布局后宽度变了，再通知一次大小改变
+        /// </summary>
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            if (pnlTitle.Width != titleWidth)
+            {
+                titleWidth = pnlTitle.Width;
+                OnSizeChanged(EventArgs.Empty);
+            }
+        }
+        private int titleWidth;
+
         public void SetFormTitle(string title)
         {
             lblTitle.Text = title;
