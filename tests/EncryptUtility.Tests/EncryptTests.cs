@@ -1,0 +1,194 @@
+using alnedor.Business;
+using alnedor.Business.Dto;
+using alnedor.Business.Vo;
+using App_EncryptUtility;
+using App_EncryptUtility.PreDecryption.Entity;
+using Ionic.Zip;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using Xunit;
+
+[Collection("SignServer")]
+public class EncryptTests
+{
+    private readonly SignServerFixture server;
+    private readonly byte[] content = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
+
+    public EncryptTests(SignServerFixture server)
+    {
+        this.server = server;
+    }
+
+    /// <summary>Main window of the given version with a category "Bids" holding a.bin.</summary>
+    private FormMain MainWithFiles(string version)
+    {
+        string home = MainWindowTests.NewHome(server.Url, version);
+        FormMain main = version == "2" ? new FormMainV2() : new FormMain();
+        main.Show();
+        main.fileClassLists[0].buttonCreateClass.PerformClick();
+        main.fileClassLists[0].itemSelected.textBoxNodeX_Class.Text = "Bids";
+        MainWindowTests.Raise(main.fileClassLists[0].itemSelected.textBoxNodeX_Class, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+        File.WriteAllBytes(home + "a.bin", content);
+        main.AddFiles(new[] { home + "a.bin" });
+        return main;
+    }
+
+    /// <summary>The zip's envelope, and its .enc file decrypted with the key the service unwraps.</summary>
+    private Envelope Open(string zipPath, out byte[] plain)
+    {
+        using (ZipFile zip = ZipFile.Read(zipPath))
+        {
+            Assert.Equal(new[] { ".enc", ".xml" }, zip.Entries.Select(e => Path.GetExtension(e.FileName)).OrderBy(x => x));
+            var xml = new MemoryStream();
+            zip.Entries.First(e => e.FileName.EndsWith(".xml")).Extract(xml);
+            xml.Position = 0;
+            Envelope envelope = ((EnvelopeList)new XmlSerializer(typeof(EnvelopeList)).Deserialize(xml)).Envelopes.Single();
+            HttpRequestManager.GetDecryptQRCode(server.Url, new DecryptQRCodeDto { platformCode = "" }, out QRCodeVo qr, out _);
+            var info = new EncryptInfoJson();
+            info.encryptInfoList.Add(new EncryptInfo { key = envelope.Key, encCertSn = envelope.EncCertSn, caOrgType = envelope.CaOrgType, encryptStr = envelope.EncryptStr });
+            HttpRequestManager.SetEncryptEnvelopeInfo(server.Url, new SetEncryptEnvelopeDto { tId = qr.tid, encryptInfoJson = JsonConvert.SerializeObject(info) }, out _, out _);
+            HttpRequestManager.GetDecryptedData(server.Url, new DecryptDataDto { tId = qr.tid }, out List<DecryptDataVo> keys, out _);
+            var enc = new MemoryStream();
+            zip[envelope.EncryptedFile].Extract(enc);
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = Convert.FromBase64String(keys[0].decryptStr);
+                aes.IV = enc.ToArray().Take(16).ToArray();
+                plain = aes.CreateDecryptor().TransformFinalBlock(enc.ToArray(), 16, (int)enc.Length - 16);
+            }
+            return envelope;
+        }
+    }
+
+    [Fact]
+    public void E3_login_by_scan_shows_the_user()
+    {
+        using (FormMain main = MainWithFiles("1"))
+        {
+            main.buttonLogin.PerformClick();
+            Assert.True(main.panelUser.Visible);
+            Assert.Equal("ZHANG SAN", main.labelUserName.Text);
+        }
+    }
+
+    [Fact]
+    public void E4_encrypt_by_scan_writes_a_zip_the_service_key_opens_into_the_record()
+    {
+        using (FormMain main = MainWithFiles("1"))
+        {
+            main.buttonEncrypt.PerformClick();
+            FileClassList record = main.fileClassLists[1];
+            Assert.Equal("Bids", record.itemSelected.labelNodeX_Class.Text);
+            Envelope envelope = Open(record.itemSelectedDir + "a.bin.zip", out byte[] plain);
+            Assert.Equal("a.bin", envelope.SourceFile);
+            Assert.Equal(content, plain);
+        }
+    }
+
+    [Fact]
+    public void E5_authorised_encryption_carries_the_other_persons_identity()
+    {
+        using (FormMain main = MainWithFiles("2"))
+        {
+            main.buttonAuthorEncrypt.PerformClick();
+            Envelope envelope = Open(main.fileClassLists[1].itemSelectedDir + "a.bin.zip", out byte[] plain);
+            Assert.Equal("ZHANG SAN", envelope.PersonName);
+            Assert.Equal(content, plain);
+        }
+    }
+
+    [Fact]
+    public void E6_export_copies_the_record_to_the_folder_and_records_it()
+    {
+        using (FormMain main = MainWithFiles("2"))
+        {
+            main.buttonEncrypt.PerformClick();
+            string dest = Path.Combine(GlobalParams.assemblyDir, "out");
+            Directory.CreateDirectory(dest);
+            main.Export(dest);
+            Assert.True(File.Exists(Path.Combine(dest, "a.bin.zip")));
+            FileClassList export = main.fileClassLists[2];
+            Assert.Equal("Bids", export.itemSelected.labelNodeX_Class.Text);
+            Assert.Equal(dest, export.fileDestPath);
+            Assert.Single(main.flowLayoutPanel1.Controls);
+        }
+    }
+
+    [Fact]
+    public void E7_sign_dialog_gives_the_user_whose_seal_signs_a_digest()
+    {
+        using (var form = new FormScanQRCode(server.Url, new SignQRCodeDto { platformCode = "" }))
+        {
+            Assert.Equal(DialogResult.OK, form.ShowDialog());
+            UserInfoVo user = form.scanQRCode.User;
+            Assert.True(HttpRequestManager.GetSealImageListInfo(server.Url, user, out List<SignImageVo> seals, out string error), error);
+            string digest = Convert.ToBase64String(SHA256.Create().ComputeHash(content));
+            string hashes = JsonConvert.SerializeObject(new[] { new { signKey = "AH-0001", signOriVal = digest } });
+            Assert.True(HttpRequestManager.SetSignHashListToAppService(server.Url, "", hashes, "0", form.scanQRCode.QRCode, seals[0], user, out error), error);
+            List<string> values = null;
+            for (int i = 0; i < 10 && (values == null || values.Count == 0); i++, Thread.Sleep(300))
+            {
+                HttpRequestManager.GetSignValue(server.Url, form.scanQRCode.QRCode.tid, out values, out error);
+            }
+            Assert.NotEmpty(values);
+        }
+    }
+
+    [Fact]
+    public void E7_withdraw_dialog_gives_the_signature_value_and_certificate()
+    {
+        using (var form = new FormScanQRCodeV2(server.Url, new RemoveSignQRCodeDto { platformCode = "" }))
+        {
+            Assert.Equal(DialogResult.OK, form.ShowDialog());
+            Assert.NotEmpty(form.scanQRCode.SignValueList[0]);
+            Assert.False(string.IsNullOrEmpty(form.scanQRCode.PubCert));
+        }
+    }
+
+    /// <summary>Runs action on another thread once the dialog shows its first QR code; returns that code's tid.</summary>
+    private static Func<string> OnFirstCode(Form form, Func<QRCodeVo> code, Action<string> action)
+    {
+        string first = null;
+        form.Shown += (s, e) => new Thread(() =>
+        {
+            while ((first = code()?.tid) == null) Thread.Sleep(100);
+            action(first);
+        }).Start();
+        return () => first;
+    }
+
+    [Fact]
+    public void Phone_cancel_after_the_scan_ends_the_dialog_with_the_service_message()
+    {
+        using (var form = new FormScanQRCode(server.Url, new LoginQRCodeDto { platformCode = "" }))
+        {
+            OnFirstCode(form, () => form.scanQRCode.QRCode, tid =>
+            {
+                HttpRequestManager.GetQRCodeIsScanned(server.Url, new ScanStatusDto { tId = tid }, out ScanStatusVo _, out string _);
+                server.Phone("phone/cancel?tid=" + tid);
+            });
+            Assert.NotEqual(DialogResult.OK, form.ShowDialog());
+            Assert.Equal("用户已取消扫码", form.scanQRCode.ErrorDesc);
+        }
+    }
+
+    [Fact]
+    public void Refresh_shows_a_new_code_that_is_then_scanned()
+    {
+        using (var form = new FormScanQRCodeV2(server.Url, new EncryptQRCodeDto { platformCode = "" }))
+        {
+            Func<string> first = OnFirstCode(form, () => form.scanQRCode.QRCode,
+                tid => form.Invoke(new EventHandler(form.scanQRCode.PbxQRCode_Click), null, EventArgs.Empty));
+            Assert.Equal(DialogResult.OK, form.ShowDialog());
+            Assert.NotEqual(first(), form.scanQRCode.QRCode.tid);
+            Assert.NotNull(form.scanQRCode.EncryptCert.encPubCert);
+        }
+    }
+}
