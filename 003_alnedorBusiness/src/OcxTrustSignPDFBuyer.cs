@@ -541,6 +541,7 @@ namespace alnedor.Business
                             }
                             else if (dr == DialogResult.No)
                             {
+                                SetExitSign(out strDesc);
                                 return;
                             }
 

@@ -477,8 +477,8 @@ namespace alnedor.Business
                             }
                             else if (result == DialogResult.No)
                             {
-                                // Answering "No" returns without a signature value and without
-                                // calling SetExitSign.
+                                // Answering "No" ends the signing without a signature value.
+                                SetExitSign(out strDesc);
                                 return;
                             }
                         }

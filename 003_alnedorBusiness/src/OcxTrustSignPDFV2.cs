@@ -608,6 +608,7 @@ namespace alnedor.Business
                             if (result == DialogResult.Yes) { 
                                 retryCount = 0;
                             } else if (result == DialogResult.No){
+                                SetExitSign(out strDesc);
                                 return;
                             }
                         }
