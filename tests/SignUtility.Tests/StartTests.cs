@@ -68,23 +68,22 @@ public class StartTests
         Pdf("a.pdf", 1);
         Pdf("b.pdf", 2);
         var form = Start();
-        string cwd = Environment.CurrentDirectory;
-        Environment.CurrentDirectory = dir + "src";
         var timer = new Timer { Interval = 300 };
+        var typed = new[] { dir + "src", "\"a.pdf\" \"b.pdf\"" }.GetEnumerator();
         timer.Tick += (s, e) =>
         {
-            // Mono's file dialog: type the names into its file name box and press Open
+            // Mono's file dialog: type the folder, then the names into its file name box, pressing Open each time
             Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is FormMainV2) && f.Visible);
             if (dialog == null) return;
-            timer.Stop();
+            if (!typed.MoveNext()) { timer.Stop(); return; }
             var fileDialog = Get<FileDialog>(dialog, "owner");
             var field = (Func<string, object>)(name => typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fileDialog));
-            ((ComboBox)field("fileNameComboBox")).Text = "\"a.pdf\" \"b.pdf\"";
+            ((ComboBox)field("fileNameComboBox")).Text = (string)typed.Current;
             ((Button)field("openSaveButton")).PerformClick();
         };
         timer.Start();
         Get<Button>(form, "buttonOpenfiles").PerformClick();
-        Environment.CurrentDirectory = cwd;
+        timer.Stop();
 
         var list = Get<ListBox>(form, "listBoxFileList");
         var ocx = Get<IOcxSignPdf>(form, "ocxSignPdf");
