@@ -163,14 +163,7 @@ public class FaceTests
         var t = new Thread(() =>
         {
             InitEnginesBehindTheLicenceCheck();
-            // Mono's WindowsFormsSynchronizationContext posts every await continuation to one static control made on
-            // the first UI thread of the process; point it at this thread's while this one runs.
-            RuntimeHelpers.RunClassConstructor(typeof(WindowsFormsSynchronizationContext).TypeHandle);
-            var sync = new Control();
-            IntPtr handle = sync.Handle;
-            FieldInfo field = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
-            object previous = field?.GetValue(null);
-            field?.SetValue(null, sync);
+            MonoUi.Bind();
             Form h = host();
             var timer = new System.Windows.Forms.Timer { Interval = 250 };
             timer.Tick += (s, e) =>
@@ -190,7 +183,6 @@ public class FaceTests
                 Application.ExitThread();
             }));
             Application.Run(h);
-            field?.SetValue(null, previous);
         });
         t.SetApartmentState(ApartmentState.STA);
         t.IsBackground = true;

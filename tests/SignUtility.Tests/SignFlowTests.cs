@@ -132,6 +132,7 @@ public class SignFlowTests
             var shown = new ManualResetEvent(false);
             var ui = new Thread(() =>
             {
+                MonoUi.Bind();
                 Form = new FormMainV2(new[] { Convert.ToBase64String(Encoding.UTF8.GetBytes(json)) });
                 Form.Shown += (s, e) => shown.Set();
                 Application.Run(Form);
