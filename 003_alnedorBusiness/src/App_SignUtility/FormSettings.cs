@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 namespace App_SignUtility
 {
     /// <summary>
-    /// 设置：各版本的服务地址、平台编码、工具编码，保存在程序目录的 settings.json
+    /// 设置：各版本的服务地址、平台编码、工具编码及日志级别，保存在程序目录的 settings.json
     /// </summary>
     public partial class FormSettings : Form
     {
@@ -27,6 +27,8 @@ namespace App_SignUtility
             public string ExpertServiceUrl = "http://127.0.0.1:18080/";
             public string ExpertPlatformCode = "";
             public string ExpertToolCode = "";
+            /// <summary>日志级别（log4net：ALL、DEBUG、INFO、WARN、ERROR、OFF）</summary>
+            public string LogLevel = "ALL";
         }
 
         private SettingValues values;
@@ -56,7 +58,7 @@ namespace App_SignUtility
                 doc.LoadXml("<log4net><appender name=\"file\" type=\"log4net.Appender.RollingFileAppender\">"
                     + "<file value=\"\" /><appendToFile value=\"true\" /><rollingStyle value=\"Date\" /><datePattern value=\"yyyyMMdd'.log'\" /><staticLogFileName value=\"false\" />"
                     + "<layout type=\"log4net.Layout.PatternLayout\"><conversionPattern value=\"%date [%thread] %-5level %message%newline\" /></layout>"
-                    + "</appender><root><level value=\"ALL\" /><appender-ref ref=\"file\" /></root></log4net>");
+                    + "</appender><root><level value=\"" + values.LogLevel + "\" /><appender-ref ref=\"file\" /></root></log4net>");
                 ((XmlElement)doc.SelectSingleNode("//file")).SetAttribute("value", Path.Combine(GlobalParams.assemblyDir, "Log") + Path.DirectorySeparatorChar);
                 return doc.DocumentElement;
             }
