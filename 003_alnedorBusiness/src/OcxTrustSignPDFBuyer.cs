@@ -867,9 +867,9 @@ namespace alnedor.Business
                         XmlDocument xmlDocument = new XmlDocument();
                         xmlDocument.Load(fileSignatureXmlPath);
                         XmlElement element = (XmlElement)xmlDocument.FirstChild;
-                        if (element.LastChild != null)
+                        if (element.SelectSingleNode("SignInfo[last()]") != null)
                         {
-                            element.RemoveChild(element.LastChild);
+                            element.RemoveChild(element.SelectSingleNode("SignInfo[last()]"));
                         }
                         else if (element.Attributes.Count == 0)
                         {

@@ -794,12 +794,12 @@ namespace alnedor.Business
                         // The first child is taken as the FileSignatureList root, so the file is
                         // expected to start with that element, not an XML declaration.
                         XmlElement rootElement = (XmlElement)xmlDoc.FirstChild;
-                        // A removal drops the last logged step. When no step is logged, the
+                        // A removal drops the last logged SignInfo. When none is logged, the
                         // removed seal predates the log, and RemoveOriginSign counts such
                         // removals. Attributes[0] is assumed to be that counter.
-                        if (rootElement.LastChild != null)
+                        if (rootElement.SelectSingleNode("SignInfo[last()]") != null)
                         {
-                            rootElement.RemoveChild(rootElement.LastChild);
+                            rootElement.RemoveChild(rootElement.SelectSingleNode("SignInfo[last()]"));
                         }
                         else if (rootElement.Attributes.Count == 0)
                         {

@@ -170,9 +170,9 @@ namespace alnedor.Business
                         xmlDoc.Load(fileSignXmlPath);
                         XmlElement fileSignRoot = (XmlElement)xmlDoc.FirstChild;
 
-                        if (fileSignRoot.LastChild != null)
+                        if (fileSignRoot.SelectSingleNode("SignInfo[last()]") != null)
                         {
-                            fileSignRoot.RemoveChild(fileSignRoot.LastChild);
+                            fileSignRoot.RemoveChild(fileSignRoot.SelectSingleNode("SignInfo[last()]"));
                         }
                         else if (fileSignRoot.Attributes.Count == 0)
                         {

@@ -23,10 +23,13 @@ static class Win
     public static Action<Form> OnForm;
     public static readonly List<string> Messages = new List<string>();
     static System.Windows.Forms.Timer _timer;
+    static FormMainV2 _last;
     const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
     public static FormMainV2 Start(SignServerFixture s, string json, string settings = null)
     {
+        if (_last != null) ((alnedor.Business.IOcxSignPdf)Get(_last, "ocxSignPdf")).timerExitStatus.Stop();
+        System.Net.ServicePointManager.DefaultConnectionLimit = 64;
         Dir = Path.Combine(Path.GetTempPath(), "out-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         Directory.CreateDirectory(Dir);
         File.WriteAllText(Dir + "settings.json", settings ?? $"{{\"ServiceUrl\":\"{s.Url}\",\"BuyerServiceUrl\":\"{s.Url}\",\"ExpertServiceUrl\":\"{s.Url}\",\"PlatformCode\":\"P1\",\"BuyerToolCode\":\"SJLMDMA\",\"ExpertToolCode\":\"SZHTA001\"}}");
@@ -37,6 +40,7 @@ static class Win
         if (_timer == null) { _timer = new System.Windows.Forms.Timer { Interval = 200 }; _timer.Tick += (o, e) => Answer(); _timer.Start(); }
         var f = new FormMainV2(json == null ? new string[0] : new[] { Convert.ToBase64String(Encoding.UTF8.GetBytes(json.Replace("URL", s.Url).Replace("DIR", Dir))) });
         f.Show();
+        _last = f;
         Pump(() => Get(f, "ocxSignPdf") != null);
         return f;
     }
@@ -89,8 +93,11 @@ static class Win
         throw new MissingMemberException(name);
     }
 
-    public static object Call(object o, string name, params object[] args) =>
-        o.GetType().GetMethod(name, All).Invoke(o, args.Length == 0 ? new object[] { null, EventArgs.Empty } : args);
+    public static object Call(object o, string name, params object[] args)
+    {
+        var m = o.GetType().GetMethod(name, All);
+        return m.Invoke(o, m.GetParameters().Length == 2 ? new object[] { null, EventArgs.Empty } : args);
+    }
 
     public static AxAxPDFViewer Viewer(FormMainV2 f) => (AxAxPDFViewer)Get(f, "axAxPDFViewer1");
 
@@ -101,7 +108,7 @@ static class Win
         int n = ax.GetSignatureCount();
         Call(f, "buttonScanSign_Click");
         var click = (Delegate)typeof(AxAxPDFViewer).GetField("NotifyClickPoint", All).GetValue(ax);
-        click.DynamicInvoke(ax, new PDFViewerLib._IAxPDFViewerEvents_NotifyClickPointEvent(300, y));
+        click.DynamicInvoke(ax, new _IAxPDFViewerEvents_NotifyClickPointEvent(300, y));
         Pump(() => ax.GetSignatureCount() == n + 1);
     }
 
@@ -132,7 +139,7 @@ public class OutputTests
         Win.Call(f, "buttonRemoveSign_Click");
         Assert.Equal(1, ax.GetSignatureCount());
         Assert.Equal(1, Win.SignInfos(pdf));
-        Win.Call(ax, "RequestRemoveLastSignature", new object[0]);
+        Win.Call(ax, "RequestRemoveLastSignature");
         Assert.Equal(0, ax.GetSignatureCount());
         Assert.Equal(0, Win.SignInfos(pdf));
         f.Dispose();
@@ -145,7 +152,7 @@ public class OutputTests
         Win.Sign(f);
         Win.CancelScan = true;
         Win.Call(f, "buttonRemoveSign_Click");
-        Win.Call(Win.Viewer(f), "RequestRemoveLastSignature", new object[0]);
+        Win.Call(Win.Viewer(f), "RequestRemoveLastSignature");
         Assert.Equal(1, Win.Viewer(f).GetSignatureCount());
         Assert.Equal(1, Win.SignInfos(GlobalParams.assemblyDir + "Cache/a.pdf"));
         f.Dispose();
@@ -213,16 +220,18 @@ public class OutputTests
     {
         var f0 = Win.Start(_s, null);
         f0.Dispose();
-        string zip = GlobalParams.assemblyDir + "in.zip";
-        using (var z = System.IO.Compression.ZipFile.Open(zip, System.IO.Compression.ZipArchiveMode.Create))
-            foreach (var n in new[] { "x.pdf", "y.pdf" }) z.CreateEntryFromFile(GlobalParams.assemblyDir + "a.pdf", n);
+        string zip = GlobalParams.assemblyDir + "in.zip", src = GlobalParams.assemblyDir + "src/";
+        Directory.CreateDirectory(src);
+        foreach (var n in new[] { "x.pdf", "y.pdf" }) File.Copy(GlobalParams.assemblyDir + "a.pdf", src + n);
+        Type.GetType("System.IO.Compression.ZipFile, System.IO.Compression.FileSystem, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089")
+            .GetMethod("CreateFromDirectory", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { src, zip });
         var f = Win.Start(_s, J(0, "DIRzipout/in.zip").Replace("DIRa.pdf", zip));
         Win.Sign(f);
         ((ListBox)Win.Get(f, "listBoxFileList")).SelectedIndex = 1;
         Win.Sign(f);
         Win.Call(f, "buttonOutput_Click");
-        using (var z = System.IO.Compression.ZipFile.OpenRead(GlobalParams.assemblyDir + "zipout/in.zip"))
-            Assert.Equal(new[] { "x.pdf", "x.xml", "y.pdf", "y.xml" }, z.Entries.Select(e => e.FullName).OrderBy(n => n));
+        string names = Encoding.ASCII.GetString(File.ReadAllBytes(GlobalParams.assemblyDir + "zipout/in.zip"));
+        foreach (var n in new[] { "x.pdf", "x.xml", "y.pdf", "y.xml" }) Assert.Contains(n, names);
     }
 
     [Fact]

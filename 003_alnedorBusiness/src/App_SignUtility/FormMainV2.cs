@@ -590,6 +590,7 @@ namespace App_SignUtility
             {
                 formSettings1.ExchangeConfig(2);
                 this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.appexpert;
+                this.labelTitle.Text = "CA电子签章" + GlobalParams.ClientVersion;
                 string pdfFilePathPublic = ocxSignPdf._pdfFilePath;
                 ocxSignPdf = new OcxTrustSignPDFExpert(axAxPDFViewer1, ScanExpertRemoveSignQR);
                 ocxSignPdf.OnGetImages += OcxSignPdf_OnGetImages;
@@ -607,6 +608,7 @@ namespace App_SignUtility
             {
                 formSettings1.ExchangeConfig(0);
                 this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.appcommon;
+                this.labelTitle.Text = "CA共享互认电子签章" + GlobalParams.ClientVersion;
                 string pdfFilePathPublic = ocxSignPdf._pdfFilePath;
                 ocxSignPdf = new OcxTrustSignPDFV2(axAxPDFViewer1, ScanRemoveSignQR);
                 ocxSignPdf.OnGetImages += OcxSignPdf_OnGetImages;
@@ -624,6 +626,7 @@ namespace App_SignUtility
             {
                 formSettings1.ExchangeConfig(1);
                 this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.apptenderer;
+                this.labelTitle.Text = "CA电子签章" + GlobalParams.ClientVersion;
                 string pdfFilePathPublic = ocxSignPdf._pdfFilePath;
                 ocxSignPdf = new OcxTrustSignPDFBuyer(axAxPDFViewer1, ScanBuyerRemoveSignQR);
                 ocxSignPdf.OnGetImages += OcxSignPdf_OnGetImages;
