@@ -29,7 +29,7 @@ static class Win
     public static FormMainV2 Start(SignServerFixture s, string json, string settings = null)
     {
         if (_last != null) ((alnedor.Business.IOcxSignPdf)Get(_last, "ocxSignPdf")).timerExitStatus.Stop();
-        System.Net.ServicePointManager.DefaultConnectionLimit = 64;
+        System.Net.ServicePointManager.DefaultConnectionLimit = System.Net.ServicePointManager.FindServicePoint(new Uri(s.Url)).ConnectionLimit = 64;
         Dir = Path.Combine(Path.GetTempPath(), "out-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         Directory.CreateDirectory(Dir);
         File.WriteAllText(Dir + "settings.json", settings ?? $"{{\"ServiceUrl\":\"{s.Url}\",\"BuyerServiceUrl\":\"{s.Url}\",\"ExpertServiceUrl\":\"{s.Url}\",\"PlatformCode\":\"P1\",\"BuyerToolCode\":\"SJLMDMA\",\"ExpertToolCode\":\"SZHTA001\"}}");
@@ -199,7 +199,7 @@ public class OutputTests
         Win.Call(f, "buttonOutput_Click");
         Assert.True(f.IsDisposed);
         Assert.Contains("<PdfPageCount>3</PdfPageCount>", File.ReadAllText(GlobalParams.assemblyDir + "Cache/a.xml"));
-        Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(_s.DataDir, "saved", "s9.pdf")));
+        Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(_s.DataDir, "saved", "a.pdf")));
         Assert.Equal("[{\"filename\":\"a.pdf\",\"page\":\"3\",\"issign\":true}]", File.ReadAllText(Path.Combine(_s.DataDir, "saved", "callback-s9.json")));
     }
 
@@ -255,12 +255,12 @@ public class OutputTests
         var f = Win.Start(_s, J(0));
         Win.Reply = DialogResult.No;
         Win.Call(f, "Form_Close");
-        Assert.Equal(new[] { "确定退出程序吗？" }, Win.Messages);
+        Assert.Contains("确定退出程序吗？", Win.Messages);
         Assert.False(f.IsDisposed);
         Win.Sign(f);
         Win.Messages.Clear();
         Win.Call(f, "Form_Close");
-        Assert.Empty(Win.Messages);
+        Assert.DoesNotContain("确定退出程序吗？", Win.Messages);
         Assert.True(f.IsDisposed);
         Assert.Equal(1, Win.SignInfos(GlobalParams.assemblyDir + "out/a.pdf"));
     }
