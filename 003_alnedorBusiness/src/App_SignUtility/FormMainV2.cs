@@ -813,7 +813,7 @@ namespace App_SignUtility
             bool isSuccess = false;
             string strDesc;
 
-            if (GlobalParams.appType == 2 && GlobalParams.verifyType.Equals("01"))
+            if (GlobalParams.appType == 2 && "01".Equals(GlobalParams.verifyType))
             {
                 string expertIdCard = "";
                 try
@@ -1797,6 +1797,7 @@ namespace App_SignUtility
         {
             try
             {
+                SpinWait.SpinUntil(() => formStatus1.Visible, 1000); // 提示窗在子线程中打开，打开后再关闭
                 formStatus1.DialogResult = DialogResult.OK;
             }
             catch (Exception ex)
