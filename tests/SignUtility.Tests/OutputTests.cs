@@ -28,7 +28,6 @@ static class Win
 
     public static FormMainV2 Start(SignServerFixture s, string json, string settings = null)
     {
-        if (_last != null) ((alnedor.Business.IOcxSignPdf)Get(_last, "ocxSignPdf")).timerExitStatus.Stop();
         System.Net.ServicePointManager.DefaultConnectionLimit = System.Net.ServicePointManager.FindServicePoint(new Uri(s.Url)).ConnectionLimit = 64;
         Dir = Path.Combine(Path.GetTempPath(), "out-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         Directory.CreateDirectory(Dir);
@@ -37,12 +36,23 @@ static class Win
         GlobalParams.assemblyDir = Dir;
         GlobalParams.appType = 0; GlobalParams.IsZip = false; GlobalParams.fileCachePathList = null; GlobalParams.fileOriPathList = null;
         Reply = DialogResult.Yes; CancelScan = Continuous = false; OnForm = null; Messages.Clear();
-        if (_timer == null) { _timer = new System.Windows.Forms.Timer { Interval = 200 }; _timer.Tick += (o, e) => Answer(); _timer.Start(); }
+        if (_timer == null) { _timer = new System.Windows.Forms.Timer { Interval = 200 }; _timer.Tick += (o, e) => Answer(); }
+        _timer.Start();
         var f = new FormMainV2(json == null ? new string[0] : new[] { Convert.ToBase64String(Encoding.UTF8.GetBytes(json.Replace("URL", s.Url).Replace("DIR", Dir))) });
         f.Show();
         _last = f;
         Pump(() => Get(f, "ocxSignPdf") != null);
         return f;
+    }
+
+    /// <summary>Ends a test's window: its exit poll, the dialog answers, the window.</summary>
+    public static void Stop()
+    {
+        _timer?.Stop();
+        if (_last == null) return;
+        ((alnedor.Business.IOcxSignPdf)Get(_last, "ocxSignPdf")).timerExitStatus.Stop();
+        if (!_last.IsDisposed) _last.Dispose();
+        _last = null;
     }
 
     static void Answer()
@@ -117,10 +127,11 @@ static class Win
 }
 
 [Collection("SignServer")]
-public class OutputTests
+public class OutputTests : IDisposable
 {
     private readonly SignServerFixture _s;
     public OutputTests(SignServerFixture s) { _s = s; }
+    public void Dispose() => Win.Stop();
 
     const string Json = "{\"appType\":APP,\"serviceUrl\":\"URL\",\"platformCode\":\"P1\",\"verifyType\":\"00\",\"srcPath\":\"DIRa.pdf\",\"destPath\":\"DEST\",\"callbackrequest\":\"CB\"}";
     static string J(int app, string dest = "DIRout/a.pdf", string cb = "") => Json.Replace("APP", app.ToString()).Replace("DEST", dest).Replace("CB", cb);

@@ -4,10 +4,11 @@ using App_SignUtility;
 using Xunit;
 
 [Collection("SignServer")]
-public class SettingsTests
+public class SettingsTests : System.IDisposable
 {
     private readonly SignServerFixture _s;
     public SettingsTests(SignServerFixture s) { _s = s; }
+    public void Dispose() => Win.Stop();
 
     const string Json = "{\"appType\":APP,\"serviceUrl\":\"URL\",\"platformCode\":\"P1\",\"verifyType\":\"00\",\"srcPath\":\"DIRa.pdf\",\"destPath\":\"DIRout/a.pdf\"}";
 
