@@ -96,6 +96,28 @@ public class SignFlowTests
         finally { server.Kill(); }
     }
 
+    /// <summary>
+    /// The status dialog as the sign events drive it: shown by a thread of its own, its text changed by Invoke and answered by
+    /// DialogResult on the window's thread, however late that thread starts.
+    /// </summary>
+    [Fact]
+    public void StatusDialogTakesInvokeAndAnswerBeforeItsThreadHasRun()
+    {
+        var owner = new Form();
+        var status = new FormStatus(owner);
+        for (int i = 0; i < 3; i++)
+        {
+            var thread = new Thread(status.ShowFormDialog);
+            InvokeHelper.Invoke(status, () => status.labelMsg.Text = "正在获取签名值...");
+            status.DialogResult = DialogResult.OK;
+            thread.Start("正在上传hash信息...");
+            Assert.True(thread.Join(10000));
+            Assert.False(status.Visible);
+        }
+        owner.Dispose();
+        App.Wait(() => status.IsDisposed);
+    }
+
     private static string Root()
     {
         var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);

@@ -1797,7 +1797,6 @@ namespace App_SignUtility
         {
             try
             {
-                SpinWait.SpinUntil(() => formStatus1.Visible, 1000); // 提示窗在子线程中打开，打开后再关闭
                 formStatus1.DialogResult = DialogResult.OK;
             }
             catch (Exception ex)
