@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -32,7 +31,7 @@ public class FaceTests
     const string Card1 = "110101197503030033", Card2 = "110101197804040044";
     readonly SignServerFixture _s;
     readonly List<string> _boxes = new List<string>();
-    readonly Dictionary<Form, Stopwatch> _seen = new Dictionary<Form, Stopwatch>();
+    readonly HashSet<Form> _seen = new HashSet<Form>();
     readonly HashSet<Form> _photo = new HashSet<Form>();
 
     public FaceTests(SignServerFixture s) { _s = s; }
@@ -41,7 +40,7 @@ public class FaceTests
     public void F1_SameFacePassesAndRegistersTheSignAnotherFails()
     {
         StoreFace(Card1, Picture(false));
-        var other = Choose(Card1, Picture(true), 12);
+        var other = Choose(Card1, Picture(true), 40);
         Assert.NotEqual(DialogResult.OK, other.result);
         Assert.Null(FaceRecord(other.tid));
         var same = Choose(Card1, Picture(false), 40);
@@ -52,6 +51,11 @@ public class FaceTests
     [Fact]
     public void F2_FaceIsCollectedWhenNoneIsStoredThenVerified()
     {
+        bool collectionClosed = false;
+        var closed = Choose(Card2, Picture(false), 40, f => f is InfoCollectionForm ? collectionClosed = Click(f, "btnClose")
+            : collectionClosed && f is ExpertChoiceForm ? Click(f, "btnClose") : Pass(f));
+        Assert.Equal(DialogResult.Abort, closed.result); // the chooser came back after the collection was closed
+        Assert.Null(FaceRecord(closed.tid));
         var collected = Choose(Card2, Picture(false), 40);
         Assert.Equal(DialogResult.OK, collected.result);
         Assert.Equal(Card2, FaceRecord(collected.tid));
@@ -110,7 +114,7 @@ public class FaceTests
     }
 
     // ---- the face library alone, as ScanFaceValidation hands it the experts ----
-    (DialogResult result, string tid) Choose(string card, string picture, int seconds)
+    (DialogResult result, string tid) Choose(string card, string picture, int seconds, Func<Form, bool> act = null)
     {
         Environment.SetEnvironmentVariable("CAMERA_IMAGE", picture);
         var dto = new AutographDto
@@ -120,7 +124,7 @@ public class FaceTests
             expertInfoDtos = new List<ExpertInfoDto> { new ExpertInfoDto { expertIdCard = card, expertMobileNum = "1", expertName = "X" } }
         };
         var result = DialogResult.None;
-        Ui(() => new Form(), () => result = new ExpertChoiceForm(dto).ShowDialog(), f => Pass(f) || GiveUp(f, seconds), seconds + 20);
+        Ui(() => new Form(), () => result = new ExpertChoiceForm(dto).ShowDialog(), act ?? (f => Pass(f) || GiveUp(f)), seconds + 20);
         return (result, dto.Tid);
     }
 
@@ -132,22 +136,21 @@ public class FaceTests
         if (f is FaceForm) return Once(f) && Click(f, "btnStartVideo");
         if (!(f is InfoCollectionForm)) return false;
         if (Once(f)) return Click(f, "btnStartVideo");
-        return _seen[f].ElapsedMilliseconds > 2500 && _photo.Add(f) && Click(f, "btnPhoto");
+        return Core(typeof(PhotographCore), "rgbVideoBitmap") != null && _photo.Add(f) && Click(f, "btnPhoto");
     }
 
-    bool GiveUp(Form f, int seconds)
+    /// <summary>Ends the face check once a face in the camera has been compared with the stored one and did not match.</summary>
+    bool GiveUp(Form f)
     {
-        if (!(f is FaceForm) || _seen[f].Elapsed.TotalSeconds < seconds) return false;
+        var tracks = ((DictionaryUnit<int, FaceTrackUnit>)Core(typeof(FaceAuthenticationCore), "trackRGBUnitDict")).GetAllElement().Values;
+        if (!(f is FaceForm) || !tracks.Any(t => t.Similarity != null && !t.CertifySuccess())) return false;
         f.Close();
         return Click(Application.OpenForms.OfType<ExpertChoiceForm>().First(), "btnClose");
     }
 
-    bool Once(Form f)
-    {
-        if (_seen.ContainsKey(f)) return false;
-        _seen[f] = Stopwatch.StartNew();
-        return true;
-    }
+    bool Once(Form f) => _seen.Add(f);
+
+    static object Core(Type core, string field) => core.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
     static bool Click(Control f, string name)
     {

@@ -16,11 +16,12 @@ namespace ExpertFaceLib.BusinessForms
     /// <summary>
     /// Collects the face of the chosen expert (Glob.SelectedExpert), who has none stored: a photo through
     /// PhotographCore, stored with the service; then the face-sign record is posted to Glob.ApiAddress
-    /// and the chooser's SignComplete closes the forms.
+    /// and the chooser's SignComplete closes the forms. Closed before that, it brings the hidden chooser back.
     /// </summary>
     public partial class InfoCollectionForm : BaseForm
     {
         private readonly HttpHelper _httpHelper = new HttpHelper();
+        private bool _collected;
 
         public InfoCollectionForm()
         {
@@ -79,6 +80,7 @@ namespace ExpertFaceLib.BusinessForms
                     TipFrmHelper.ShowDialogInfo(this, signResult.header.msg);
                     return;
                 }
+                _collected = true;
                 Application.OpenForms.OfType<ExpertChoiceForm>().FirstOrDefault()?.SignComplete();
             }
             catch (Exception ex)
@@ -100,6 +102,15 @@ namespace ExpertFaceLib.BusinessForms
         private void btnClose_Click(object sender, EventArgs e)
         {
             Close();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            if (!_collected)
+            {
+                Application.OpenForms.OfType<ExpertChoiceForm>().FirstOrDefault()?.Show();
+            }
         }
     }
 }
