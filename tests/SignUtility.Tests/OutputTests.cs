@@ -13,7 +13,9 @@ using Xunit;
 /// <summary>
 /// Runs FormMainV2 in this process as Program.Main does (its own exe folder, settings.json beside it) against the
 /// service stand-in, and answers its modal dialogs from a timer: FormSelectedPic takes the first seal, message boxes get
-/// <see cref="Reply"/>, a scan dialog is closed when <see cref="CancelScan"/> is set.
+/// <see cref="Reply"/>, a scan dialog is closed when <see cref="CancelScan"/> is set and its status poll has started (the
+/// QR code's loading thread has ended). The window's thread gets no WindowsFormsSynchronizationContext: Mono's blocking
+/// WebClient calls (the phone, the uploads) post a continuation to the context and would wait on their own thread.
 /// </summary>
 static class Win
 {
@@ -36,6 +38,8 @@ static class Win
         GlobalParams.assemblyDir = Dir;
         GlobalParams.appType = 0; GlobalParams.IsZip = false; GlobalParams.fileCachePathList = null; GlobalParams.fileOriPathList = null;
         Reply = DialogResult.Yes; CancelScan = Continuous = false; OnForm = null; Messages.Clear();
+        WindowsFormsSynchronizationContext.AutoInstall = false;
+        SynchronizationContext.SetSynchronizationContext(null);
         if (_timer == null) { _timer = new System.Windows.Forms.Timer { Interval = 200 }; _timer.Tick += (o, e) => Answer(); }
         _timer.Start();
         var f = new FormMainV2(json == null ? new string[0] : new[] { Convert.ToBase64String(Encoding.UTF8.GetBytes(json.Replace("URL", s.Url).Replace("DIR", Dir))) });
@@ -48,6 +52,7 @@ static class Win
     /// <summary>Ends a test's window: its exit poll, the dialog answers, the window.</summary>
     public static void Stop()
     {
+        WindowsFormsSynchronizationContext.AutoInstall = true;
         _timer?.Stop();
         if (_last == null) return;
         ((alnedor.Business.IOcxSignPdf)Get(_last, "ocxSignPdf")).timerExitStatus.Stop();
@@ -60,7 +65,7 @@ static class Win
         foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
         {
             if (f is FormSelectedPic p && p.Visible) { ((CheckBox)Get(p, "checkBoxContinue")).Checked = Continuous; ((Button)Get(p, "buttonOK")).PerformClick(); }
-            else if (f is FormScanQRCodeV2 q && CancelScan) q.Close();
+            else if (f is FormScanQRCodeV2 q && CancelScan && ((System.Timers.Timer)Get(q.scanQRCode, "timer1")).Enabled) q.Close();
             else if (f.GetType().Name == "MessageBoxForm") { Messages.Add((string)Get(f, "msgbox_text")); f.DialogResult = Reply; }
             else OnForm?.Invoke(f);
         }
@@ -182,8 +187,7 @@ public class OutputTests : IDisposable
         Assert.True(ocx.timerExitStatus.Enabled);
         Assert.True((bool)Win.Get(Win.Viewer(f), "_clickMode"));
         _s.Phone("phone/exit?pid=" + Win.Get(Win.Get(ocx, "_qRCode"), "pid"));
-        Win.Pump(() => Win.Messages.Count > 0);
-        Assert.False(ocx.timerExitStatus.Enabled);
+        Win.Pump(() => !ocx.timerExitStatus.Enabled && Win.Messages.Count > 0);
         Assert.False((bool)Win.Get(Win.Viewer(f), "_clickMode"));
         Assert.Contains("退出", Win.Messages[0]);
         f.Dispose();
