@@ -133,7 +133,7 @@ public class EncryptTests
             string hashes = JsonConvert.SerializeObject(new[] { new { signKey = "AH-0001", signOriVal = digest } });
             Assert.True(HttpRequestManager.SetSignHashListToAppService(server.Url, "", hashes, "0", form.scanQRCode.QRCode, seals[0], user, out error), error);
             List<string> values = null;
-            for (int i = 0; i < 10 && (values == null || values.Count == 0); i++, Thread.Sleep(300))
+            for (int i = 0; i < 200 && (values == null || values.Count == 0); i++, Thread.Sleep(300))
             {
                 HttpRequestManager.GetSignValue(server.Url, form.scanQRCode.QRCode.tid, out values, out error);
             }

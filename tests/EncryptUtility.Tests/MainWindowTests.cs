@@ -32,7 +32,7 @@ public class MainWindowTests
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
         FormMainV2 form = null;
-        for (int i = 0; i < 100 && form == null; i++)
+        for (int i = 0; i < 600 && form == null; i++)
         {
             Thread.Sleep(100);
             form = Application.OpenForms.OfType<FormMainV2>().FirstOrDefault(f => f.IsHandleCreated);

@@ -38,7 +38,7 @@ public class StartTests
         GlobalParams.ClientVersion = "V1.0.0";
         var form = new FormMainV2(args);
         form.Show();
-        for (int i = 0; i < 20; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        Win.Pump(() => Get<IOcxSignPdf>(form, "ocxSignPdf") != null);
         return form;
     }
 
