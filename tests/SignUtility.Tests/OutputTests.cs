@@ -203,7 +203,9 @@ public class OutputTests : IDisposable
         Win.Call(f, "buttonExitSign_Click");
         Assert.False(ocx.timerExitStatus.Enabled);
         Assert.False((bool)Win.Get(Win.Viewer(f), "_clickMode"));
-        Assert.Contains("EXIT pid=" + Win.Get(Win.Get(ocx, "_qRCode"), "pid") + " by client", _s.Output);
+        string exit = "EXIT pid=" + Win.Get(Win.Get(ocx, "_qRCode"), "pid") + " by client";
+        Win.Pump(() => _s.Output.Contains(exit), 10000); // the server's output reaches the fixture on a reader thread
+        Assert.Contains(exit, _s.Output);
     }
 
     [Fact]

@@ -59,6 +59,8 @@ public class SignFlowTests
             app.Sign(p => Check(p, "checkBoxContinue"), 1, 100, 700);
             app.Click(3, 400, 700, 5); // the next seal, placed and signed in the same session
             Assert.Equal(3, (int)app.Rects(4).Single()[0]);
+            string pid = " pid=" + Win.Get(Win.Get(Win.Get(app.Form, "ocxSignPdf"), "_qRCode"), "pid") + " ";
+            App.Wait(() => Regex.Matches(_server.Output, "SIGNREQ \\w+ user=\\w+" + pid).Count > 1); // both requests of the session have reached the output
             var pids = Regex.Matches(_server.Output, "SIGNREQ \\w+ user=\\w+ pid=(\\w+)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
             Assert.Equal(pids[pids.Count - 1], pids[pids.Count - 2]);
             Assert.Equal(new[] { "批量签", "骑缝签", "关键字", "单页签", "单页签" }, app.Patterns().Select(s => s.Substring(0, 3)));
