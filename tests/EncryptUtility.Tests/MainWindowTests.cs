@@ -23,6 +23,18 @@ public class MainWindowTests
     internal static void Raise(Control c, string method, EventArgs e) =>
         typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
 
+    /// <summary>
+    /// A copy of Application.OpenForms. The list is one for all threads, and forms of other threads (the status window has
+    /// its own) open and close meanwhile: Mono adds and removes them under a lock on the list, which the copy takes too,
+    /// and a walk that still meets a change tries again.
+    /// </summary>
+    internal static Form[] OpenForms()
+    {
+        while (true)
+            try { lock (Application.OpenForms) return Application.OpenForms.Cast<Form>().ToArray(); }
+            catch (InvalidOperationException) { }
+    }
+
     [Fact]
     public void E1_Program_opens_the_window_the_setting_picks_with_the_three_lists()
     {
@@ -35,7 +47,7 @@ public class MainWindowTests
         for (int i = 0; i < 600 && form == null; i++)
         {
             Thread.Sleep(100);
-            form = Application.OpenForms.OfType<FormMainV2>().FirstOrDefault(f => f.IsHandleCreated);
+            form = OpenForms().OfType<FormMainV2>().FirstOrDefault(f => f.IsHandleCreated);
         }
         Assert.NotNull(form);
         var titles = (string[])form.Invoke(new Func<string[]>(() => form.fileClassLists.Select(l => l.Controls.OfType<Label>().First(x => x.Name == "labelFileTitle").Text).ToArray()));

@@ -184,7 +184,7 @@ public class PreDecryptionTests
         return Encoding.ASCII.GetBytes(sb.ToString());
     }
 
-    private static T Current<T>() where T : Form => Application.OpenForms.OfType<T>().LastOrDefault(f => !f.IsDisposed);
+    private static T Current<T>() where T : Form => MainWindowTests.OpenForms().OfType<T>().LastOrDefault(f => !f.IsDisposed);
 
     private static T Find<T>(Control root, string name) where T : Control => All(root).OfType<T>().FirstOrDefault(c => c.Name == name);
 

@@ -145,7 +145,7 @@ public class FaceTests
         var tracks = ((DictionaryUnit<int, FaceTrackUnit>)Core(typeof(FaceAuthenticationCore), "trackRGBUnitDict")).GetAllElement().Values;
         if (!(f is FaceForm) || !tracks.Any(t => t.Similarity != null && !t.CertifySuccess())) return false;
         f.Close();
-        return Click(Application.OpenForms.OfType<ExpertChoiceForm>().First(), "btnClose");
+        return Click(Win.OpenForms().OfType<ExpertChoiceForm>().First(), "btnClose");
     }
 
     bool Once(Form f) => _seen.Add(f);
@@ -173,7 +173,7 @@ public class FaceTests
             {
                 try
                 {
-                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                    foreach (Form f in Win.OpenForms())
                         if (f != h && f.Visible && !f.InvokeRequired) act(f);
                 }
                 catch (Exception ex) { error = error ?? ex; }
@@ -190,8 +190,9 @@ public class FaceTests
         t.SetApartmentState(ApartmentState.STA);
         t.IsBackground = true;
         t.Start();
-        Assert.True(t.Join(seconds * 1000), "UI did not finish; message boxes: " + string.Join(" | ", _boxes) + "; open: "
-            + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + (f.InvokeRequired ? "(other thread)" : ""))));
+        if (!t.Join(seconds * 1000))
+            Assert.Fail("UI did not finish; message boxes: " + string.Join(" | ", _boxes) + "; open: "
+                + string.Join(", ", Win.OpenForms().Select(f => f.GetType().Name + (f.InvokeRequired ? "(other thread)" : ""))));
         if (error != null) throw error;
     }
 

@@ -60,9 +60,21 @@ static class Win
         _last = null;
     }
 
+    /// <summary>
+    /// A copy of Application.OpenForms. The list is one for all threads, and forms of other threads (the status window has
+    /// its own) open and close meanwhile: Mono adds and removes them under a lock on the list, which the copy takes too,
+    /// and a walk that still meets a change tries again.
+    /// </summary>
+    public static Form[] OpenForms()
+    {
+        while (true)
+            try { lock (Application.OpenForms) return Application.OpenForms.Cast<Form>().ToArray(); }
+            catch (InvalidOperationException) { }
+    }
+
     static void Answer()
     {
-        foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+        foreach (Form f in OpenForms())
         {
             if (f is FormSelectedPic p && p.Visible) { ((CheckBox)Get(p, "checkBoxContinue")).Checked = Continuous; ((Button)Get(p, "buttonOK")).PerformClick(); }
             else if (f is FormScanQRCodeV2 q && CancelScan && ((System.Timers.Timer)Get(q.scanQRCode, "timer1")).Enabled) q.Close();

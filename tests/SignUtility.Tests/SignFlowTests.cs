@@ -88,7 +88,7 @@ public class SignFlowTests
                 new System.Net.WebClient().DownloadString(url + "phone/scan?user=expert1&tid=" + App.Wait(() => last("QR expertSign tid=(\\w+)")));
                 app.ChooseSeal(null);
                 app.Click(2, 200, 500, 0);
-                Form ask = App.Wait(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
+                Form ask = App.Wait(() => Win.OpenForms().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
                 ask.BeginInvoke((Action)(() => ask.DialogResult = DialogResult.No));
                 App.Wait(() => last("EXIT pid=(\\w+) by client"));
                 App.Wait(() => !app.Ui(() => Get<Form>(app.Form, "formStatus1").Visible));
@@ -182,7 +182,7 @@ public class SignFlowTests
 
         public void ChooseSeal(Action<FormSelectedPic> choose)
         {
-            var pic = Wait(() => Application.OpenForms.OfType<FormSelectedPic>().FirstOrDefault());
+            var pic = Wait(() => Win.OpenForms().OfType<FormSelectedPic>().FirstOrDefault());
             pic.Invoke((Action)(() => { choose?.Invoke(pic); Get<Button>(pic, "buttonOK").PerformClick(); }));
         }
 

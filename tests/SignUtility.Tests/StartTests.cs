@@ -75,7 +75,7 @@ public class StartTests
         timer.Tick += (s, e) =>
         {
             // Mono's file dialog: type the folder, then the names into its file name box, pressing Open each time
-            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is FormMainV2) && f.Visible);
+            Form dialog = Win.OpenForms().FirstOrDefault(f => !(f is FormMainV2) && f.Visible);
             if (dialog == null) return;
             if (!typed.MoveNext()) { timer.Stop(); return; }
             var fileDialog = Get<FileDialog>(dialog, "owner");
