@@ -25,13 +25,17 @@ public class MainWindowTests
 
     /// <summary>
     /// A copy of Application.OpenForms. The list is one for all threads, and forms of other threads (the status window has
-    /// its own) open and close meanwhile: Mono adds and removes them under a lock on the list, which the copy takes too,
-    /// and a walk that still meets a change tries again.
+    /// its own) open and close meanwhile, so a walk that meets a change (an exception, or the empty slot of a removal)
+    /// tries again. No lock: Mono holds the list's lock while a thread's forms close, and their handlers may wait for us.
     /// </summary>
     internal static Form[] OpenForms()
     {
         while (true)
-            try { lock (Application.OpenForms) return Application.OpenForms.Cast<Form>().ToArray(); }
+            try
+            {
+                Form[] forms = Application.OpenForms.Cast<Form>().ToArray();
+                if (!forms.Contains(null)) return forms;
+            }
             catch (InvalidOperationException) { }
     }
 
