@@ -167,9 +167,9 @@ namespace alnedor.Business
         public static string RequestString(string url, MultipartFormDataContent formDataContent, out string statusCode)
         {
             statusCode = "";
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.Timeout = new TimeSpan(0, 0, 30);
-            HttpResponseMessage response = httpClient.PostAsync(new Uri(url).AbsoluteUri, formDataContent).Result;
+            using HttpResponseMessage response = httpClient.PostAsync(new Uri(url).AbsoluteUri, formDataContent).Result;
             if (!response.IsSuccessStatusCode)
             {
                 statusCode = ((int)response.StatusCode).ToString() + "-" + response.StatusCode.ToString();
@@ -689,7 +689,7 @@ namespace alnedor.Business
                         // signatureValueList holding an array. Both are flattened into
                         // signValueResults, and empty entries are skipped. For example, a list
                         // string with three items, one of them empty, gives two results.
-                        if (vo.signatureValueList == null)
+                        if (string.IsNullOrEmpty(vo.signatureValueList))
                         {
                             if (!string.IsNullOrEmpty(vo.signatureValue))
                             {
@@ -1352,9 +1352,8 @@ namespace alnedor.Business
                 }
                 else
                 {
-                    // flag stays true from the service call, yet strDesc now carries the
-                    // decryption error. Callers have to check strDesc as well as the return value.
                     strDesc = vo[0].decryptStatusInfo;
+                    flag = false;
                 }
             }
             return flag;
@@ -1739,7 +1738,7 @@ namespace alnedor.Business
                     }
                     // After a "-1" code vo is a fresh instance, so both signature fields are null
                     // and the result list stays empty.
-                    if (vo.signatureValueList == null)
+                    if (string.IsNullOrEmpty(vo.signatureValueList))
                     {
                         if (!string.IsNullOrEmpty(vo.signatureValue))
                         {
@@ -2260,7 +2259,7 @@ namespace alnedor.Business
                             return false;
                         }
                     }
-                    if (vo.signatureValueList == null)
+                    if (string.IsNullOrEmpty(vo.signatureValueList))
                     {
                         if (!string.IsNullOrEmpty(vo.signatureValue))
                         {

@@ -74,6 +74,7 @@ namespace alnedor.Business
             timerExitStatus = new System.Timers.Timer();
             timerExitStatus.Interval = 3000;
             timerExitStatus.Elapsed += new System.Timers.ElapsedEventHandler(this.timerExitStatus_Tick);
+            timerExitStatus.SynchronizingObject = axAxPDFViewer; // each tick runs on the viewer's UI thread
             string strDesc;
             if (!AxLoadSettings(axAxPDFViewer, out strDesc))
             {
@@ -116,7 +117,7 @@ namespace alnedor.Business
 
                 axAxPDFViewer1.CompatibleWith2ndGenerationKey(false);//和旧证书的签名串结构兼容
                 axAxPDFViewer1.SetUseExternalSigner("RSA");//外部签名服务
-                axAxPDFViewer1.SetSignatureHashAlg("SHA1");
+                axAxPDFViewer1.SetSignatureHashAlg("SHA256");
                 axAxPDFViewer1.EnableRemoveSignature(2);//允许弹出菜单中撤销签名操作
                 axAxPDFViewer1.EnableSidebar(1);//启用签名列表侧边栏
                 result = true;
@@ -148,7 +149,14 @@ namespace alnedor.Business
                         new System.Threading.Thread(() =>
                         {
                             System.Threading.Thread.Sleep(100);
-                            axAxPDFViewer1.ClickToPlaceSignature(currentSignImage.sealImage);
+                            try
+                            {
+                                InvokeHelper.Invoke(axAxPDFViewer1, () => axAxPDFViewer1.ClickToPlaceSignature(currentSignImage.sealImage));
+                            }
+                            catch (Exception ex)
+                            {
+                                LogInternal.AddLog(ex.ToString());
+                            }
                         }).Start();
                     }
                 }
@@ -763,7 +771,10 @@ namespace alnedor.Business
             }
             if (!string.IsNullOrEmpty(strDesc))
             {
+                bool polling = timerExitStatus.Enabled;
+                timerExitStatus.Stop(); // no further tick while the message is open
                 MessageBox.Show(strDesc);
+                timerExitStatus.Enabled = polling;
             }
         }
 

@@ -45,6 +45,7 @@ namespace alnedor.Business
             timerExitStatus = new System.Timers.Timer();
             timerExitStatus.Interval = 3000;
             timerExitStatus.Elapsed += new ElapsedEventHandler(timerExitStatus_Tick);
+            timerExitStatus.SynchronizingObject = axAxPDFViewer; // each tick runs on the viewer's UI thread
 
             string strDesc;
             if (!AxLoadSettings(axAxPDFViewer, out strDesc))
@@ -142,11 +143,18 @@ namespace alnedor.Business
                     LogInternal.AddLog("连续签章，开始定位下个签章...");
                     // The placement runs on a separate thread after a 100 ms pause, so
                     // OpenLocalFile can return and the viewer can finish loading before the click
-                    // mode starts.
+                    // mode starts. The call itself runs on the viewer's thread.
                     new System.Threading.Thread(delegate ()
                     {
                         System.Threading.Thread.Sleep(100);
-                        this.axAxPDFViewer1.ClickToPlaceSignature(currentSignImage.sealImage);
+                        try
+                        {
+                            InvokeHelper.Invoke(axAxPDFViewer1, () => axAxPDFViewer1.ClickToPlaceSignature(currentSignImage.sealImage));
+                        }
+                        catch (Exception ex)
+                        {
+                            LogInternal.AddLog(ex.ToString());
+                        }
                     }).Start();
                 }
 
@@ -600,9 +608,8 @@ namespace alnedor.Business
         }
 
         /// <summary>
-        /// This is a System.Timers.Timer, so it fires every 3 s on a pool thread, which is why the
-        /// form is closed through InvokeHelper. A non-empty pid in the reply means the phone side
-        /// has ended signing.
+        /// This is a System.Timers.Timer synchronized to the viewer, so it fires every 3 s on the
+        /// UI thread. A non-empty pid in the reply means the phone side has ended signing.
         /// </summary>
         private void timerExitStatus_Tick(object sender, EventArgs e)
         {
@@ -639,7 +646,10 @@ namespace alnedor.Business
             // app's exit reason.
             if (!string.IsNullOrEmpty(strDesc))
             {
+                bool polling = timerExitStatus.Enabled;
+                timerExitStatus.Stop(); // no further tick while the message is open
                 MessageBox.Show(strDesc);
+                timerExitStatus.Enabled = polling;
             }
 
         }

@@ -55,6 +55,7 @@ namespace alnedor.Business
             // The app-side exit status is polled every 3 seconds once the timer is started.
             timerExitStatus.Interval = 3000;
             timerExitStatus.Elapsed += new System.Timers.ElapsedEventHandler(this.timerExitStatus_Tick);
+            timerExitStatus.SynchronizingObject = axAxPDFViewer; // each tick runs on the viewer's UI thread
 
             if (!AxLoadSettings(axAxPDFViewer, out string strDesc))
             {
@@ -133,11 +134,19 @@ namespace alnedor.Business
                     {
                         LogInternal.AddLog("连续签章，开始定位下个签章...");
                         // The placement runs on a separate thread after a 100 ms pause, so
-                        // OpenLocalFile has returned before the click-to-place mode starts.
+                        // OpenLocalFile has returned before the click-to-place mode starts; the
+                        // call itself runs on the viewer's thread.
                         new System.Threading.Thread(new System.Threading.ThreadStart(delegate ()
                         {
                             System.Threading.Thread.Sleep(100);
-                            axAxPDFViewer1.ClickToPlaceSignature(currentSignImage.sealImage);
+                            try
+                            {
+                                InvokeHelper.Invoke(axAxPDFViewer1, () => axAxPDFViewer1.ClickToPlaceSignature(currentSignImage.sealImage));
+                            }
+                            catch (Exception ex)
+                            {
+                                LogInternal.AddLog(ex.ToString());
+                            }
                         })).Start();
                     }
                 }
@@ -580,10 +589,13 @@ namespace alnedor.Business
                 }
             }
             // strDesc also carries the request's error text, so a failed status poll shows a
-            // message box on every tick.
+            // message box on every tick; polling pauses while it is open.
             if (!string.IsNullOrEmpty(strDesc))
             {
+                bool polling = timerExitStatus.Enabled;
+                timerExitStatus.Stop(); // no further tick while the message is open
                 System.Windows.Forms.MessageBox.Show(strDesc);
+                timerExitStatus.Enabled = polling;
             }
         }
 

@@ -56,6 +56,7 @@ namespace alnedor.Business
             timerExitStatus = new Timer();
             timerExitStatus.Interval = 3000;
             timerExitStatus.Elapsed += new ElapsedEventHandler(timerExitStatus_Tick);
+            timerExitStatus.SynchronizingObject = axAxPDFViewer; // each tick runs on the viewer's UI thread
 
             string strDesc;
             if (!AxLoadSettings(axAxPDFViewer, out strDesc))
@@ -93,7 +94,7 @@ namespace alnedor.Business
                 }
                 axAxPDFViewer1.CompatibleWith2ndGenerationKey(false);
                 axAxPDFViewer1.SetUseExternalSigner("RSA");
-                axAxPDFViewer1.SetSignatureHashAlg("SHA1");
+                axAxPDFViewer1.SetSignatureHashAlg("SHA256");
                 axAxPDFViewer1.EnableRemoveSignature(2);
                 axAxPDFViewer1.EnableSidebar(1);
                 retVal = true;
@@ -127,7 +128,14 @@ namespace alnedor.Business
                     Thread thread = new Thread(() =>
                     {
                         Thread.Sleep(100);
-                        axAxPDFViewer1.ClickToPlaceSignature(this.currentSignImage.sealImage);
+                        try
+                        {
+                            InvokeHelper.Invoke(axAxPDFViewer1, () => axAxPDFViewer1.ClickToPlaceSignature(this.currentSignImage.sealImage));
+                        }
+                        catch (Exception ee)
+                        {
+                            LogInternal.AddLog(ee.ToString());
+                        }
                     });
                     thread.Start();
                 }
@@ -695,7 +703,10 @@ namespace alnedor.Business
 
             if (!string.IsNullOrEmpty(strDesc))
             {
+                bool polling = timerExitStatus.Enabled;
+                timerExitStatus.Stop(); // no further tick while the message is open
                 MessageBox.Show(strDesc);
+                timerExitStatus.Enabled = polling;
             }
         }
 

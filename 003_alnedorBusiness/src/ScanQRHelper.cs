@@ -410,14 +410,15 @@ namespace alnedor.Business
             {
                 // Both timers share the interval. timer1 checks the scan state and timer2 waits
                 // for the result, and only one of them runs at a time. They are
-                // System.Timers.Timer instances, so Elapsed fires on thread-pool threads.
+                // System.Timers.Timer instances, so Elapsed fires on thread-pool threads; one tick
+                // runs at a time, and a tick that comes after its timer stopped does nothing.
                 timer1 = new System.Timers.Timer();
                 timer1.Interval = interval;
-                timer1.Elapsed += timer1_Tick;
+                timer1.Elapsed += (s, e) => { lock (timer1) if (timer1.Enabled) timer1_Tick(s, e); };
 
                 timer2 = new System.Timers.Timer();
                 timer2.Interval = interval;
-                timer2.Elapsed += timer2_Tick;
+                timer2.Elapsed += (s, e) => { lock (timer1) if (timer2.Enabled) timer2_Tick(s, e); };
                 // OnQRScanOver is raised from the Result setter and is the only completion signal.
                 // Without a handler the caller never learns the outcome.
                 if (qRScanOver != null)
@@ -490,11 +491,9 @@ namespace alnedor.Business
             {
                 if (isImageMode)
                 {
-                    // This strips a data-URI prefix such as "data:image/png;base64,". The check is
-                    // case-insensitive, but IndexOf is case-sensitive, so the prefix must be in
-                    // lowercase for the cut to land correctly.
+                    // This strips a data-URI prefix such as "data:image/png;base64,", in any case.
                     if (QRCodeBase64Img.ToLower().Contains("base64,")) {
-                        QRCodeBase64Img = QRCodeBase64Img.Substring(QRCodeBase64Img.IndexOf("base64,")+ "base64,".Length);
+                        QRCodeBase64Img = QRCodeBase64Img.Substring(QRCodeBase64Img.IndexOf("base64,", StringComparison.OrdinalIgnoreCase)+ "base64,".Length);
                     }
                     bmp = (Bitmap)Image.FromStream(new MemoryStream(Convert.FromBase64String(QRCodeBase64Img)));
                 }
@@ -584,7 +583,7 @@ namespace alnedor.Business
             }
 
             _picQRCode.Click -= PbxQRCode_Click;
-            StartScanQRCode();
+            new Thread(StartScanQRCode).Start();
         }
 
         /// <summary>

@@ -794,13 +794,14 @@ namespace alnedor.Business
             if (interval > 0)
             {
                 // Both timers share one interval. timer1 polls scan status and timer2 polls for
-                // the result, and they never run at the same time in the shown code.
+                // the result. One tick runs at a time, and a tick that comes after its timer
+                // stopped does nothing.
                 timer1 = new System.Timers.Timer();
                 timer1.Interval = interval;
-                timer1.Elapsed += new ElapsedEventHandler(timer1_Tick);
+                timer1.Elapsed += (s, e) => { lock (timer1) if (timer1.Enabled) timer1_Tick(s, e); };
                 timer2 = new System.Timers.Timer();
                 timer2.Interval = interval;
-                timer2.Elapsed += new ElapsedEventHandler(timer2_Tick);
+                timer2.Elapsed += (s, e) => { lock (timer1) if (timer2.Enabled) timer2_Tick(s, e); };
                 if (qRScanOver != null)
                 {
                     // The completion handler is attached only in timed mode. In manual mode
@@ -821,8 +822,8 @@ namespace alnedor.Business
         {
             //触发开始加载事件
             InvokeHelper.InvokeEvent(_picQRCode, OnQRLoading, this, null);
-            // Runs on the worker thread started by QRCodeLoad, or on the caller's thread when
-            // PbxQRCode_Click starts it again. All control changes go through InvokeHelper with
+            // Runs on the worker thread started by QRCodeLoad, or by PbxQRCode_Click when it
+            // starts it again. All control changes go through InvokeHelper with
             // _picQRCode as the marshalling target. Any non-blank ErrorDesc left by the mode's QR
             // fetch ends the flow with Abort before anything is drawn.
             getQRCodeInfo.Invoke();
@@ -878,7 +879,7 @@ namespace alnedor.Business
                     // including "base64," before decoding.
                     if (QRCodeBase64Img.ToLower().Contains("base64,"))
                     {
-                        QRCodeBase64Img = QRCodeBase64Img.Substring(QRCodeBase64Img.IndexOf("base64,") + "base64,".Length);
+                        QRCodeBase64Img = QRCodeBase64Img.Substring(QRCodeBase64Img.IndexOf("base64,", StringComparison.OrdinalIgnoreCase) + "base64,".Length);
                     }
                     map = (Bitmap)Image.FromStream(new MemoryStream(Convert.FromBase64String(QRCodeBase64Img)));
 
@@ -966,9 +967,9 @@ namespace alnedor.Business
             // QRCodeOverTime adds this handler each time the code expires. Removing it here keeps
             // one click to one restart, and stops handlers piling up across many refresh cycles.
             _picQRCode.Click -= PbxQRCode_Click;
-            // StartScanQRCode runs synchronously on the click's thread here. It fetches a fresh
+            // StartScanQRCode runs on a worker thread, as from QRCodeLoad. It fetches a fresh
             // code and resets overTime to overTimeLimit before restarting timer1.
-            StartScanQRCode();
+            new Thread(StartScanQRCode).Start();
         }
         /// <summary>
         /// 扫码页面显示换新二维码

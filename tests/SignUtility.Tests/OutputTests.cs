@@ -23,6 +23,7 @@ static class Win
     public static DialogResult Reply = DialogResult.Yes;
     public static bool CancelScan, Continuous;
     public static Action<Form> OnForm;
+    public static Action OnMessage;
     public static readonly List<string> Messages = new List<string>();
     static System.Windows.Forms.Timer _timer;
     static FormMainV2 _last;
@@ -37,7 +38,7 @@ static class Win
         File.WriteAllBytes(Dir + "a.pdf", Pdf());
         GlobalParams.assemblyDir = Dir;
         GlobalParams.appType = 0; GlobalParams.IsZip = false; GlobalParams.fileCachePathList = null; GlobalParams.fileOriPathList = null;
-        Reply = DialogResult.Yes; CancelScan = Continuous = false; OnForm = null; Messages.Clear();
+        Reply = DialogResult.Yes; CancelScan = Continuous = false; OnForm = null; OnMessage = null; Messages.Clear();
         WindowsFormsSynchronizationContext.AutoInstall = false;
         SynchronizationContext.SetSynchronizationContext(null);
         if (_timer == null) { _timer = new System.Windows.Forms.Timer { Interval = 200 }; _timer.Tick += (o, e) => Answer(); }
@@ -82,7 +83,7 @@ static class Win
         {
             if (f is FormSelectedPic p && p.Visible) { ((CheckBox)Get(p, "checkBoxContinue")).Checked = Continuous; ((Button)Get(p, "buttonOK")).PerformClick(); }
             else if (f is FormScanQRCodeV2 q && CancelScan && ((System.Timers.Timer)Get(q.scanQRCode, "timer1")).Enabled) q.Close();
-            else if (f.GetType().Name == "MessageBoxForm") { Messages.Add((string)Get(f, "msgbox_text")); f.DialogResult = Reply; }
+            else if (f.GetType().Name == "MessageBoxForm") { OnMessage?.Invoke(); Messages.Add((string)Get(f, "msgbox_text")); f.DialogResult = Reply; }
             else OnForm?.Invoke(f);
         }
     }
@@ -206,6 +207,33 @@ public class OutputTests : IDisposable
         Win.Pump(() => !ocx.timerExitStatus.Enabled && Win.Messages.Count > 0);
         Assert.False((bool)Win.Get(Win.Viewer(f), "_clickMode"));
         Assert.Contains("退出", Win.Messages[0]);
+        f.Dispose();
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void S8_FailingExitPollPausesWhileItsMessageIsOpen(int app)
+    {
+        var f = Win.Start(_s, J(app));
+        Win.Continuous = true;
+        Win.Sign(f);
+        var ocx = (alnedor.Business.IOcxSignPdf)Win.Get(f, "ocxSignPdf");
+        var polling = new List<bool>();
+        Win.OnMessage = () => polling.Add(ocx.timerExitStatus.Enabled);
+        ocx.GetType().GetField("_serviceUrl", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ocx, "http://127.0.0.1:1/");
+        Win.Pump(() => polling.Count >= 2 && ocx.timerExitStatus.Enabled); // two failed polls, the second after the first message
+        Assert.Equal(new[] { false, false }, polling.Take(2));
+        f.Dispose();
+    }
+
+    [Fact]
+    public void S1_FailedDownloadOfTheSourceEndsAtItsMessage()
+    {
+        var f = Win.Start(_s, J(0).Replace("DIRa.pdf", "URLfiles/none.pdf"));
+        Assert.StartsWith("下载文件异常", Win.Messages.Single());
+        Assert.Empty(((alnedor.Business.IOcxSignPdf)Win.Get(f, "ocxSignPdf"))._pdfFilePath ?? "");
         f.Dispose();
     }
 

@@ -40,6 +40,7 @@ public class SignFlowTests
             var sig = app.Ui(() => app.Viewer.VerifySignature(0));
             Assert.Equal(0, sig.GetSignatureStatus());
             Assert.Equal(CertSn(_server.Output, user), sig.GetSignCertInfo("SerialNumber"));
+            Assert.Equal("SHA256", app.Ui(() => { object rec = ((IList)Get<object>(app.Viewer, "_records"))[0]; return rec.GetType().GetField("hashAlg").GetValue(rec); }));
             Assert.StartsWith("单页签;(page:2,", app.Patterns().Single());
         }
     }

@@ -268,23 +268,26 @@ namespace App_SignUtility
                                 requestUrl.ContentType = "application/json; charset=UTF-8";
                                 requestUrl.Method = "GET";
                                 requestUrl.Timeout = 50000;
-                                var response = (HttpWebResponse)requestUrl.GetResponse();
-                                var gxsr = response.GetResponseStream();
-                                byte[] by = new byte[1024];
-                                var gsr = File.Create(fi.FullName);
-                                int size = gxsr.Read(by, 0, by.Length);
-                                while (size > 0)
+                                using (var response = (HttpWebResponse)requestUrl.GetResponse())
+                                using (var gxsr = response.GetResponseStream())
+                                using (var gsr = File.Create(fi.FullName))
                                 {
-                                    gsr.Write(by, 0, size);
-                                    size = gxsr.Read(by, 0, by.Length);
+                                    byte[] by = new byte[1024];
+                                    int size = gxsr.Read(by, 0, by.Length);
+                                    while (size > 0)
+                                    {
+                                        gsr.Write(by, 0, size);
+                                        size = gxsr.Read(by, 0, by.Length);
+                                    }
+                                    gsr.Close();
+                                    gxsr.Close();
                                 }
-                                gsr.Close();
-                                gxsr.Close();
                             }
                             catch (Exception ex)
                             {
                                 LogHelper.LogException(ex);
                                 MessageBox.Show("下载文件异常：" + ex.Message);
+                                return;
                             }
 
                             string fileType = FileTypeHelper.GetFileType(fi.FullName);
@@ -645,6 +648,7 @@ namespace App_SignUtility
         private void listBoxFileList_SelectedIndexChanged(object sender, EventArgs e)
         {
             System.Windows.Forms.ListBox lb = sender as System.Windows.Forms.ListBox;
+            if (lb.SelectedIndex < 0) return; // the list was cleared
             LogHelper.LogMessage("打开文件：" + lb.SelectedItem.ToString());
 
             string strDesc;
@@ -719,7 +723,7 @@ namespace App_SignUtility
                 LogHelper.LogMessage("打开签章文件...");
                 OpenFileDialog openDialog = new OpenFileDialog();
                 openDialog.Title = "打开PDF文件";
-                openDialog.InitialDirectory = Environment.SpecialFolder.Recent.ToString();
+                openDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Recent);
                 openDialog.Filter = "PDF文件|*.pdf";
                 openDialog.RestoreDirectory = true;
                 openDialog.Multiselect = true;

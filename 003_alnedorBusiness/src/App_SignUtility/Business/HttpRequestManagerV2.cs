@@ -44,7 +44,7 @@ namespace App_SignUtility.Business
             {
                 statusCode = "";
                 var mediaType = "application/json";
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 // Each call gives up after 30 seconds. The timeout surfaces through .Result as an
                 // AggregateException and is turned into the network message below.
                 httpClient.Timeout = new TimeSpan(0, 0, 30);
@@ -190,10 +190,10 @@ namespace App_SignUtility.Business
             // This is the form-data overload. Unlike the JSON overload, any 2xx status counts as
             // success here, and exceptions are not caught or rewrapped.
             statusCode = "";
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.Timeout = new TimeSpan(0, 0, 30);
             //post请求
-            HttpResponseMessage response = httpClient.PostAsync(new Uri(url).AbsoluteUri, formDataContent).Result;
+            using HttpResponseMessage response = httpClient.PostAsync(new Uri(url).AbsoluteUri, formDataContent).Result;
             //接受请求响应
             if (!response.IsSuccessStatusCode)
             {
@@ -1402,8 +1402,7 @@ namespace App_SignUtility.Business
             if (ret && vo != null && vo.Count > 0)
             {
                 // Only the first entry's status decides the outcome, and "0" means decrypted. Any
-                // other status returns ret unchanged, which is still true, with its status text in
-                // strDesc, so callers must also check decValue.
+                // other status returns false, with its status text in strDesc.
                 if (vo[0].decryptStatus == "0")
                 {
                     // decData holds the whole list as indented JSON, while decValue holds only the
@@ -1415,6 +1414,7 @@ namespace App_SignUtility.Business
                 else
                 {
                     strDesc = vo[0].decryptStatusInfo;
+                    ret = false;
                 }
             }
             return ret;
@@ -1793,9 +1793,8 @@ namespace App_SignUtility.Business
                             return ret;
                         }
                     }
-                    // Only null selects the single-value path here. An empty signatureValueList
-                    // string goes to the list parse.
-                    if (vo.signatureValueList == null)
+                    // A null or empty signatureValueList selects the single-value path.
+                    if (string.IsNullOrEmpty(vo.signatureValueList))
                     {
                         if (!string.IsNullOrEmpty(vo.signatureValue))
                         {
@@ -2320,7 +2319,7 @@ namespace App_SignUtility.Business
                             return ret;
                         }
                     }
-                    if (vo.signatureValueList == null)
+                    if (string.IsNullOrEmpty(vo.signatureValueList))
                     {
                         if (!string.IsNullOrEmpty(vo.signatureValue))
                         {
