@@ -243,33 +243,42 @@ namespace ExpertFaceLib.BusinessForms
                 // thread.
                 this.BeginInvoke(new Action(async () =>
                 {
-                    // "00" marks an expert with no valid certificate, so one is requested before
-                    // signing. If that request fails, signing stops.
-                    if ("00".Equals(Glob.SelectedExpert.caEffective))
+                    try
                     {
-                        TipFrmHelper.ShowDialogInfo(this, "暂无有效证书，将会自动为您办理。");
-                        ResultDto<object> result = await _httpHelper.FaceSignPrepareForCa(new ExpertInfoDto()
+                        // "00" marks an expert with no valid certificate, so one is requested before
+                        // signing. If that request fails, signing stops.
+                        if ("00".Equals(Glob.SelectedExpert.caEffective))
                         {
-                            expertIdCard = Glob.SelectedExpert.expertIdCard,
-                            expertName = Glob.SelectedExpert.expertName,
-                            expertMobileNum = Glob.SelectedExpert.expertMobileNum
-                        });
-                        if (!result.success)
+                            TipFrmHelper.ShowDialogInfo(this, "暂无有效证书，将会自动为您办理。");
+                            ResultDto<object> result = await _httpHelper.FaceSignPrepareForCa(new ExpertInfoDto()
+                            {
+                                expertIdCard = Glob.SelectedExpert.expertIdCard,
+                                expertName = Glob.SelectedExpert.expertName,
+                                expertMobileNum = Glob.SelectedExpert.expertMobileNum
+                            });
+                            if (!result.success)
+                            {
+                                TipFrmHelper.ShowDialogInfo(this, result.msg);
+                                return;
+                            }
+                        }
+                        //人脸签署申请
+                        PlatResultDto<object> signResult = await _httpHelper.ExpertFaceRecognitionAppSign(GlobalVariable.AutographDto.SignApiAddress, GlobalVariable.AutographDto.Tid, Glob.SelectedExpert);
+                        // Only return code "0" counts as a successful signature. Any other code shows
+                        // the server message, and the forms stay open.
+                        if (!"0".Equals(signResult.header.returnCode))
                         {
-                            TipFrmHelper.ShowDialogInfo(this, result.msg);
+                            TipFrmHelper.ShowDialogInfo(this, signResult.header.msg);
                             return;
                         }
+                        SignComplete();
                     }
-                    //人脸签署申请
-                    PlatResultDto<object> signResult = await _httpHelper.ExpertFaceRecognitionAppSign(GlobalVariable.AutographDto.SignApiAddress, GlobalVariable.AutographDto.Tid, Glob.SelectedExpert);
-                    // Only return code "0" counts as a successful signature. Any other code shows
-                    // the server message, and the forms stay open.
-                    if (!"0".Equals(signResult.header.returnCode))
+                    catch (Exception ex)
                     {
-                        TipFrmHelper.ShowDialogInfo(this, signResult.header.msg);
-                        return;
+                        // The posted callback is async void, so the outer catch does not see what
+                        // it throws.
+                        LogAsyncWriter.Default.Error(ex, "采集身份识别成功后同步数据");
                     }
-                    SignComplete();
                 }));
             }
             catch (Exception ex)
