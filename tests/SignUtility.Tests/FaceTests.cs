@@ -196,14 +196,15 @@ public class FaceTests
         if (error != null) throw error;
     }
 
-    /// <summary>The test's own engine start (the cores' activation is refused): the masks the cores use.</summary>
+    /// <summary>The test's own engine start (the cores' activation is refused): the modes and masks the cores use.</summary>
     static void InitEnginesBehindTheLicenceCheck()
     {
         foreach (Type core in new[] { typeof(FaceAuthenticationCore), typeof(PhotographCore) })
             foreach (var (name, mask) in new[] { ("imageEngine", 61), ("videoEngine", 5), ("videoRGBImageEngine", 133) })
             {
                 var engine = (FaceEngine)core.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                if (!engine.GetEngineStatus()) engine.ASFInitEngine(DetectionMode.ASF_DETECT_MODE_VIDEO, ASF_OrientPriority.ASF_OP_ALL_OUT, 16, 1, mask);
+                if (!engine.GetEngineStatus())
+                    engine.ASFInitEngine(name == "imageEngine" ? DetectionMode.ASF_DETECT_MODE_IMAGE : DetectionMode.ASF_DETECT_MODE_VIDEO, ASF_OrientPriority.ASF_OP_ALL_OUT, 16, 1, mask);
             }
     }
 

@@ -317,7 +317,7 @@ namespace ExpertFaceLib.Core
                 int scale;
 
                 //图片
-                detectMode = DetectionMode.ASF_DETECT_MODE_VIDEO;
+                detectMode = DetectionMode.ASF_DETECT_MODE_IMAGE;
                 // Both priorities hold the same value, so it does not matter which one each init
                 // call receives.
                 imgOrientPriority = ASF_OrientPriority.ASF_OP_ALL_OUT;

@@ -178,7 +178,7 @@ namespace ExpertFaceLib.Core
                     // engine only detects and tracks in the paint handler, and the third one
                     // handles liveness and per-frame feature extraction.
                     int mask = (int)(EnumHelper.FaceEngineMask.ASF_FACE_DETECT | EnumHelper.FaceEngineMask.ASF_FACERECOGNITION | EnumHelper.FaceEngineMask.ASF_AGE | EnumHelper.FaceEngineMask.ASF_GENDER | EnumHelper.FaceEngineMask.ASF_FACE3DANGLE);
-                    retCode = imageEngine.ASFInitEngine(detectMode, imageDetectOrientPriority, detectFaceScaleVal, detectFaceMaxNum, mask);
+                    retCode = imageEngine.ASFInitEngine(DetectionMode.ASF_DETECT_MODE_IMAGE, imageDetectOrientPriority, detectFaceScaleVal, detectFaceMaxNum, mask);
                     if (retCode != 0)
                     {
                         LogAsyncWriter.Default.Error("初始化图片处理引擎失败:" + retCode, "InitEngines");
