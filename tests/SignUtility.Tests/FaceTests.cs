@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using AForge.Controls;
 using App_SignUtility;
 using App_SignUtility.Business;
 using App_SignUtility.Business.Vo;
@@ -18,6 +19,7 @@ using ExpertFaceLib.BusinessForms;
 using ExpertFaceLib.Core;
 using FaceScanAPP.Core;
 using FaceScanAPP.Core.Comm;
+using Sunny.UI;
 using Xunit;
 
 /// <summary>
@@ -61,6 +63,33 @@ public class FaceTests
         Assert.Equal(Card2, FaceRecord(collected.tid));
         Assert.Contains(_boxes, b => b.Contains("暂无有效证书"));
         Assert.Equal(DialogResult.OK, Choose(Card2, Picture(false), 40).result);
+    }
+
+    [Fact]
+    public void F4_PhotographCoreWithoutPhotoButtonOrPictureBoxStartsAndStopsTheCamera()
+    {
+        Environment.SetEnvironmentVariable("CAMERA_IMAGE", Picture(false));
+        bool running = false;
+        Ui(() => new Form(), () =>
+        {
+            using (var form = new UIForm())
+            {
+                var player = new VideoSourcePlayer { Name = "player" };
+                var start = new UIButton { Name = "start", Text = "开始采集" };
+                form.Controls.AddRange(new Control[] { player, start });
+                form.Load += (s, e) => PhotographCore.Init(new PhotographCoreDto { form = form, rgbVideoSource = player, btnStartVideo = start, lab_msg = new UILabel(), lab_timerInfo = new UILabel() });
+                form.ShowDialog();
+            }
+        }, f =>
+        {
+            if (!(f is UIForm) || !Once(f)) return false;
+            Click(f, "start");
+            running = ((VideoSourcePlayer)f.Controls.Find("player", true)[0]).IsRunning;
+            f.BeginInvoke(new Action(f.Close)); // after the start's own posted work
+            return true;
+        }, 30);
+        Assert.True(running);
+        Assert.False(((System.Windows.Forms.Timer)Core(typeof(PhotographCore), "timerGetTime")).Enabled);
     }
 
     [Fact]

@@ -717,7 +717,7 @@ namespace ExpertFaceLib.Core
                         rgbVideoSource.SignalToStop();
                         rgbVideoSource.Hide();
                         btnStartVideo.Visible = true;
-                        btnPhoto.Visible = false;
+                        if (btnPhoto != null) btnPhoto.Visible = false;
                     }
                     if (pictureBox != null)
                     {
@@ -785,7 +785,7 @@ namespace ExpertFaceLib.Core
                     rgbVideoSource.Show();
                     btnStartVideo.Text = "关闭摄像头";
                     btnStartVideo.Visible = false;
-                    btnPhoto.Visible = true;
+                    if (btnPhoto != null) btnPhoto.Visible = true;
                     rgbVideoSource.VideoSource = SetRgbDeviceVideo();
                     rgbVideoSource.Start();
                     // The exit flags must be cleared before the loops are queued. A previous
@@ -798,7 +798,7 @@ namespace ExpertFaceLib.Core
 
                     form.BeginInvoke(new Action(() =>
                     {
-                        pictureBox.Visible = false;
+                        if (pictureBox != null) pictureBox.Visible = false;
                     }));
                 }
             }
