@@ -66,6 +66,26 @@ public class FaceTests
     }
 
     [Fact]
+    public void F3_PhotoModeAfterAVerificationKeepsTheCameraOpenPastTheMatchingWait()
+    {
+        Environment.SetEnvironmentVariable("CAMERA_IMAGE", Picture(false));
+        bool closed = false;
+        Ui(() => new Form(), () =>
+        {
+            using (var verify = new FaceForm(true, FaceAuthenticationCore.ExtractFeature(Picture(false)).facture, "身份验证")) { verify.Show(); verify.Close(); }
+            using (var photo = new FaceForm(false, null, "采集")) photo.ShowDialog();
+        }, f =>
+        {
+            if (!(f is FaceForm)) return false;
+            if (Once(f)) return Click(f, "btnStartVideo");
+            closed = !((VideoSourcePlayer)f.Controls.Find("videoPlayer", true)[0]).IsRunning;
+            if (closed || (bool)typeof(FaceAuthenticationCore).GetProperty("IsExtractFeatureSleep", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)) f.Close();
+            return true;
+        }, 40);
+        Assert.False(closed, "the camera closed on its own in photo mode");
+    }
+
+    [Fact]
     public void F4_PhotographCoreWithoutPhotoButtonOrPictureBoxStartsAndStopsTheCamera()
     {
         Environment.SetEnvironmentVariable("CAMERA_IMAGE", Picture(false));

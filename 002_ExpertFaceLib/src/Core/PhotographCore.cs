@@ -88,6 +88,9 @@ namespace ExpertFaceLib.Core
                 if (IsVerify) ChooseMultiImg(facture);
                 else
                 {
+                    // Photo mode compares with nothing, so a feature left by an earlier
+                    // verification is dropped.
+                    leftImageFeatureList.Clear();
                     lab_msg.Text = "拍照过程请直视摄像头，不要遮挡五官";
                     lab_msg.Visible = true;
                 }
