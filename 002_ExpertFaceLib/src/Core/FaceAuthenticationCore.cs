@@ -1090,8 +1090,12 @@ namespace ExpertFaceLib.Core
                 {
                     if (rgbVideoBitmap != null && PhotoSuccessAction != null)
                     {
+                        // The workers clone the shared frame and ExtractFeature disposes its image on
+                        // failure, so it is given a copy taken under the lock.
+                        Bitmap frame;
+                        lock (rgbVideoImageLocker) frame = (Bitmap)rgbVideoBitmap.Clone();
                         //获取优化后的图片和特征值
-                        (Image img, FaceFeature facture, string errMsg) = ExtractFeature(rgbVideoBitmap, true, false);
+                        (Image img, FaceFeature facture, string errMsg) = ExtractFeature(frame, true, false);
                         if (img != null)
                         {
                             // The camera is closed before the callback, so the callback sees a

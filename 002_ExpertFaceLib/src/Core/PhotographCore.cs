@@ -834,7 +834,11 @@ namespace ExpertFaceLib.Core
                 {
                     if (rgbVideoBitmap != null && PhotoSuccessAction != null)
                     {
-                        var (img, facture, errMsg) = ExtractFeature(rgbVideoBitmap, IsCur: true, IsDrawFaceFrame: false);
+                        // The workers clone the shared frame and ExtractFeature disposes its image on
+                        // failure, so it is given a copy taken under the lock.
+                        Bitmap frame;
+                        lock (rgbVideoImageLocker) frame = (Bitmap)rgbVideoBitmap.Clone();
+                        var (img, facture, errMsg) = ExtractFeature(frame, IsCur: true, IsDrawFaceFrame: false);
                         if (img != null)
                         {
                             CloseVideo();
