@@ -692,7 +692,8 @@ namespace ExpertFaceLib.Core
                 lock (rgbVideoImageLocker)
                 {
                     // The latest frame is swapped in under the lock, because both worker threads
-                    // clone it from their own threads.
+                    // clone it from their own threads. The previous frame is disposed here.
+                    if (rgbVideoBitmap != null) rgbVideoBitmap.Dispose();
                     rgbVideoBitmap = rgbVideoSource.GetCurrentVideoFrame();
                 }
                 Bitmap _targetRGBVideoBitmap = null;
@@ -743,8 +744,8 @@ namespace ExpertFaceLib.Core
                         FaceTrackUnit faceTrackUnit = trackRGBUnitDict.GetElementByKey(rgb_trackID);
 
                         lock (rgbVideoImageLocker)
+                        using (Pen p = new Pen(Color.Red, 1.0f))
                         {
-                            Pen p = new Pen(Color.Red, 1.0f);
                             if (faceTrackUnit != null)
                             {
                                 p.Color = faceTrackUnit.CertifySuccess() ? Color.Green : Color.Red;

@@ -485,7 +485,9 @@ namespace ExpertFaceLib.Core
                 lock (rgbVideoImageLocker)
                 {
                     // Paint is where the shared frame is refreshed. Both worker loops clone
-                    // whatever frame was stored here last, under the same lock.
+                    // whatever frame was stored here last, under the same lock. The previous
+                    // frame is disposed here.
+                    if (rgbVideoBitmap != null) rgbVideoBitmap.Dispose();
                     rgbVideoBitmap = rgbVideoSource.GetCurrentVideoFrame();
                 }
 
@@ -530,8 +532,8 @@ namespace ExpertFaceLib.Core
                         int trackId = multiFaceInfo.faceID[i];
                         FaceTrackUnit face = trackRGBUnitDict.GetElementByKey(trackId);
                         lock (rgbVideoImageLocker)
+                        using (System.Drawing.Pen pen = new System.Drawing.Pen(Color.Red, 1f))
                         {
-                            System.Drawing.Pen pen = new System.Drawing.Pen(Color.Red, 1f);
                             if (face != null)
                             {
                                 // Green once the unit reports success, red otherwise. A face with
