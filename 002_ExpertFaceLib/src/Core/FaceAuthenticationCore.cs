@@ -147,6 +147,11 @@ namespace ExpertFaceLib.Core
         /// </summary>
         private static bool exitVideoRGBLiveness = false;
         /// <summary>
+        /// Counts the camera starts. A matching thread ends once a later start has begun, so one
+        /// that slept through a close and reopen does not run beside the new one.
+        /// </summary>
+        private static int videoRGBRun = 0;
+        /// <summary>
         /// RGB视频特征匹配达到MatchTime不再进行特征匹配
         /// </summary>
         private static int frMatchTime = 100;
@@ -508,12 +513,13 @@ namespace ExpertFaceLib.Core
         /// </summary>
         private static void videoRGBFR()
         {
+            int run = videoRGBRun;
             ThreadPool.QueueUserWorkItem(delegate (Object a)
             {
                 while (true)
                 {
                     System.Threading.Thread.Sleep(200);
-                    if (exitVideoRGBFR)
+                    if (exitVideoRGBFR || run != videoRGBRun)
                         return;
 
                     //没有摄像头有活体,直接退出
@@ -526,6 +532,7 @@ namespace ExpertFaceLib.Core
                         // starts matching. CloseVideo clears IsExtractFeatureSleep, so each camera
                         // session waits again.
                         System.Threading.Thread.Sleep(5000);
+                        if (exitVideoRGBFR || run != videoRGBRun) return;
                         IsExtractFeatureSleep = true;
                     }
 
@@ -1047,6 +1054,7 @@ namespace ExpertFaceLib.Core
                     //重置退出线程状态
                     exitVideoRGBFR = false;
                     exitVideoRGBLiveness = false;
+                    videoRGBRun++;
                     //启动线程
                     videoRGBLiveness();
                     videoRGBFR();
