@@ -94,6 +94,32 @@ public class MainWindowTests
     }
 
     [Fact]
+    public void Choosing_another_category_during_a_rename_keeps_the_renamed_ones_files()
+    {
+        string home = NewHome("http://127.0.0.1:1/", "1");
+        using (var main = new FormMain())
+        {
+            main.Show();
+            FileClassList list = main.fileClassLists[0];
+            FileClass[] items = new[] { "A", "B" }.Select(name =>
+            {
+                list.buttonCreateClass.PerformClick();
+                list.itemSelected.textBoxNodeX_Class.Text = name;
+                Raise(list.itemSelected.textBoxNodeX_Class, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+                return list.itemSelected;
+            }).ToArray();
+            File.WriteAllText(home + "b.txt", "hello");
+            main.AddFiles(new[] { home + "b.txt" });
+            items[1].RenameStart(null, null);
+            items[1].textBoxNodeX_Class.Text = "C";
+            list.SelectFileClass(items[0].labelNodeX_Class, null);
+            list.SelectFileClass(items[1].labelNodeX_Class, null);
+            Assert.Equal("C", items[1].labelNodeX_Class.Text);
+            Assert.Equal("b.txt", Assert.IsType<EncryptFileInfo>(Assert.Single(main.flowLayoutPanel1.Controls.Cast<Control>())).fileInfo.fileName);
+        }
+    }
+
+    [Fact]
     public void Backspace_at_the_name_limit_removes_no_second_character()
     {
         NewHome("http://127.0.0.1:1/", "1");

@@ -128,7 +128,7 @@ namespace App_EncryptUtility
 
         public void HideAllFileClassNodeBtn()
         {
-            foreach (object c in this.Controls)
+            foreach (object c in this.tableLayoutPanel1.Controls)
             {
                 if (c.GetType() == typeof(FileClass))
                 {
@@ -194,8 +194,6 @@ namespace App_EncryptUtility
 
         public void SelectedCancel()
         {
-            this.itemSelectedFileList.Clear();
-            this.fileDestPath = "";
             this.itemSelected.BackColor = Color.Transparent;
             this.itemSelected.labelDelete.Visible = false;
             this.itemSelected.labelNodeX_Num.Visible = true;
@@ -205,9 +203,11 @@ namespace App_EncryptUtility
             this.itemSelected.labelNodeX_Space.ContextMenuStrip = null;
             this.itemSelected.labelNodeX_Class.ContextMenuStrip = null;
             this.itemSelected.labelNodeX_Num.ContextMenuStrip = null;
-            // Called while itemSelected is still set, so a pending rename is committed to this
-            // category before the selection is cleared.
+            // Called while itemSelected and its file list are still set, so a pending rename is
+            // committed to this category, with its f.json, before the selection is cleared.
             this.RenameFinish(null, null);
+            this.itemSelectedFileList.Clear();
+            this.fileDestPath = "";
             this.itemSelectedDir = "";
             this.itemSelected = null;
             if (this.Visible)
@@ -234,11 +234,13 @@ namespace App_EncryptUtility
             if (CommonTool.CheckServiceVersion())
             {
                 // The file panel is cleared even when f.json is missing, so an empty category
-                // shows no files.
+                // shows no files. The old rows are disposed, not only removed.
+                foreach (Control c in new System.Collections.ArrayList(this.formMainV2.flowLayoutPanel1.Controls)) c.Dispose();
                 this.formMainV2.flowLayoutPanel1.Controls.Clear();
             }
             else
             {
+                foreach (Control c in new System.Collections.ArrayList(this.formMain.flowLayoutPanel1.Controls)) c.Dispose();
                 this.formMain.flowLayoutPanel1.Controls.Clear();
             }
             this.fileDestPath = "";
@@ -465,7 +467,7 @@ namespace App_EncryptUtility
                 Control c = this.tableLayoutPanel1.GetControlFromPosition(0, i + 1);
                 this.tableLayoutPanel1.Controls.Add(c, 0, i);
             }
-            this.tableLayoutPanel1.RowStyles.Remove(new RowStyle(SizeType.Absolute, 30F));
+            this.tableLayoutPanel1.RowStyles.RemoveAt(rowLoc);
             this.tableLayoutPanel1.RowCount = rowCount - 1;
             // This equals 30 × (rowCount − 1) + 9, the same formula as AddFileClass. For example,
             // 4 rows before gives 99.
