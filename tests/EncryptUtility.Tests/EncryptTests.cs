@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -149,6 +150,79 @@ public class EncryptTests
             Assert.Equal(DialogResult.OK, form.ShowDialog());
             Assert.NotEmpty(form.scanQRCode.SignValueList[0]);
             Assert.False(string.IsNullOrEmpty(form.scanQRCode.PubCert));
+        }
+    }
+
+    /// <summary>An envelope of a new 32-byte key wrapped with the scanning user's encryption certificate.</summary>
+    private SetEncryptEnvelopeDto EnvelopeOfNewKey(out string key)
+    {
+        HttpRequestManagerV2.GetEncryptQRCode(server.Url, new EncryptQRCodeDto { platformCode = "" }, out QRCodeVo qr, out _);
+        HttpRequestManagerV2.GetEncCertInfo(server.Url, new EncryptCertDto { tId = qr.tid }, out EncryptCertVo cert, out _);
+        byte[] bytes = Enumerable.Range(0, 32).Select(i => (byte)(i * 13 + 1)).ToArray();
+        key = Convert.ToBase64String(bytes);
+        var info = new EncryptInfoJson();
+        info.encryptInfoList.Add(new EncryptInfo { key = "k1", encCertSn = cert.encCertSn, caOrgType = cert.caOrgType,
+            encryptStr = Convert.ToBase64String(new X509Certificate2(Convert.FromBase64String(cert.encPubCert)).GetRSAPublicKey().Encrypt(bytes, RSAEncryptionPadding.Pkcs1)) });
+        return new SetEncryptEnvelopeDto { encryptInfoJson = JsonConvert.SerializeObject(info) };
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void An_envelope_sent_again_for_a_new_code_still_decrypts(int version)
+    {
+        SetEncryptEnvelopeDto envelope = EnvelopeOfNewKey(out string key);
+        for (int i = 0; i < 2; i++)
+        {
+            QRCodeVo qr;
+            _ = version == 1 ? HttpRequestManager.GetDecryptQRCode(server.Url, new DecryptQRCodeDto { platformCode = "" }, out qr, out _)
+                : HttpRequestManagerV2.GetDecryptQRCode(server.Url, new DecryptQRCodeDto { platformCode = "" }, out qr, out _);
+            envelope.tId = qr.tid;
+            string error, value;
+            Assert.True(version == 1 ? HttpRequestManager.SetEncryptEnvelopeInfo(server.Url, envelope, out _, out error)
+                : HttpRequestManagerV2.SetEncryptEnvelopeInfo(server.Url, envelope, out _, out error), error);
+            Assert.True(version == 1 ? HttpRequestManager.GetDecryptedData(server.Url, qr, out _, out value, out error)
+                : HttpRequestManagerV2.GetDecryptedData(server.Url, qr, out _, out value, out error), error);
+            Assert.Equal(key, value);
+        }
+    }
+
+    [Fact]
+    public void A_decrypt_result_whose_first_entry_failed_or_that_is_empty_is_no_success()
+    {
+        HttpRequestManager.GetDecryptQRCode(server.Url, new DecryptQRCodeDto { platformCode = "" }, out QRCodeVo qr, out _);
+        Assert.False(HttpRequestManagerV2.GetDecryptedData(server.Url, qr, out _, out _, out _));
+        var info = new EncryptInfoJson();
+        info.encryptInfoList.Add(new EncryptInfo { key = "k1", encryptStr = Convert.ToBase64String(new byte[16]) });
+        HttpRequestManager.SetEncryptEnvelopeInfo(server.Url, new SetEncryptEnvelopeDto { tId = qr.tid, encryptInfoJson = JsonConvert.SerializeObject(info) }, out _, out _);
+        Assert.False(HttpRequestManager.GetDecryptedData(server.Url, qr, out _, out _, out string desc));
+        Assert.Equal("解密失败", desc);
+        Assert.False(HttpRequestManagerV2.GetDecryptedData(server.Url, qr, out _, out _, out desc));
+        Assert.Equal("解密失败", desc);
+    }
+
+    /// <summary>Authorised decryption (code type 14): the envelope goes out with the token got at the scan, and the key comes back.</summary>
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void Authorised_decrypt_sends_the_envelope_once_scanned_and_gets_the_key(int version)
+    {
+        SetEncryptEnvelopeDto envelope = EnvelopeOfNewKey(out string key);
+        using (var form = new Form())
+        {
+            var pictures = new[] { new PictureBox(), new PictureBox() };
+            form.Controls.AddRange(pictures);
+            var dto = new AuthorDecryptQRCodeDto { platformCode = "" };
+            ScanQRHelper v1 = version == 1 ? new ScanQRHelper(server.Url, dto, pictures[0], pictures[1], envelope) : null;
+            ScanQRHelperV2 v2 = version == 2 ? new ScanQRHelperV2(server.Url, dto, pictures[0], pictures[1], envelope) : null;
+            EventHandler close = (s, e) => form.Close();
+            form.Shown += (s, e) =>
+            {
+                if (v1 != null) { v1.OnQRTimeout += close; v1.QRCodeLoad(300, null, close); }
+                else { v2.OnQRTimeout += close; v2.QRCodeLoad(300, null, close); }
+            };
+            form.ShowDialog();
+            Assert.Equal(key, (v1?.DecryptData ?? v2.DecryptData)?.decryptStr);
         }
     }
 

@@ -25,7 +25,7 @@ namespace alnedor.Business
 
             // Each call builds its own client with a 30-second timeout. Blocking on .Result makes
             // this method synchronous, so callers on the UI thread wait for up to 30 seconds.
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.Timeout = new TimeSpan(0, 0, 30);
             HttpContent httpContent = new StringContent("");
             httpContent.Headers.ContentType = new MediaTypeHeaderValue(mediType);
@@ -47,7 +47,7 @@ namespace alnedor.Business
                 statusCode = ((int)response.StatusCode) + "-" + response.StatusCode.ToString();
             }
             string jsonString = response.Content.ReadAsStringAsync().Result;
-            return response.Content.ReadAsStringAsync().Result;
+            using (response) return response.Content.ReadAsStringAsync().Result;
         }
 
         /// <summary>
@@ -110,9 +110,9 @@ namespace alnedor.Business
         {
             statusCode = "";
 
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.Timeout = new TimeSpan(0, 0, 30);
-            HttpResponseMessage response= httpClient.PostAsync(new Uri(url).AbsoluteUri, formDataContent).Result;
+            using HttpResponseMessage response= httpClient.PostAsync(new Uri(url).AbsoluteUri, formDataContent).Result;
             // This overload accepts any 2xx as success, while the string overload accepts only
             // 200.
             if (!response.IsSuccessStatusCode)
@@ -724,10 +724,13 @@ namespace alnedor.Business
             try
             {
                 // Encoded in place before the query is built, like the hash list above, because
-                // the envelope JSON holds characters that would break the query string.
+                // the envelope JSON holds characters that would break the query string; then put
+                // back, so a dto sent again (after a refresh) is not encoded twice.
+                string json = dto.encryptInfoJson;
                 dto.encryptInfoJson = HttpUtility.UrlEncode(dto.encryptInfoJson, Encoding.UTF8);
                 string url = serviceUrl + dto.GetUrlWithQuery();
-                LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
+                dto.encryptInfoJson = json;
+                LogInternal.AddLog("request:" + url);
                 string strRet = RequestString(url, out strDesc, "POST");
                 if (strDesc == "")
                 {
@@ -922,9 +925,9 @@ namespace alnedor.Business
             try
             {
                 string url = serviceUrl;
-                // The symmetric key goes into the request URL as given. Only the logged copy below
-                // replaces it with "***", so the logged request differs from the one sent.
-                string dto = String.Format(HttpSvcUrl.GetSymDecryptInfo+ "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", encryptedFile,symAlg,symKey,decryptedFile);
+                // The values go into the request URL URL-encoded. Only the logged copy below
+                // replaces the key with "***", so the logged request differs from the one sent.
+                string dto = String.Format(HttpSvcUrl.GetSymDecryptInfo+ "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", HttpUtility.UrlEncode(encryptedFile, Encoding.UTF8), HttpUtility.UrlEncode(symAlg, Encoding.UTF8), HttpUtility.UrlEncode(symKey, Encoding.UTF8), HttpUtility.UrlEncode(decryptedFile, Encoding.UTF8));
                 string logDto = String.Format(HttpSvcUrl.GetSymDecryptInfo + "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", encryptedFile, symAlg, "***", decryptedFile);
                 LogInternal.AddLog("request:" + serviceUrl + logDto);
                 // Only the header outcome matters here; any data payload is parsed and discarded.
@@ -1133,8 +1136,9 @@ namespace alnedor.Business
             decValue = "";
             List<DecryptDataVo> vo;
             bool bRet=GetDecryptedData(serviceUrl, new DecryptDataDto { tId = qRCodeInfo.tid}, out vo, out strDesc);
-            // Only the first entry's decryptStatus decides the outcome, and "0" means decrypted.
-            // An empty list leaves both outputs empty while keeping the result from the request.
+            // Only the first entry's decryptStatus decides the outcome, and "0" means decrypted;
+            // any other status returns false. An empty list leaves both outputs empty while
+            // keeping the result from the request.
             if (bRet && vo != null && vo.Count > 0)
             {
                 if (vo[0].decryptStatus == "0")
@@ -1150,6 +1154,7 @@ namespace alnedor.Business
                 {
                     // The service's own status text is passed to the caller as the description.
                     strDesc = vo[0].decryptStatusInfo;
+                    bRet = false;
                 }
             }
             return bRet;

@@ -28,7 +28,7 @@ namespace alnedor.Business
             {
                 statusCode = "";
                 var contentType = "application/json";
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 // Each request gets a 30-second timeout. A timeout surfaces from .Result as an
                 // AggregateException and is turned into the network error below.
                 httpClient.Timeout = new System.TimeSpan(0, 0, 30);
@@ -51,7 +51,7 @@ namespace alnedor.Business
                 {
                     statusCode = ((int)response.StatusCode).ToString() + "-" + response.StatusCode.ToString();
                 }
-                return response.Content.ReadAsStringAsync().Result; 
+                using (response) return response.Content.ReadAsStringAsync().Result; 
             }
             catch (AggregateException)
             {
@@ -724,11 +724,14 @@ namespace alnedor.Business
             vo = "";
             try
             {
-                // The envelope JSON is URL-encoded in place on the caller's dto, so passing the
-                // same dto twice would encode it twice.
+                // The envelope JSON is URL-encoded in place on the caller's dto for the query and
+                // then put back, so the same dto sent again (after a refresh) is not encoded twice.
+                string json = dto.encryptInfoJson;
                 dto.encryptInfoJson = HttpUtility.UrlEncode(dto.encryptInfoJson, Encoding.UTF8);
-                LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
-                var response = RequestString(serviceUrl + dto.GetUrlWithQuery(), out strDesc);
+                string url = serviceUrl + dto.GetUrlWithQuery();
+                dto.encryptInfoJson = json;
+                LogInternal.AddLog("request:" + url);
+                var response = RequestString(url, out strDesc);
                 if (strDesc == "")
                 {
                     LogInternal.AddLog("response:" + response);
@@ -916,9 +919,9 @@ namespace alnedor.Business
             try
             {
                 var url = serviceUrl;
-                // Parameters are formatted into the query without URL encoding, so values
-                // containing '&', '=' or '?' would change the query.
-                var urlData = string.Format(HttpSvcUrl.GetSymDecryptInfo + "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", encryptedFile, symAlg, symKey, decryptedFile);
+                // Parameters are URL-encoded into the query, so '+', '&', '=' or spaces in a key or
+                // path reach the service unchanged.
+                var urlData = string.Format(HttpSvcUrl.GetSymDecryptInfo + "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", HttpUtility.UrlEncode(encryptedFile, Encoding.UTF8), HttpUtility.UrlEncode(symAlg, Encoding.UTF8), HttpUtility.UrlEncode(symKey, Encoding.UTF8), HttpUtility.UrlEncode(decryptedFile, Encoding.UTF8));
                 // The log line repeats the request with the symmetric key replaced by "***" so the
                 // key never appears in the log.
                 LogInternal.AddLog("request:" + serviceUrl + string.Format(HttpSvcUrl.GetSymDecryptInfo + "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", encryptedFile, symAlg, "***", decryptedFile));
@@ -1153,7 +1156,8 @@ namespace alnedor.Business
             if (result)
             {
                 // ParseHeader already replaces a null list with an empty one. An empty list
-                // therefore reaches here and leaves result true with empty outputs.
+                // therefore reaches here; result stays false unless the first entry is "0".
+                result = false;
                 if (vo != null && vo.Count > 0)
                 {
                     // Only the first entry's status decides success for the whole list. When it is

@@ -341,8 +341,8 @@ namespace alnedor.Business
         }
 
         /// <summary>
-        /// Passing a DTO only stores it and sends nothing. Calling with no argument sends the
-        /// stored envelope tagged with the current tid.
+        /// Passing a DTO stores it in place of the stored one; either way the stored envelope is
+        /// then sent, tagged with the current tid.
         /// </summary>
         public void SetEnvelope(SetEncryptEnvelopeDto setEncryptEnvelopeDto = null)
         {
@@ -352,12 +352,9 @@ namespace alnedor.Business
                 return;
             }
 
-            // This early return means the call made by GetQRCodeIsScaned with a DTO stores it but
-            // does not send it.
             if (setEncryptEnvelopeDto != null)
             {
                 _setEncryptEnvelopeDto = setEncryptEnvelopeDto;
-                return;
             }
             if (_setEncryptEnvelopeDto == null)
             {
@@ -732,8 +729,8 @@ namespace alnedor.Business
                             _picScanned.Visible = true;
                         }));
                         _picQRCode.InvokeEvent(OnQRScanned, this, null);
-                        //未启动扫描轮询
-                        if (_interval == 0)
+                        //未启动扫描轮询; a type 14 scan whose token was not got also stops here, with its error
+                        if (_interval == 0 || !string.IsNullOrEmpty(errorMsg))
                         {
                             ErrorDesc = errorMsg;
                             return;

@@ -284,11 +284,10 @@ namespace alnedor.Business {
 				return;
 			}
 
-			// Passing an envelope only stores it and returns; the upload happens on a later call
-			// without argument.
+			// Passing an envelope stores it in place of the stored one; either way the stored one
+			// is then sent.
 			if (setEncryptEnvelopeDto != null) {
 				_setEncryptEnvelopeDto = setEncryptEnvelopeDto;
-				return;
 			} else if (_setEncryptEnvelopeDto == null) {
 				ErrorDesc = "缺少信封数据";
 				return;
@@ -357,6 +356,8 @@ namespace alnedor.Business {
 						Finish(DialogResult.OK);
 					}
 				}
+			} else {
+				ErrorDesc = errMsg;
 			}
 		}
 
@@ -583,8 +584,9 @@ namespace alnedor.Business {
 						//调用扫码成功委托
 						InvokeHelper.InvokeEvent(_picQRCode, OnQRScanned, this);
 
-						// With interval 0 there is no phase switch, only the error is passed back.
-						if (_interval == 0) {
+						// With interval 0, or when the type 14 token was not got, there is no phase
+						// switch, only the error is passed back.
+						if (_interval == 0 || !string.IsNullOrEmpty(errMsg)) {
 							ErrorDesc = errMsg;
 							return;
 						}
