@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using alnedor.Business;
@@ -96,6 +97,22 @@ public class PreDecryptionTests
         var result = Callback(cb3);
         Assert.Equal(0, result.Code);
         Assert.Equal("用户取消了预解密流程。", result.Message);
+    }
+
+    [Fact]
+    public void AScanCancelledOnThePhoneReportsCodeZeroAndEndsTheWizard()
+    {
+        int codes = Regex.Matches(_server.Output, @"QR decrypt tid=(\w+)").Count;
+        var app = Start(EncryptedZip("x.pdf", Pdf("x")), out string callback);
+        string tid = WaitFor(() => Regex.Matches(_server.Output, @"QR decrypt tid=(\w+)").Cast<Match>().Skip(codes).FirstOrDefault()?.Groups[1].Value);
+        _server.Phone("phone/scan?tid=" + tid);
+        _server.Phone("phone/cancel?tid=" + tid);
+        bool ended = app.Join(30000);
+        if (!ended) { var form = Current<PreDecryptionForm>(); form?.Invoke(new Action(form.Close)); }
+        Assert.True(ended);
+        var result = Callback(callback);
+        Assert.Equal(0, result.Code);
+        Assert.Equal("用户已取消扫码", result.Message);
     }
 
     /// <summary>Runs Program.Main with the base64 entity on an STA thread; waits for the scan page's QR unless asked not to.</summary>

@@ -203,9 +203,9 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
         {
             //解除应标令牌数据请求事件
             EventBus.Default.GetEvent<PreDecryptQRCodeEvent>().Unsubscribe(ScanQRCodes);
-            // Only the four outcomes tested here are handled; a result that is not a success and
-            // has an ErrorType other than "00", "01" or "02" leaves the form on its current page
-            // with no handler subscribed for the scan event.
+            // A failure with ErrorType "01" leads to the failure page; any other failure ("00",
+            // "02" or another type) is reported and closes the form, since no handler stays
+            // subscribed for a later scan.
             if (preDecryptQRCodeEntity.Success)
             {
                 DecryptionSuccessControl decryptionSuccessControl = new DecryptionSuccessControl(this.preDecryptionVo);
@@ -222,9 +222,8 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
             }
             else if (!preDecryptQRCodeEntity.Success && "00".Equals(preDecryptQRCodeEntity.ErrorType))
             {
-                // ErrorType "00" is final: the failure is reported and the form closes. ErrorType
-                // "02" also reports the failure, but the form stays open with no scan handler
-                // subscribed.
+                // ErrorType "00" is final: the failure is reported and the form closes, as for
+                // ErrorType "02" below.
                 CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
                 {
                     Code = 0,
@@ -232,14 +231,15 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
                 });
                 Close();
             }
-            else if (!preDecryptQRCodeEntity.Success && "02".Equals(preDecryptQRCodeEntity.ErrorType))
+            else
             {
-                //业服端返回错误提示
+                //业服端返回错误提示 ("02", or any other type)
                 CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
                 {
                     Code = 0,
                     Message = preDecryptQRCodeEntity.Msg
                 });
+                Close();
             }
         }
 
@@ -418,8 +418,9 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
             EventBus.Default.GetEvent<ShowDecryptionSuccessEvent>().Unsubscribe(ShowDecryptionSuccess);
             EventBus.Default.GetEvent<UpChainConfirmEvent>().Unsubscribe(UpChainConfirm);
             EventBus.Default.GetEvent<UseGuaranteeEvent>().Unsubscribe(UseGuarantee);
-            // Calling Dispose here closes the form's resources as soon as closing starts.
-            Dispose();
+            // Dispose is posted, so it runs once the closing (or loading) sequence that raised
+            // this event has finished, not on a form that the framework or caller still uses.
+            BeginInvoke(new Action(Dispose));
         }
 
         /// <summary>
