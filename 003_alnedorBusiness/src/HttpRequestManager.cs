@@ -1000,11 +1000,14 @@ namespace alnedor.Business
             vo = "";
             try
             {
-                // The envelope JSON is URL-encoded in place on the dto, so the same dto must not
-                // be resubmitted, or it is encoded twice.
+                // The envelope JSON is URL-encoded on the dto for the query and then put back, so
+                // the same dto sent again (after a refresh) is not encoded twice.
+                string json = dto.encryptInfoJson;
                 dto.encryptInfoJson = System.Web.HttpUtility.UrlEncode(dto.encryptInfoJson, Encoding.UTF8);
-                LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
-                var response = HttpRequestManager.RequestString(serviceUrl + dto.GetUrlWithQuery(), out strDesc);
+                string url = serviceUrl + dto.GetUrlWithQuery();
+                dto.encryptInfoJson = json;
+                LogInternal.AddLog("request:" + url);
+                var response = HttpRequestManager.RequestString(url, out strDesc);
                 if (strDesc == "")
                 {
                     LogInternal.AddLog("response:" + response);

@@ -963,11 +963,14 @@ namespace App_SignUtility.Business
             vo = "";
             try
             {
-                // The envelope JSON is URL-encoded in place on the dto before it goes into the
-                // query string. Reusing the same dto would encode it a second time.
+                // The envelope JSON is URL-encoded on the dto for the query string and then put
+                // back, so the same dto sent again (after a refresh) is not encoded twice.
+                string json = dto.encryptInfoJson;
                 dto.encryptInfoJson = HttpUtility.UrlEncode(dto.encryptInfoJson, Encoding.UTF8);
-                LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
-                String response = HttpRequestManagerV2.RequestString(serviceUrl + dto.GetUrlWithQuery(), out strDesc, "", "POST");
+                string url = serviceUrl + dto.GetUrlWithQuery();
+                dto.encryptInfoJson = json;
+                LogInternal.AddLog("request:" + url);
+                String response = HttpRequestManagerV2.RequestString(url, out strDesc, "", "POST");
                 if (strDesc == "")
                 {
                     LogInternal.AddLog("response:" + response);
