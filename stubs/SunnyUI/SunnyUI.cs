@@ -108,10 +108,3 @@ namespace Sunny.UI
         }
     }
 }
-
-// 001's ScanQRHelperV2.cs names this namespace in a using and takes nothing from it; this type only
-// lets that using resolve.
-namespace SunnyUI
-{
-    internal static class NamespaceHolder { }
-}
