@@ -69,7 +69,7 @@ public class EncryptTests
     }
 
     [Fact]
-    public void E3_login_by_scan_shows_the_user()
+    public void Login_by_scan_shows_the_user()
     {
         using (FormMain main = MainWithFiles("1"))
         {
@@ -80,7 +80,7 @@ public class EncryptTests
     }
 
     [Fact]
-    public void E4_encrypt_by_scan_writes_a_zip_the_service_key_opens_into_the_record()
+    public void Encrypt_by_scan_writes_a_zip_the_service_key_opens_into_the_record()
     {
         using (FormMain main = MainWithFiles("1"))
         {
@@ -94,7 +94,7 @@ public class EncryptTests
     }
 
     [Fact]
-    public void E5_authorised_encryption_carries_the_other_persons_identity()
+    public void Authorised_encryption_carries_the_other_persons_identity()
     {
         using (FormMain main = MainWithFiles("2"))
         {
@@ -106,7 +106,7 @@ public class EncryptTests
     }
 
     [Fact]
-    public void E6_export_copies_the_record_to_the_folder_and_records_it()
+    public void Export_copies_the_record_to_the_folder_and_records_it()
     {
         using (FormMain main = MainWithFiles("2"))
         {
@@ -123,7 +123,7 @@ public class EncryptTests
     }
 
     [Fact]
-    public void E7_sign_dialog_gives_the_user_whose_seal_signs_a_digest()
+    public void Sign_dialog_gives_the_user_whose_seal_signs_a_digest()
     {
         using (var form = new FormScanQRCode(server.Url, new SignQRCodeDto { platformCode = "" }))
         {
@@ -143,7 +143,7 @@ public class EncryptTests
     }
 
     [Fact]
-    public void E7_withdraw_dialog_gives_the_signature_value_and_certificate()
+    public void Withdraw_dialog_gives_the_signature_value_and_certificate()
     {
         using (var form = new FormScanQRCodeV2(server.Url, new RemoveSignQRCodeDto { platformCode = "" }))
         {

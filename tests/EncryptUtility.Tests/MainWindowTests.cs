@@ -40,7 +40,7 @@ public class MainWindowTests
     }
 
     [Fact]
-    public void E1_Program_opens_the_window_the_setting_picks_with_the_three_lists()
+    public void Program_opens_the_window_the_setting_picks_with_the_three_lists()
     {
         NewHome("http://127.0.0.1:1/", "2");
         MethodInfo main = typeof(FormMain).Assembly.GetType("App_EncryptUtility.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
@@ -61,7 +61,7 @@ public class MainWindowTests
     }
 
     [Fact]
-    public void E2_a_category_is_created_renamed_filled_listed_and_deleted()
+    public void A_category_is_created_renamed_filled_listed_and_deleted()
     {
         string home = NewHome("http://127.0.0.1:1/", "1");
         using (var main = new FormMain())

@@ -19,7 +19,7 @@ using Newtonsoft.Json;
 using Xunit;
 
 /// <summary>
-/// The pre-decryption wizard (E8) and the preview of decrypted files (E9), started as Program.Main starts them:
+/// The pre-decryption wizard and the preview of decrypted files, started as Program.Main starts them:
 /// one argument, base64 of the PreDecryptionEntity JSON; the stand-in service scans and approves at once (--auto).
 /// </summary>
 [Collection("SignServer")]
