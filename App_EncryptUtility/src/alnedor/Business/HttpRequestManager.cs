@@ -21,14 +21,14 @@ namespace alnedor.Business
         public static string RequestString(string url, out string statusCode, string httpMethod = "POST")
         {
             statusCode = "";
-            string mediType = "application/json";
+            string mediaType = "application/json";
 
             // Each call builds its own client with a 30-second timeout. Blocking on .Result makes
             // this method synchronous, so callers on the UI thread wait for up to 30 seconds.
             using HttpClient httpClient = new HttpClient();
             httpClient.Timeout = new TimeSpan(0, 0, 30);
             HttpContent httpContent = new StringContent("");
-            httpContent.Headers.ContentType = new MediaTypeHeaderValue(mediType);
+            httpContent.Headers.ContentType = new MediaTypeHeaderValue(mediaType);
             HttpResponseMessage response;
             if (httpMethod.ToUpper() == "GET")
             {
@@ -46,7 +46,6 @@ namespace alnedor.Business
             {
                 statusCode = ((int)response.StatusCode) + "-" + response.StatusCode.ToString();
             }
-            string jsonString = response.Content.ReadAsStringAsync().Result;
             using (response) return response.Content.ReadAsStringAsync().Result;
         }
 
@@ -927,11 +926,11 @@ namespace alnedor.Business
                 string url = serviceUrl;
                 // The values go into the request URL URL-encoded. Only the logged copy below
                 // replaces the key with "***", so the logged request differs from the one sent.
-                string dto = String.Format(HttpSvcUrl.GetSymDecryptInfo+ "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", HttpUtility.UrlEncode(encryptedFile, Encoding.UTF8), HttpUtility.UrlEncode(symAlg, Encoding.UTF8), HttpUtility.UrlEncode(symKey, Encoding.UTF8), HttpUtility.UrlEncode(decryptedFile, Encoding.UTF8));
-                string logDto = String.Format(HttpSvcUrl.GetSymDecryptInfo + "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", encryptedFile, symAlg, "***", decryptedFile);
-                LogInternal.AddLog("request:" + serviceUrl + logDto);
+                string query = String.Format(HttpSvcUrl.GetSymDecryptInfo+ "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", HttpUtility.UrlEncode(encryptedFile, Encoding.UTF8), HttpUtility.UrlEncode(symAlg, Encoding.UTF8), HttpUtility.UrlEncode(symKey, Encoding.UTF8), HttpUtility.UrlEncode(decryptedFile, Encoding.UTF8));
+                string logQuery = String.Format(HttpSvcUrl.GetSymDecryptInfo + "?encryptedFile={0}&symAlg={1}&symKey={2}&decryptedFile={3}", encryptedFile, symAlg, "***", decryptedFile);
+                LogInternal.AddLog("request:" + serviceUrl + logQuery);
                 // Only the header outcome matters here; any data payload is parsed and discarded.
-                string strRet = RequestString(url + dto, out strDesc, "POST");
+                string strRet = RequestString(url + query, out strDesc, "POST");
                 if (strDesc == "")
                 {
                     LogInternal.AddLog("response:" + strRet);
@@ -966,11 +965,11 @@ namespace alnedor.Business
         /// </summary>
         public static bool GetQRCodeIsScanned(string serviceUrl, string tid, out string strDesc)
         {
-            ScanStatusVo scanSTatus = new ScanStatusVo();
-            bool bRet = GetQRCodeIsScanned(serviceUrl, new ScanStatusDto { tId = tid }, out scanSTatus, out strDesc);
+            ScanStatusVo scanStatus = new ScanStatusVo();
+            bool bRet = GetQRCodeIsScanned(serviceUrl, new ScanStatusDto { tId = tid }, out scanStatus, out strDesc);
             if (bRet)
             {
-                strDesc = scanSTatus.isScaned;
+                strDesc = scanStatus.isScaned;
             }
             return bRet;
         }
