@@ -105,8 +105,8 @@ namespace alnedor.Business
         {
             string errorMsg;
             QRCodeVo resultVo;
-            var flag = HttpRequestManager.GetLoginQRCode(_serviceUrl, _loginQRCodeDto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetLoginQRCode(_serviceUrl, _loginQRCodeDto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 QRCode = resultVo;
             }
@@ -144,8 +144,8 @@ namespace alnedor.Business
         {
             string errorMsg;
             QRCodeVo resultVo;
-            var flag = HttpRequestManager.GetSignQRCode(_serviceUrl, _signQRCodeDto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetSignQRCode(_serviceUrl, _signQRCodeDto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 QRCode = resultVo;
             }
@@ -165,8 +165,8 @@ namespace alnedor.Business
             UserInfoVo resultVo;
             // QRCode must already be set by the fetch step, or this line throws.
             var dto = new UserInfoDto { tId = QRCode.tid };
-            var flag = HttpRequestManager.GetUserInfo(_serviceUrl, dto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetUserInfo(_serviceUrl, dto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 if (!string.IsNullOrWhiteSpace(resultVo.accessToken) || !string.IsNullOrWhiteSpace(resultVo.idCardMD5) || !string.IsNullOrWhiteSpace(resultVo.legalCode))
                 {
@@ -206,8 +206,8 @@ namespace alnedor.Business
         {
             string errorMsg;
             QRCodeVo resultVo;
-            var flag = HttpRequestManager.GetRemoveSignQRCode(_serviceUrl, _removeSignQRCodeDto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetRemoveSignQRCode(_serviceUrl, _removeSignQRCodeDto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 QRCode = resultVo;
             }
@@ -222,8 +222,8 @@ namespace alnedor.Business
             string errorMsg;
             SignValueListVo resultVo;
             var dto = new SignValueDto { tId = QRCode.tid };
-            var flag = HttpRequestManager.GetSignValue(_serviceUrl, dto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetSignValue(_serviceUrl, dto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 // An empty list or a blank first entry means the phone has not signed yet, so
                 // polling goes on.
@@ -266,8 +266,8 @@ namespace alnedor.Business
         {
             string errorMsg;
             QRCodeVo resultVo;
-            var flag = HttpRequestManager.GetEncryptQRCode(_serviceUrl, _encryptQRCodeDto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetEncryptQRCode(_serviceUrl, _encryptQRCodeDto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 QRCode = resultVo;
             }
@@ -282,8 +282,8 @@ namespace alnedor.Business
             string errorMsg;
             EncryptCertVo resultVo;
             var dto = new EncryptCertDto { tId = QRCode.tid };
-            var flag = HttpRequestManager.GetEncCertInfo(_serviceUrl, dto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetEncCertInfo(_serviceUrl, dto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 // Both fields must be present before the certificate counts as a result.
                 if (!string.IsNullOrEmpty(resultVo.encPubCert) && !string.IsNullOrEmpty(resultVo.caOrgType))//表示拿到了验证结果
@@ -325,8 +325,8 @@ namespace alnedor.Business
         {
             string errorMsg;
             QRCodeVo resultVo;
-            var flag = HttpRequestManager.GetDecryptQRCode(_serviceUrl, _decryptQRCodeDto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetDecryptQRCode(_serviceUrl, _decryptQRCodeDto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 QRCode = resultVo;
                 // Without polling the envelope is not sent here; the caller has to call
@@ -363,8 +363,8 @@ namespace alnedor.Business
             }
             _setEncryptEnvelopeDto.tId = QRCode.tid;
             string errorMsg, resultVo;
-            var flag = HttpRequestManager.SetEncryptEnvelopeInfo(_serviceUrl, _setEncryptEnvelopeDto, out resultVo, out errorMsg);
-            if (!flag)
+            var succeeded = HttpRequestManager.SetEncryptEnvelopeInfo(_serviceUrl, _setEncryptEnvelopeDto, out resultVo, out errorMsg);
+            if (!succeeded)
             {
                 ErrorDesc = errorMsg;
             }
@@ -375,8 +375,8 @@ namespace alnedor.Business
             string errorMsg;
             List<DecryptDataVo> resultVo;
             var dto = new DecryptDataDto { tId = QRCode.tid };
-            var flag = HttpRequestManager.GetDecryptedData(_serviceUrl, dto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetDecryptedData(_serviceUrl, dto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 if (resultVo != null && resultVo.Count > 0)
                 {
@@ -416,8 +416,8 @@ namespace alnedor.Business
         {
             string errorMsg;
             QRCodeVo resultVo;
-            var flag = HttpRequestManager.GetAuthorEncryptQRCode(_serviceUrl, _authorEncryptQRCodeDto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetAuthorEncryptQRCode(_serviceUrl, _authorEncryptQRCodeDto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 QRCode = resultVo;
             }
@@ -432,8 +432,8 @@ namespace alnedor.Business
             string errorMsg;
             AuthorEncryptCertVo resultVo;
             var dto = new AuthorEncryptCertDto { tId = QRCode.tid };
-            var flag = HttpRequestManager.GetAuthorEncCertInfo(_serviceUrl, dto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetAuthorEncCertInfo(_serviceUrl, dto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 if (!string.IsNullOrEmpty(resultVo.encPubCert) && !string.IsNullOrEmpty(resultVo.caOrgType))//表示拿到了验证结果
                 {
@@ -463,7 +463,7 @@ namespace alnedor.Business
             _picQRCode = pictureQRCode;
             _picScanned = pictureScanned;
             // Kept so that, once the code is scanned, the access token can be added to this
-            // envelope in GetQRCodeIsScaned.
+            // envelope in GetQRCodeIsScanned.
             _setEncryptEnvelopeDto = setEncryptEnvelopeDto;
             getQRCodeInfo = new GetQRCodeInfo(GetAuthorDecryptQRCode);
             getUserCertInfo = new GetUserCertInfo(GetDecryptedData);
@@ -476,8 +476,8 @@ namespace alnedor.Business
         {
             string errorMsg;
             QRCodeVo resultVo;
-            var flag = HttpRequestManager.GetAuthorDecryptQRCode(_serviceUrl, _authorDecryptQRCodeDto, out resultVo, out errorMsg);
-            if (flag)
+            var succeeded = HttpRequestManager.GetAuthorDecryptQRCode(_serviceUrl, _authorDecryptQRCodeDto, out resultVo, out errorMsg);
+            if (succeeded)
             {
                 QRCode = resultVo;
             }
@@ -540,18 +540,18 @@ namespace alnedor.Business
             }
             _picQRCode.InvokeEvent(OnQRLoaded, this, null);
 
-            bool flag;
+            bool shown;
             // When the server sends no image, the code is drawn from content, unless appVersion is
             // 2. In that case image mode is used with an empty string, which ends in an error.
             if (string.IsNullOrEmpty(QRCode.qrCodeImageBase64))
             {
-                flag = ShowQRCodeImage(QRCode.content, "", appVersion == 2);
+                shown = ShowQRCodeImage(QRCode.content, "", appVersion == 2);
             }
             else
             {
-                flag = ShowQRCodeImage(QRCode.content, QRCode.qrCodeImageBase64, true);
+                shown = ShowQRCodeImage(QRCode.content, QRCode.qrCodeImageBase64, true);
             }
-            if (!flag)
+            if (!shown)
             {
                 Finish(DialogResult.Abort);
                 return;
@@ -568,8 +568,8 @@ namespace alnedor.Business
         /// </summary>
         private bool ShowQRCodeImage(string QRCodeContent, string QRCodeBase64Img, bool isImageMode = false)
         {
-            Bitmap map;
-            bool flag = false;
+            Bitmap qrCodeBitmap;
+            bool shown = false;
             string errorDesc = "";
             try
             {
@@ -581,7 +581,7 @@ namespace alnedor.Business
                     {
                         QRCodeBase64Img = QRCodeBase64Img.Substring(QRCodeBase64Img.IndexOf("base64,") + ("base64,".Length));
                     }
-                    map = (Bitmap)Bitmap.FromStream(new System.IO.MemoryStream(Convert.FromBase64String(QRCodeBase64Img)));
+                    qrCodeBitmap = (Bitmap)Bitmap.FromStream(new System.IO.MemoryStream(Convert.FromBase64String(QRCodeBase64Img)));
                 }
                 else
                 {
@@ -600,15 +600,15 @@ namespace alnedor.Business
                         Format= BarcodeFormat.QR_CODE
                     };
 
-                    map = qrCodeWriter.Write(QRCodeContent);
+                    qrCodeBitmap = qrCodeWriter.Write(QRCodeContent);
                 }
                 InvokeHelper.Invoke(_picQRCode, new MethodInvoker(() =>  //跨线程使非UI线程可修改UI控件  
                 {
-                    _picQRCode.Image = map;
+                    _picQRCode.Image = qrCodeBitmap;
                     if (_picScanned != null && _picScanned.Visible)
                         _picScanned.Visible = false;
                 }));
-                flag = true;
+                shown = true;
             }
             catch (Exception ex)
             {
@@ -616,14 +616,14 @@ namespace alnedor.Business
                 ex.ToString().AddLog();
             }
             ErrorDesc = errorDesc;
-            return flag;
+            return shown;
         }
 
-        private void Finish(DialogResult resultDto)
+        private void Finish(DialogResult dialogResult)
         {
             StopScanning();
 
-            Result = resultDto;
+            Result = dialogResult;
         }
 
         /// <summary>
@@ -688,7 +688,7 @@ namespace alnedor.Business
         /// <summary>
         /// 请求扫码状态
         /// </summary>
-        public void GetQRCodeIsScaned()
+        public void GetQRCodeIsScanned()
         {
             string errorMsg = "";
             try
@@ -767,7 +767,7 @@ namespace alnedor.Business
         {
             if (overTime > 0)
             {
-                GetQRCodeIsScaned();
+                GetQRCodeIsScanned();
             }
             else
             {
@@ -793,8 +793,8 @@ namespace alnedor.Business
                 {
                     string errorMsg;
                     ExitSignStatusVo exitSignResult;
-                    var exitSignflag = HttpRequestManager.GetIsExitSignCntn(_serviceUrl, new ExitSignStatusDto() { tId = QRCode.tid }, out exitSignResult, out errorMsg);
-                    if (exitSignflag)
+                    var exitSignSucceeded = HttpRequestManager.GetIsExitSignCntn(_serviceUrl, new ExitSignStatusDto() { tId = QRCode.tid }, out exitSignResult, out errorMsg);
+                    if (exitSignSucceeded)
                     {
                         if (exitSignResult != null)
                         {

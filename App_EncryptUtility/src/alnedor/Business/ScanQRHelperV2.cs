@@ -306,10 +306,10 @@ namespace alnedor.Business {
 			DecryptDataDto decryptDataDto = new DecryptDataDto {
 				tId = QRCode.tid
 			};
-			if (HttpRequestManagerV2.GetDecryptedData(_serviceUrl, decryptDataDto, out List<DecryptDataVo> encCert, out errMsg)) {
+			if (HttpRequestManagerV2.GetDecryptedData(_serviceUrl, decryptDataDto, out List<DecryptDataVo> decryptedData, out errMsg)) {
 				// A null or empty list means decryption is pending; only the first item is kept.
-				if (encCert != null && encCert.Count > 0) {
-					DecryptData = encCert[0];
+				if (decryptedData != null && decryptedData.Count > 0) {
+					DecryptData = decryptedData[0];
 					if (_interval == 0) {
 						return;
 					} else {
@@ -498,9 +498,9 @@ namespace alnedor.Business {
 			return canLoad;
 		}
 
-		private void Finish(DialogResult resultDto) {
+		private void Finish(DialogResult dialogResult) {
 			StopScanning();
-			Result = resultDto;
+			Result = dialogResult;
 		}
 
 		public void StopScanning() {
@@ -549,18 +549,18 @@ namespace alnedor.Business {
 			}
 		}
 
-		public void GetQRCodeIsScaned() {
+		public void GetQRCodeIsScanned() {
 			string errMsg = "";
 			try {
 				ScanStatusDto scanStatusDto = new ScanStatusDto {
 					tId = QRCode.tid
 				};
-				if (HttpRequestManagerV2.GetQRCodeIsScanned(_serviceUrl, scanStatusDto, out ScanStatusVo signinStatusVo, out errMsg)) {
+				if (HttpRequestManagerV2.GetQRCodeIsScanned(_serviceUrl, scanStatusDto, out ScanStatusVo scanStatusVo, out errMsg)) {
 					// "01" means scanned; any other status returns quietly and timer1 keeps
 					// polling.
-					if (signinStatusVo.isScanned == "01") {
+					if (scanStatusVo.isScanned == "01") {
 						//如果是安全容器解密扫码的情况下，需要对扫码获取的akey进行操作
-						if (signinStatusVo.qrcodeType == "14") {
+						if (scanStatusVo.qrcodeType == "14") {
 							if (HttpRequestManagerV2.GetUserInfo(_serviceUrl, new UserInfoDto { tId = QRCode.tid }, out UserInfoVo userInfo, out errMsg)) {
 								if (!string.IsNullOrWhiteSpace(userInfo.accessToken) || !string.IsNullOrWhiteSpace(userInfo.idCardMD5) || !string.IsNullOrWhiteSpace(userInfo.legalCode)) {
 									User = userInfo;
@@ -611,7 +611,7 @@ namespace alnedor.Business {
 		private void timer1_Tick(object sender, EventArgs e) //timer1检查手机端是否扫码事件
 		{
 			if (overTime > 0) {
-				GetQRCodeIsScaned();
+				GetQRCodeIsScanned();
 			} else {
 				QRCodeOverTime();
 			}
