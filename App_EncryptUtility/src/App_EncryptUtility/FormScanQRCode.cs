@@ -123,8 +123,8 @@ namespace App_EncryptUtility
             labelRefresh.Click += scanQRCode.PbxQRCode_Click;
             FormClosed += FormScanQRCode_FormClosed;
 
-            Move += FormScanQRCode_Move; ;
-            labelAppUrl.Click += LabelAppUrl_Click; ;
+            Move += FormScanQRCode_Move;
+            labelAppUrl.Click += LabelAppUrl_Click;
         }
 
         private void FormScanQRCode_Move(object sender, EventArgs e)
@@ -279,7 +279,7 @@ namespace App_EncryptUtility
             {
                 labelStatusPre.Text = "请选择";
                 labelAppUrl.Visible = false;
-                // Each QR type gets its own waiting message and prompt. Both the signing and the
+                // Each QR type gets its own waiting message and prompt. Both the encryption and the
                 // authorised encryption constructors map to AsymmetricEncrypt, so they share the
                 // encryption text here.
                 if (qRCodeType == QRCodeType.AsymmetricEncrypt)
