@@ -17,10 +17,10 @@ namespace alnedor.Business.Dto
         /// </summary>
         public string GetUrlWithQuery()
         {
-            var pareType = this.GetType();
+            var modelType = this.GetType();
 
             // Throws if the subclass has no public "url" property or it returns null.
-            string url = pareType.GetProperty("url").GetValue(this).ToString();
+            string url = modelType.GetProperty("url").GetValue(this).ToString();
 
             // Only the first leading slash is dropped, so "/a/b" becomes "a/b". This lets the
             // result be resolved against a base address rather than its root.
@@ -30,14 +30,14 @@ namespace alnedor.Business.Dto
             }
 
             
-            StringBuilder StringBuilder = new StringBuilder(url);
+            StringBuilder query = new StringBuilder(url);
             // A url already ending in "?" gets no second one.
             if(!url.EndsWith("?"))
             {
-                StringBuilder.Append("?");
+                query.Append("?");
             }
 
-            var paramFields = pareType.GetFields();
+            var paramFields = modelType.GetFields();
             foreach (var f in paramFields)
             {
                 if (f.Name == "url")
@@ -47,18 +47,18 @@ namespace alnedor.Business.Dto
                 var value = f.GetValue(this);
                 if (value != null)
                 {
-                    StringBuilder.Append(f.Name);
-                    StringBuilder.Append("=");
+                    query.Append(f.Name);
+                    query.Append("=");
                     // Values are appended unescaped, so "&", "=" or spaces in a value change the
                     // query as sent.
-                    StringBuilder.Append(value);
-                    StringBuilder.Append("&");
+                    query.Append(value);
+                    query.Append("&");
                 }
             }
 
             // Removes the last character: the trailing "&", or the "?" when no field was added.
             // For fields a="1", b=null the result is "path?a=1".
-            return StringBuilder.ToString().Substring(0, StringBuilder.Length - 1);
+            return query.ToString().Substring(0, query.Length - 1);
         }
 
         /// <summary>
@@ -67,9 +67,9 @@ namespace alnedor.Business.Dto
         /// </summary>
         public string GetUrlWithQueryProperty()
         {
-            var pareType = this.GetType();
+            var modelType = this.GetType();
 
-            string url = pareType.GetProperty("url").GetValue(this).ToString();
+            string url = modelType.GetProperty("url").GetValue(this).ToString();
 
             if (url.StartsWith("/"))
             {
@@ -77,13 +77,13 @@ namespace alnedor.Business.Dto
             }
 
             
-            StringBuilder StringBuilder = new StringBuilder(url);
+            StringBuilder query = new StringBuilder(url);
             if(!url.EndsWith("?"))
             {
-                StringBuilder.Append("?");
+                query.Append("?");
             }
 
-            var paramFields = pareType.GetProperties();
+            var paramFields = modelType.GetProperties();
             foreach (var f in paramFields)
             {
                 if (f.Name == "url")
@@ -93,14 +93,14 @@ namespace alnedor.Business.Dto
                 var value = f.GetValue(this);
                 if (value != null)
                 {
-                    StringBuilder.Append(f.Name);
-                    StringBuilder.Append("=");
-                    StringBuilder.Append(value);
-                    StringBuilder.Append("&");
+                    query.Append(f.Name);
+                    query.Append("=");
+                    query.Append(value);
+                    query.Append("&");
                 }
             }
 
-            return StringBuilder.ToString().Substring(0, StringBuilder.Length - 1);
+            return query.ToString().Substring(0, query.Length - 1);
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace alnedor.Business.Dto
         /// </summary>
         public MultipartFormDataContent GetFormDataContent()
         {
-            var pareType = this.GetType();
+            var modelType = this.GetType();
 
             var formData = new MultipartFormDataContent();
 
@@ -117,7 +117,7 @@ namespace alnedor.Business.Dto
             // boundary is set by MultipartFormDataContent itself.
             formData.Headers.Add("ContentType", "multipart/form-data");
 
-            var paramFields = pareType.GetFields();
+            var paramFields = modelType.GetFields();
             foreach (var f in paramFields)
             {
                 var value = f.GetValue(this);
@@ -176,7 +176,7 @@ namespace alnedor.Business.Dto
         /// <summary>
         /// Endpoint that sends binding info to the app service.
         /// </summary>
-        public static string SetBingingInfo = "/loginController/setBindingInfoToAppService";
+        public static string SetBindingInfo = "/loginController/setBindingInfoToAppService";
 
         /// <summary>
         /// 获取签署二维码

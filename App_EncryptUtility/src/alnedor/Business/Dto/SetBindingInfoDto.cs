@@ -6,7 +6,7 @@ namespace alnedor.Business.Dto
     /// </summary>
     public class SetBindingInfoDto : HttpBaseModelDto
     {
-        public string url { get { return HttpSvcUrl.SetBingingInfo; } }
+        public string url { get { return HttpSvcUrl.SetBindingInfo; } }
         public string accessToken;
         public string unifiedTransactionCode;
         public string personalTransactionCode;
