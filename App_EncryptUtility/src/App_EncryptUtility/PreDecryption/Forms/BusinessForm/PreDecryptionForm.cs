@@ -18,7 +18,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
         private readonly PreDecryptionEntity entity;
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Panel pnlMain;
-        public delegate void ReturnEventHandlerDelegate(PreDecryptionResultEntity entiy);
+        public delegate void ReturnEventHandlerDelegate(PreDecryptionResultEntity entity);
         public event ReturnEventHandlerDelegate ReturnEventHandler;
         public PreDecryptionVo preDecryptionVo = new PreDecryptionVo();
         /// <summary>
@@ -65,21 +65,21 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
                     // Every parameter failure after the callback check reports Code 0 to the
                     // callback address before closing, so the caller always hears one result per
                     // failed start.
-                    CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【BusinessId】参数为空，请检查BusinessId参数值是否有传入" });
+                    CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【BusinessId】参数为空，请检查BusinessId参数值是否有传入" });
                     Close();
                     return;
                 }
                 if (string.IsNullOrEmpty(this.preDecryptionVo.TenderProjectCodeHash))
                 {
                     LogAsyncWriter.Default.Info($"【TenderProjectCodeHash】招标项⽬编号hash参数为空", nameof(PreDecryptionForm_Load));
-                    CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【TenderProjectCodeHash】参数为空，请检查TenderProjectCodeHash参数值是否有传入" });
+                    CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【TenderProjectCodeHash】参数为空，请检查TenderProjectCodeHash参数值是否有传入" });
                     Close();
                     return;
                 }
                 if (string.IsNullOrEmpty(this.preDecryptionVo.BidSectionCodeHash))
                 {
                     LogAsyncWriter.Default.Info($"【BidSectionCodeHash】标段（包）编号hash参数为空", nameof(PreDecryptionForm_Load));
-                    CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【BidSectionCodeHash】参数为空，请检查BidSectionCodeHash参数值是否有传入" });
+                    CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【BidSectionCodeHash】参数为空，请检查BidSectionCodeHash参数值是否有传入" });
                     Close();
                     return;
                 }
@@ -88,14 +88,14 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
                 if (string.IsNullOrEmpty(this.preDecryptionVo.EncryptedFilePath) ||  !File.Exists(this.preDecryptionVo.EncryptedFilePath))
                 {
                     LogAsyncWriter.Default.Info($"【EncryptedFilePath】预解密加密文件路径不存在或路径有误", nameof(PreDecryptionForm_Load));
-                    CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【EncryptedFilePath】参数为空或找不到加密文件，请检查加密文件路径是否正确" });
+                    CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【EncryptedFilePath】参数为空或找不到加密文件，请检查加密文件路径是否正确" });
                     Close();
                     return;
                 }
                 if (string.IsNullOrEmpty(this.preDecryptionVo.ServiceUrl))
                 {
                     LogAsyncWriter.Default.Info($"【ServiceUrl】服务端地址参数为空", nameof(PreDecryptionForm_Load));
-                    CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【ServiceUrl】参数为空，请检查ServiceUrl参数值是否有传入" });
+                    CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "【ServiceUrl】参数为空，请检查ServiceUrl参数值是否有传入" });
                     Close();
                     return;
                 }
@@ -106,13 +106,13 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
                 //获取文件名称
                 string fileName = Path.GetFileNameWithoutExtension(preDecryptionVo.EncryptedFilePath);
                 //组装当前加密文件的文件夹路径
-                string FilePath = Path.Combine(directoryName, fileName);
+                string folderPath = Path.Combine(directoryName, fileName);
                 //解压当前文件夹
-                if (ZipTool.DeCompressFile(preDecryptionVo.EncryptedFilePath, FilePath, ""))
+                if (ZipTool.DeCompressFile(preDecryptionVo.EncryptedFilePath, folderPath, ""))
                 {
                     LogAsyncWriter.Default.Info($"加密文件解压成功", nameof(InitPreDecryptData));
                     //assembled file path
-                    DirectoryInfo info = new DirectoryInfo(FilePath);
+                    DirectoryInfo info = new DirectoryInfo(folderPath);
                     //file list
                     FileInfo[] files = info.GetFiles();
                     //定义后缀名为.xml的文件后缀，用作读取文件对比使用
@@ -129,13 +129,13 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
                             // even when the xml yields no envelopes.
                             preDecryptionVo.EnvelopeFileUrl = file.FullName;
                             LogAsyncWriter.Default.Info($"读取的xml文件：{file.FullName}，长度：{xmlContent.Length}", nameof(InitPreDecryptData));
-                            var loadXml = XmlHelper.Deserialize<EnvelopeList>(xmlContent);
-                            if (loadXml != null && loadXml.Envelopes.Count > 0)
+                            var envelopeList = XmlHelper.Deserialize<EnvelopeList>(xmlContent);
+                            if (envelopeList != null && envelopeList.Envelopes.Count > 0)
                             {
                                 // Only the first envelope in the list is used; any further
                                 // envelopes in the xml are ignored. An xml with no envelopes
                                 // leaves all envelope fields unset without reporting an error.
-                                var item = loadXml.Envelopes[0];
+                                var item = envelopeList.Envelopes[0];
                                 //信封内容对象
                                 //ENCRYPT_STR
                                 preDecryptionVo.ENCRYPT_STR = item.EncryptStr;
@@ -177,7 +177,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
                 else
                 {
                     LogAsyncWriter.Default.Info($"【{preDecryptionVo.BusinessId}】加密文件解压失败，请检查加密文件路径是否正确", nameof(InitPreDecryptData));
-                    CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "加密文件解压失败，请检查加密文件路径是否正确" });
+                    CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "加密文件解压失败，请检查加密文件路径是否正确" });
                     Close();
                     return;
                 }
@@ -192,7 +192,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
                 // Any exception during validation, extraction or envelope reading ends the flow
                 // with a Code 0 callback carrying the exception message.
                 LogAsyncWriter.Default.Error(ex, nameof(InitPreDecryptData));
-                CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "预解密操作异常：" + ex.Message });
+                CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity { Code = 0, Message = "预解密操作异常：" + ex.Message });
                 Close();
             }
         }
@@ -224,7 +224,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
             {
                 // ErrorType "00" is final: the failure is reported and the form closes, as for
                 // ErrorType "02" below.
-                CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
+                CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
                 {
                     Code = 0,
                     Message = preDecryptQRCodeEntity.Msg
@@ -234,7 +234,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
             else
             {
                 //业服端返回错误提示 ("02", or any other type)
-                CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
+                CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
                 {
                     Code = 0,
                     Message = preDecryptQRCodeEntity.Msg
@@ -300,7 +300,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
             {
                 // A failed guarantee choice is reported to the caller, but the form is not closed,
                 // so the user can still close it.
-                CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
+                CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
                 {
                     Code = 0,
                     Message = qRCodeEntity.Msg
@@ -319,7 +319,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
             }
             else
             {
-                CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
+                CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
                 {
                     Code = 0,
                     Message = qRCodeEntity.Msg
@@ -367,7 +367,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
             // whether or not the report was delivered.
             try
             {
-                CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
+                CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
                 {
                     Code = 1,
                     Message = "预解密成功",
@@ -396,7 +396,7 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessForm
         {
             // Closing by hand always reports a cancellation, even when a result has already been
             // sent from another path.
-            CommomHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
+            CommonHelper.PreDecryptionFinishCallBack(this.entity.callBackUrl, new PreDecryptionResultEntity
             {
                 Code = 0,
                 Message = "用户取消了预解密流程。"

@@ -19,13 +19,13 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessPage
             PageHelper.AddLabel(this, "lblHint", "请预览解密后的文件，确认无误后继续", 190, 9F, Color.FromArgb(153, 153, 153));
             PageHelper.AddButton(this, "btnPreview", "预览文件", 340, 260, (s, e) =>
             {
-                bool define = false;
+                bool confirmed = false;
                 using (var preview = new PreviewDecFileForm(preDecryptionVo))
                 {
-                    preview.SendResultEvent += d => define = d;
+                    preview.SendResultEvent += c => confirmed = c;
                     preview.ShowDialog(FindForm());
                 }
-                if (define)
+                if (confirmed)
                 {
                     EventBus.Default.GetEvent<UseGuaranteeEvent>().Publish(new PreDecryptQRCodeEntity { Success = true });
                 }

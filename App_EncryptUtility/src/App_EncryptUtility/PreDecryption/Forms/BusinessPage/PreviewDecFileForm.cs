@@ -30,8 +30,8 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessPage {
         /// <summary>
         /// 发送确认结果事件
         /// </summary>
-        /// <param name="define"></param>
-        public delegate void SendResultDelegate(bool define);
+        /// <param name="confirmed"></param>
+        public delegate void SendResultDelegate(bool confirmed);
         public event SendResultDelegate SendResultEvent;
 
 

@@ -6,7 +6,7 @@ using System.Text;
 
 namespace App_EncryptUtility.PreDecryption.Tools
 {
-    public static class CommomHelper
+    public static class CommonHelper
     {
         /// <summary>
         /// 预解密结束回调：以JSON将结果POST到callBackUrl
