@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using alnedor.Business;
 using System.Diagnostics;
-using Microsoft.Extensions.Logging;
 using System.Drawing;
 using alnedor.Business.Dto;
 
