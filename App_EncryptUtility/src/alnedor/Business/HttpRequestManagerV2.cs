@@ -73,12 +73,12 @@ namespace alnedor.Business
         {
             strDesc = "";
             vo = default(T);
-            var obj = JsonConvert.DeserializeObject<HeaderDataVo<T>>(response);
+            var resp = JsonConvert.DeserializeObject<HeaderDataVo<T>>(response);
             // An empty or missing returnCode counts as success, as do "0", "1" and "-1". Any other
             // code is a failure, and strDesc becomes "code msg", for example "1001 invalid token".
-            if (obj.header.returnCode == "0" || obj.header.returnCode == "1"||String.IsNullOrEmpty(obj.header.returnCode)|| obj.header.returnCode == "-1")
+            if (resp.header.returnCode == "0" || resp.header.returnCode == "1"||String.IsNullOrEmpty(resp.header.returnCode)|| resp.header.returnCode == "-1")
             {
-                vo = obj.data;
+                vo = resp.data;
                 // A null data payload is replaced by a fresh instance, so callers can read fields
                 // without a null check. String payloads stay null because string has no
                 // parameterless constructor.
@@ -90,7 +90,7 @@ namespace alnedor.Business
             }
             else
             {
-                strDesc = obj.header.returnCode + " " + obj.header.msg;
+                strDesc = resp.header.returnCode + " " + resp.header.msg;
                 LogInternal.AddLog(strDesc);
                 return false;
             }
@@ -102,12 +102,12 @@ namespace alnedor.Business
         {
             strDesc = "";
             vo = default(T);
-            var obj = JsonConvert.DeserializeObject<ResultVo<T>>(response);
+            var resp = JsonConvert.DeserializeObject<ResultVo<T>>(response);
             // Either flag is enough. A body with success=false but code 200 is still treated as
             // success.
-            if (obj.success || obj.code == 200)//签名服务返回200代表成功
+            if (resp.success || resp.code == 200)//签名服务返回200代表成功
             {
-                vo = obj.data;
+                vo = resp.data;
                 if (vo == null && typeof(T) != typeof(string))
                 {
                     vo = Activator.CreateInstance<T>();
@@ -116,7 +116,7 @@ namespace alnedor.Business
             }
             else
             {
-                strDesc = obj.code + " " + obj.msg;
+                strDesc = resp.code + " " + resp.msg;
                 LogInternal.AddLog(strDesc);
                 return false;
             }
