@@ -75,8 +75,8 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessPage {
                 // The countdown starts only after loading succeeds; if loading throws, the button
                 // stays disabled.
                 timer.Start();//启动倒计时
-            } catch (Exception ee) {
-                LogAsyncWriter.Default.Error(ee, nameof(PreviewDecFileForm_Load));
+            } catch (Exception ex) {
+                LogAsyncWriter.Default.Error(ex, nameof(PreviewDecFileForm_Load));
                 MessageBox.Show("展示PDF时出现错误。", "错误");
             }
         }
@@ -88,12 +88,12 @@ namespace App_EncryptUtility.PreDecryption.Forms.BusinessPage {
             var ts = DateTime.Now;
             ts = ts.ToUniversalTime();
             // Converts UTC ticks to whole seconds since 1970-01-01: 621355968000000000 is the tick
-            // count at the Unix epoch and a tick is 100 ns, so 10000000 ticks make one second.
+            // count at the Unix epoch and a tick is 100 ns, so TimeSpan.TicksPerSecond (10000000) ticks make one second.
             // Example: 1970-01-01 00:00:10 UTC gives 10.
-            long time_stamp = (ts.Ticks - 621355968000000000) / 10000000;
+            long timestamp = (ts.Ticks - 621355968000000000) / TimeSpan.TicksPerSecond;
             // The subfolder name changes only once per second, so two unpacks of archives from the
             // same folder within one second share this path.
-            unzipPath = folder + "\\" + time_stamp.ToString();
+            unzipPath = folder + "\\" + timestamp.ToString();
             Directory.CreateDirectory(unzipPath);
             ZipTool.DeCompressFile(preDecryptionVo.DecryptedFileUrl, unzipPath, "");
             var fileList = Directory.GetFiles(unzipPath).ToList(); //获取文件列表
