@@ -1076,9 +1076,9 @@ namespace alnedor.Business
             return SetExitSignCntn(serviceUrl, new SetExitSignStatusDto { accessToken = accessToken, PId=pid, platformCode = platformCode }, out string v, out strDesc);
         }
 
-        public static bool GetQRCodeInfoCancelSign(string serviceUrl, string platformCode, string cerSn, out QRCodeVo qRCodeInfo, out string strDesc)
+        public static bool GetQRCodeInfoCancelSign(string serviceUrl, string platformCode, string certSn, out QRCodeVo qRCodeInfo, out string strDesc)
         {
-            return GetRemoveSignQRCode(serviceUrl, new RemoveSignQRCodeDto { platformCode= platformCode, certSn= cerSn }, out qRCodeInfo, out strDesc);
+            return GetRemoveSignQRCode(serviceUrl, new RemoveSignQRCodeDto { platformCode= platformCode, certSn= certSn }, out qRCodeInfo, out strDesc);
         }
 
         public static bool GetQRCodeInfoEnc(string serviceUrl, string platformCode, UserInfoVo userInfo, out QRCodeVo qRCodeInfo, out string strDesc)
