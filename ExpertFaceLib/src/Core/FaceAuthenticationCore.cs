@@ -321,24 +321,22 @@ namespace ExpertFaceLib.Core
 
                 DetectionMode detectMode;
                 ASF_OrientPriority imgOrientPriority, videoOrientPriority;
-                int maxDetectFaceNumber, combinedMask;
-                int scale;
+                int detectFaceScaleVal, combinedMask;
+                int detectFaceMaxNum;
 
                 //图片
                 detectMode = DetectionMode.ASF_DETECT_MODE_IMAGE;
-                // Both priorities hold the same value, so it does not matter which one each init
-                // call receives.
                 imgOrientPriority = ASF_OrientPriority.ASF_OP_ALL_OUT;
                 videoOrientPriority = ASF_OrientPriority.ASF_OP_ALL_OUT;
-                // Up to 16 faces can be detected, though the paint handler keeps only frames with
-                // exactly one.
-                maxDetectFaceNumber = 16;
-                scale = 1;
+                // 16 is the engine's face scale value (how small a face it still finds); at most one
+                // face is detected.
+                detectFaceScaleVal = 16;
+                detectFaceMaxNum = 1;
                 combinedMask = 61;
                 //初始化引擎，下载模型的时候需要选择对应的模型版本  
                 if (!imageEngine.GetEngineStatus())
                 {
-                    retCode = imageEngine.ASFInitEngine(detectMode, videoOrientPriority, maxDetectFaceNumber, scale, combinedMask);
+                    retCode = imageEngine.ASFInitEngine(detectMode, imgOrientPriority, detectFaceScaleVal, detectFaceMaxNum, combinedMask);
                     if (retCode != 0)
                     {
                         LogAsyncWriter.Default.Error("初始化图片处理引擎失败:" + retCode.ToString(), "InitEngines");
@@ -355,7 +353,7 @@ namespace ExpertFaceLib.Core
                 //初始化引擎，下载模型的时候需要选择对应的模型版本  
                 if (!videoEngine.GetEngineStatus())
                 {
-                    retCode = videoEngine.ASFInitEngine(detectMode, imgOrientPriority, maxDetectFaceNumber, scale, combinedMask);
+                    retCode = videoEngine.ASFInitEngine(detectMode, videoOrientPriority, detectFaceScaleVal, detectFaceMaxNum, combinedMask);
                     if (retCode != 0)
                     {
                         LogAsyncWriter.Default.Error("初始化视频引擎失败:" + retCode.ToString(), "InitEngines");
@@ -367,7 +365,7 @@ namespace ExpertFaceLib.Core
                 combinedMask = 133;
                 if (!videoRGBImageEngine.GetEngineStatus())
                 {
-                    retCode = videoRGBImageEngine.ASFInitEngine(detectMode, imgOrientPriority, maxDetectFaceNumber, scale, combinedMask);
+                    retCode = videoRGBImageEngine.ASFInitEngine(detectMode, videoOrientPriority, detectFaceScaleVal, detectFaceMaxNum, combinedMask);
                     if (retCode != 0)
                     {
                         LogAsyncWriter.Default.Error("初始化RGB视频引擎失败:" + retCode.ToString(), "InitEngines");
