@@ -72,7 +72,7 @@ public class FaceTests
         bool closed = false;
         Ui(() => new Form(), () =>
         {
-            using (var verify = new FaceForm(true, FaceAuthenticationCore.ExtractFeature(Picture(false)).facture, "身份验证")) { verify.Show(); verify.Close(); }
+            using (var verify = new FaceForm(true, FaceAuthenticationCore.ExtractFeature(Picture(false)).feature, "身份验证")) { verify.Show(); verify.Close(); }
             using (var photo = new FaceForm(false, null, "采集")) photo.ShowDialog();
         }, f =>
         {
@@ -261,7 +261,7 @@ public class FaceTests
     {
         InitEnginesBehindTheLicenceCheck();
         RequestUrl.SubstationUrl = _s.Url.TrimEnd('/');
-        var feature = FaceAuthenticationCore.ExtractFeature(picture).facture;
+        var feature = FaceAuthenticationCore.ExtractFeature(picture).feature;
         Assert.True(new HttpHelper().SaveExpertFaceInfo(new ExpertInfoDto { expertIdCard = card }, feature.feature, "").Result.success);
     }
 

@@ -32,7 +32,7 @@ namespace ExpertFaceLib.BusinessForms
             FaceAuthenticationCore.Init(new FaceAuthenticationCoreDto
             {
                 IsVerify = isVerify,
-                facture = storedFeature,
+                feature = storedFeature,
                 form = this,
                 pictureBox = picFace,
                 rgbVideoSource = videoPlayer,

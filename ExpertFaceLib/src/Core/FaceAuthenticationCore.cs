@@ -30,7 +30,7 @@ namespace ExpertFaceLib.Core
         /// 设置参数
         /// </summary>
         private static bool IsVerify { get; set; }
-        private static FaceFeature facture { get; set; }
+        private static FaceFeature feature { get; set; }
         private static PictureBox pictureBox { get; set; }
         private static UIForm form { get; set; }
         private static VideoSourcePlayer rgbVideoSource { get; set; }
@@ -194,7 +194,7 @@ namespace ExpertFaceLib.Core
             try
             {
                 IsVerify = dto.IsVerify;
-                facture = dto.facture;
+                feature = dto.feature;
                 pictureBox = dto.pictureBox;
                 form = dto.form;
                 rgbVideoSource = dto.rgbVideoSource;
@@ -226,7 +226,7 @@ namespace ExpertFaceLib.Core
                 IsExtractFeatureSleep = false;
                 // In verify mode a null stored feature leaves the comparison list empty, and
                 // ChooseMultiImg then disables the start button.
-                if (IsVerify) ChooseMultiImg(facture);
+                if (IsVerify) ChooseMultiImg(feature);
                 else
                 {
                     // Photo mode compares with nothing, so a feature left by an earlier
@@ -1102,13 +1102,13 @@ namespace ExpertFaceLib.Core
                         Bitmap frame;
                         lock (rgbVideoImageLocker) frame = (Bitmap)rgbVideoBitmap.Clone();
                         //获取优化后的图片和特征值
-                        (Image img, FaceFeature facture, string errMsg) = ExtractFeature(frame, true, false);
+                        (Image img, FaceFeature feature, string errMsg) = ExtractFeature(frame, true, false);
                         if (img != null)
                         {
                             // The camera is closed before the callback, so the callback sees a
                             // stopped stream.
                             CloseVideo();
-                            PhotoSuccessAction(img, facture);
+                            PhotoSuccessAction(img, feature);
                         }
                         else
                         {
@@ -1140,7 +1140,7 @@ namespace ExpertFaceLib.Core
         /// <param name="IsCur">是否截图</param>
         /// <param name="IsDrawFaceFrame">是否绘制人脸框</param>
         /// <returns></returns>
-        public static (Image img, FaceFeature facture, string errMsg) ExtractFeature(Object _image, bool IsCur = false, bool IsDrawFaceFrame = false)
+        public static (Image img, FaceFeature feature, string errMsg) ExtractFeature(Object _image, bool IsCur = false, bool IsDrawFaceFrame = false)
         {
             // Never throws. Failures come back as a null image and null feature with a message in
             // errMsg.

@@ -10,7 +10,7 @@ namespace ExpertFaceLib.Core
     /// <summary>The controls and callbacks FaceAuthenticationCore.Init binds to.</summary>
     public class FaceAuthenticationCoreDto
     {
-        public FaceFeature facture;
+        public FaceFeature feature;
         public PictureBox pictureBox;
         public bool IsVerify = false;
         public UIForm form;

@@ -23,7 +23,7 @@ namespace ExpertFaceLib.Core
     {
         //本类是个静态工具类，所以所有的参数都赋予默认值
         private static bool IsVerify = false;
-        private static FaceFeature facture;
+        private static FaceFeature feature;
         private static PictureBox pictureBox;
         private static UIForm form;
         private static VideoSourcePlayer rgbVideoSource;
@@ -58,7 +58,7 @@ namespace ExpertFaceLib.Core
             {
                 //初始化成员
                 IsVerify = dto.IsVerify;
-                facture = dto.facture;
+                feature = dto.feature;
                 pictureBox = dto.pictureBox;
                 form = dto.form;
                 rgbVideoSource = dto.rgbVideoSource;
@@ -85,7 +85,7 @@ namespace ExpertFaceLib.Core
                 IsVideoRGBLiveness = false;
                 IsExtractFeatureSleep = false;
 
-                if (IsVerify) ChooseMultiImg(facture);
+                if (IsVerify) ChooseMultiImg(feature);
                 else
                 {
                     // Photo mode compares with nothing, so a feature left by an earlier
@@ -840,11 +840,11 @@ namespace ExpertFaceLib.Core
                         // failure, so it is given a copy taken under the lock.
                         Bitmap frame;
                         lock (rgbVideoImageLocker) frame = (Bitmap)rgbVideoBitmap.Clone();
-                        var (img, facture, errMsg) = ExtractFeature(frame, IsCur: true, IsDrawFaceFrame: false);
+                        var (img, feature, errMsg) = ExtractFeature(frame, IsCur: true, IsDrawFaceFrame: false);
                         if (img != null)
                         {
                             CloseVideo();
-                            PhotoSuccessAction(img, facture);
+                            PhotoSuccessAction(img, feature);
                         }
                         else
                         {
@@ -868,7 +868,7 @@ namespace ExpertFaceLib.Core
 
         #region 提取特征工具类
 
-        public static (Image img, FaceFeature facture, string errMsg) ExtractFeature(object _image, bool IsCur = false, bool IsDrawFaceFrame = false)
+        public static (Image img, FaceFeature feature, string errMsg) ExtractFeature(object _image, bool IsCur = false, bool IsDrawFaceFrame = false)
         {
             try
             {

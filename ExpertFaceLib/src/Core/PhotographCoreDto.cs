@@ -9,7 +9,7 @@ namespace ExpertFaceLib.Core
 {
     public class PhotographCoreDto
     {
-        public FaceFeature facture;
+        public FaceFeature feature;
 
         public PictureBox pictureBox;
 
