@@ -46,7 +46,7 @@ namespace ExpertFaceLib.Core
         }
 
         /// <summary>Removes the elements whose keys are not in keep.</summary>
-        public void RefershElements(List<K> keep)
+        public void RefreshElements(List<K> keep)
         {
             lock (dict)
             {

@@ -741,7 +741,7 @@ namespace ExpertFaceLib.Core
                         float x = faceRect.left * scaleX;
                         float rwidth = faceRect.right * scaleX - x;
                         float y = faceRect.top * scaleY;
-                        float rheigth = faceRect.bottom * scaleY - y;
+                        float rheight = faceRect.bottom * scaleY - y;
                         int rgb_trackID = multiFaceInfo.faceID[t];
 
                         // On a new ID's first frame there is no unit yet, so a plain red box is
@@ -754,7 +754,7 @@ namespace ExpertFaceLib.Core
                             if (faceTrackUnit != null)
                             {
                                 p.Color = faceTrackUnit.CertifySuccess() ? Color.Green : Color.Red;
-                                g.DrawRectangle(p, x, y, rwidth, rheigth);
+                                g.DrawRectangle(p, x, y, rwidth, rheight);
                                 // Text goes 15 pixels above the box, and only when the box starts
                                 // inside the frame.
                                 if (!string.IsNullOrWhiteSpace(faceTrackUnit.GetCombineMessageV2()) && x > 0 && y > 0)
@@ -764,7 +764,7 @@ namespace ExpertFaceLib.Core
                             }
                             else
                             {
-                                g.DrawRectangle(p, x, y, rwidth, rheigth);
+                                g.DrawRectangle(p, x, y, rwidth, rheight);
                             }
                         }
 
@@ -793,9 +793,9 @@ namespace ExpertFaceLib.Core
                     }
 
                     //更新追踪器，移除本帧未出现的人脸
-                    rgbFeatureTryDict.RefershElements(_faceTrackKeys);
-                    rgbLivenessTryDict.RefershElements(_faceTrackKeys);
-                    trackRGBUnitDict.RefershElements(_faceTrackKeys);
+                    rgbFeatureTryDict.RefreshElements(_faceTrackKeys);
+                    rgbLivenessTryDict.RefreshElements(_faceTrackKeys);
+                    trackRGBUnitDict.RefreshElements(_faceTrackKeys);
                 }
                 catch
                 {
@@ -1184,14 +1184,14 @@ namespace ExpertFaceLib.Core
                     float x = rect.left;
                     float rwidth = rect.right - x;
                     float y = rect.top;
-                    float rheigth = rect.bottom - y;
+                    float rheight = rect.bottom - y;
 
                     // Draws onto the image itself, so the returned image carries the box.
                     Graphics g = Graphics.FromImage(image);
                     lock (rgbVideoImageLocker)
                     {
                         Pen p = new Pen(Color.Red, 1.0f);
-                        g.DrawRectangle(p, x, y, rwidth, rheigth);
+                        g.DrawRectangle(p, x, y, rwidth, rheight);
                     }
                 }
 

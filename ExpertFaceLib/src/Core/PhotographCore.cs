@@ -576,9 +576,9 @@ namespace ExpertFaceLib.Core
                         keys.Add(trackId);
                     }
 
-                    rgbFeatureTryDict.RefershElements(keys);
-                    rgbLivenessTryDict.RefershElements(keys);
-                    trackRGBUnitDict.RefershElements(keys);
+                    rgbFeatureTryDict.RefreshElements(keys);
+                    rgbLivenessTryDict.RefreshElements(keys);
+                    trackRGBUnitDict.RefreshElements(keys);
                 }
                 catch { }
                 finally
