@@ -188,12 +188,11 @@ namespace ExpertFaceLib.Core
                         return;
                     }
                 }
-                DetectionMode detectMode2 = DetectionMode.ASF_DETECT_MODE_VIDEO;
                 //RGB视频检测
                 if (!videoEngine.GetEngineStatus())
                 {
                     int mask = (int)(EnumHelper.FaceEngineMask.ASF_FACE_DETECT | EnumHelper.FaceEngineMask.ASF_FACERECOGNITION);
-                    retCode = videoEngine.ASFInitEngine(detectMode2, videoDetectOrientPriority, detectFaceScaleVal, detectFaceMaxNum, mask);
+                    retCode = videoEngine.ASFInitEngine(detectMode, videoDetectOrientPriority, detectFaceScaleVal, detectFaceMaxNum, mask);
 
                     if (retCode != 0)
                     {
@@ -518,17 +517,17 @@ namespace ExpertFaceLib.Core
                     // Scale factors from frame pixels to control pixels. With a 320-wide control
                     // showing a 640-wide frame the factor is 0.5, so a face left edge at 200 is
                     // drawn at x 100. Width and height are scaled separately.
-                    float width1 = rgbVideoSource.Width * 1f / bitmap.Width;
-                    float width2 = rgbVideoSource.Height * 1f / bitmap.Height;
+                    float scaleX = rgbVideoSource.Width * 1f / bitmap.Width;
+                    float scaleY = rgbVideoSource.Height * 1f / bitmap.Height;
 
                     List<int> keys = new List<int>();
                     for (int i = 0; i < multiFaceInfo.faceNum; i++)
                     {
                         MRECT rect = multiFaceInfo.faceRects[i];
-                        float x = rect.left * width1;
-                        float width = rect.right * width1 - x;
-                        float y = rect.top * width2;
-                        float height = rect.bottom * width2 - y;
+                        float x = rect.left * scaleX;
+                        float width = rect.right * scaleX - x;
+                        float y = rect.top * scaleY;
+                        float height = rect.bottom * scaleY - y;
                         int trackId = multiFaceInfo.faceID[i];
                         FaceTrackUnit face = trackRGBUnitDict.GetElementByKey(trackId);
                         lock (rgbVideoImageLocker)
@@ -664,8 +663,8 @@ namespace ExpertFaceLib.Core
             int _maxH = 480;
             //寻找分辨率大于640*480的摄像头支持功能
             //当没有达到该分辨率的摄像头时默认选择第一个
-            int maxWidthValue = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height).Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Count();
-            if (maxWidthValue > 0)
+            int largeEnoughCount = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height).Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Count();
+            if (largeEnoughCount > 0)
             {
                 rgbDeviceVideo.VideoResolution = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height)
                               .Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Last();
@@ -894,10 +893,10 @@ namespace ExpertFaceLib.Core
 
                 int retCode = -1;
                 SingleFaceInfo rgbSingleFaceInfo = new SingleFaceInfo();
-                FaceFeature face = FaceUtil.ExtractFeature(imageEngine, image, out rgbSingleFaceInfo, ref retCode, out MultiFaceInfo multiFaceInfo);
+                FaceFeature faceFeature = FaceUtil.ExtractFeature(imageEngine, image, out rgbSingleFaceInfo, ref retCode, out MultiFaceInfo multiFaceInfo);
                 // A nonzero code, an empty feature and no detected face all produce the same
                 // failure message.
-                if (retCode != 0 || face.featureSize.Equals(0) || multiFaceInfo.faceNum.Equals(0))
+                if (retCode != 0 || faceFeature.featureSize.Equals(0) || multiFaceInfo.faceNum.Equals(0))
                 {
                     // The image is disposed on failure, including when it is the object the caller
                     // passed in and no rescaling replaced it.
@@ -929,7 +928,7 @@ namespace ExpertFaceLib.Core
                     // spanning 200 to 400 horizontally becomes 100 to 500.
                     image = ImageUtil.CutImage(image, faceRect.left - 100, faceRect.top - 100, faceRect.right + 100, faceRect.bottom + 100);
                 }
-                return (image, face, "检测成功");
+                return (image, faceFeature, "检测成功");
             }
             catch (Exception)
             {
