@@ -883,22 +883,22 @@ namespace ExpertFaceLib.Core
         /// </summary>
         private static VideoCaptureDevice SetRgbDeviceVideo()
         {
-            int CameraCount = filterInfoCollection.Count;
+            int cameraCount = filterInfoCollection.Count;
             // A configured index past the end of the device list falls back to the first camera.
             // With two cameras and index 5, device 0 is opened.
-            rgbDeviceVideo = new VideoCaptureDevice(filterInfoCollection[rgbCameraIndex < CameraCount ? rgbCameraIndex : 0].MonikerString);//连接摄像头。 
-            var _maxW = 640;
-            var _maxH = 480;
+            rgbDeviceVideo = new VideoCaptureDevice(filterInfoCollection[rgbCameraIndex < cameraCount ? rgbCameraIndex : 0].MonikerString);//连接摄像头。 
+            var minWidth = 640;
+            var minHeight = 480;
             //资源占用严重导致为内存溢出(OOM)，所以需要对摄像头的分辨率做限制
             if (rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height)
-                                                .Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Count() > 0)
+                                                .Where(a => a.FrameSize.Width >= minWidth && a.FrameSize.Height >= minHeight).Count() > 0)
             {
                 // Picks the smallest mode that is still at least 640x480. Modes are sorted largest
                 // first, so Last() is the smallest one that qualifies. With 1920x1080, 1280x720
                 // and 640x480 on offer this picks 640x480. Frame size stays low, which keeps
                 // memory down in the per-frame clones.
                 rgbDeviceVideo.VideoResolution = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height)
-                                                        .Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Last();
+                                                        .Where(a => a.FrameSize.Width >= minWidth && a.FrameSize.Height >= minHeight).Last();
             }
             else
             {

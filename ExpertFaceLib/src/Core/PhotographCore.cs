@@ -659,15 +659,15 @@ namespace ExpertFaceLib.Core
             int count = filterInfoCollection.Count;
             rgbDeviceVideo = new VideoCaptureDevice(filterInfoCollection[rgbCameraIndex < count ? rgbCameraIndex : 0].MonikerString); //检查是否有视频输入设备
 
-            int _maxW = 640;
-            int _maxH = 480;
+            int minWidth = 640;
+            int minHeight = 480;
             //寻找分辨率大于640*480的摄像头支持功能
             //当没有达到该分辨率的摄像头时默认选择第一个
-            int largeEnoughCount = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height).Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Count();
+            int largeEnoughCount = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height).Where(a => a.FrameSize.Width >= minWidth && a.FrameSize.Height >= minHeight).Count();
             if (largeEnoughCount > 0)
             {
                 rgbDeviceVideo.VideoResolution = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height)
-                              .Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Last();
+                              .Where(a => a.FrameSize.Width >= minWidth && a.FrameSize.Height >= minHeight).Last();
             }
             else
             {
