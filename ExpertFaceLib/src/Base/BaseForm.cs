@@ -13,7 +13,7 @@ namespace ExpertFaceLib.Base
     public partial class BaseForm : UIForm
     {
         protected const int WM_SYSCOMMAND = 0x0112;
-        private const int SC_MOVE_HTCAPTION = 0xF012;
+        protected const int SC_MOVE_HTCAPTION = 0xF012;
 
         protected void ReleaseCapture()
         {

@@ -83,7 +83,7 @@ namespace ExpertFaceLib.BusinessForms
         protected void control_MouseDown(object sender, MouseEventArgs e)
         {
             ReleaseCapture();
-            SendMessage(this.Handle, WM_SYSCOMMAND, 61458, 0);
+            SendMessage(this.Handle, WM_SYSCOMMAND, SC_MOVE_HTCAPTION, 0);
         }
 
 

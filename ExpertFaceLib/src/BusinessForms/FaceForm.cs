@@ -46,7 +46,7 @@ namespace ExpertFaceLib.BusinessForms
         private void control_MouseDown(object sender, MouseEventArgs e)
         {
             ReleaseCapture();
-            SendMessage(this.Handle, WM_SYSCOMMAND, 61458, 0);
+            SendMessage(this.Handle, WM_SYSCOMMAND, SC_MOVE_HTCAPTION, 0);
         }
 
         private void btnClose_Click(object sender, EventArgs e)
