@@ -38,7 +38,7 @@ namespace ExpertFaceLib.BusinessForms
             this.lblName = new Sunny.UI.UILabel();
             this.btnClose = new Sunny.UI.UIImageButton();
             this.uiLine1 = new Sunny.UI.UILine();
-            this.labTittle = new Sunny.UI.UILabel();
+            this.labTitle = new Sunny.UI.UILabel();
             ((System.ComponentModel.ISupportInitialize)(this.cboName.InnerListBox)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.btnClose)).BeginInit();
             this.SuspendLayout();
@@ -230,20 +230,20 @@ namespace ExpertFaceLib.BusinessForms
             this.uiLine1.TabIndex = 12;
             this.uiLine1.ZoomScaleRect = new System.Drawing.Rectangle(0, 0, 0, 0);
             // 
-            // labTittle
+            // labTitle
             // 
-            this.labTittle.Font = new System.Drawing.Font("微软雅黑", 16F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
-            this.labTittle.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(51)))), ((int)(((byte)(51)))), ((int)(((byte)(51)))));
-            this.labTittle.Location = new System.Drawing.Point(33, 25);
-            this.labTittle.Name = "labTittle";
-            this.labTittle.Size = new System.Drawing.Size(168, 31);
-            this.labTittle.Style = Sunny.UI.UIStyle.Custom;
-            this.labTittle.StyleCustomMode = true;
-            this.labTittle.TabIndex = 11;
-            this.labTittle.Text = "请确认您的身份";
-            this.labTittle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            this.labTittle.ZoomScaleRect = new System.Drawing.Rectangle(0, 0, 0, 0);
-            this.labTittle.MouseDown += new System.Windows.Forms.MouseEventHandler(this.control_MouseDown);
+            this.labTitle.Font = new System.Drawing.Font("微软雅黑", 16F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.labTitle.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(51)))), ((int)(((byte)(51)))), ((int)(((byte)(51)))));
+            this.labTitle.Location = new System.Drawing.Point(33, 25);
+            this.labTitle.Name = "labTitle";
+            this.labTitle.Size = new System.Drawing.Size(168, 31);
+            this.labTitle.Style = Sunny.UI.UIStyle.Custom;
+            this.labTitle.StyleCustomMode = true;
+            this.labTitle.TabIndex = 11;
+            this.labTitle.Text = "请确认您的身份";
+            this.labTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.labTitle.ZoomScaleRect = new System.Drawing.Rectangle(0, 0, 0, 0);
+            this.labTitle.MouseDown += new System.Windows.Forms.MouseEventHandler(this.control_MouseDown);
             // 
             // ExpertChoiceForm
             // 
@@ -259,7 +259,7 @@ namespace ExpertFaceLib.BusinessForms
             this.Controls.Add(this.lblName);
             this.Controls.Add(this.btnClose);
             this.Controls.Add(this.uiLine1);
-            this.Controls.Add(this.labTittle);
+            this.Controls.Add(this.labTitle);
             this.Name = "ExpertChoiceForm";
             this.Padding = new System.Windows.Forms.Padding(0);
             this.ShowRadius = false;
@@ -285,7 +285,7 @@ namespace ExpertFaceLib.BusinessForms
         private Sunny.UI.UILabel lblName;
         private Sunny.UI.UIImageButton btnClose;
         private Sunny.UI.UILine uiLine1;
-        private Sunny.UI.UILabel labTittle;
+        private Sunny.UI.UILabel labTitle;
         private DSkin.DirectUI.DuiPictureBox picDd;
     }
 }

@@ -23,7 +23,7 @@ namespace ExpertFaceLib.BusinessForms
             InitializeComponent();
             this.isVerify = isVerify;
             storedFeature = stored;
-            labTittle.Text = title;
+            labTitle.Text = title;
             Text = title;
         }
 

@@ -17,7 +17,7 @@ namespace ExpertFaceLib.BusinessForms
 
         private void InitializeComponent()
         {
-            this.labTittle = new Sunny.UI.UILabel();
+            this.labTitle = new Sunny.UI.UILabel();
             this.btnClose = new Sunny.UI.UIImageButton();
             this.uiLine1 = new Sunny.UI.UILine();
             this.videoPlayer = new AForge.Controls.VideoSourcePlayer();
@@ -31,19 +31,19 @@ namespace ExpertFaceLib.BusinessForms
             ((System.ComponentModel.ISupportInitialize)(this.picFace)).BeginInit();
             this.SuspendLayout();
             // 
-            // labTittle
+            // labTitle
             // 
-            this.labTittle.Font = new System.Drawing.Font("微软雅黑", 16F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
-            this.labTittle.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(51)))), ((int)(((byte)(51)))), ((int)(((byte)(51)))));
-            this.labTittle.Location = new System.Drawing.Point(33, 25);
-            this.labTittle.Name = "labTittle";
-            this.labTittle.Size = new System.Drawing.Size(300, 31);
-            this.labTittle.Style = Sunny.UI.UIStyle.Custom;
-            this.labTittle.StyleCustomMode = true;
-            this.labTittle.TabIndex = 0;
-            this.labTittle.Text = "身份信息采集";
-            this.labTittle.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.labTittle.MouseDown += new System.Windows.Forms.MouseEventHandler(this.control_MouseDown);
+            this.labTitle.Font = new System.Drawing.Font("微软雅黑", 16F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.labTitle.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(51)))), ((int)(((byte)(51)))), ((int)(((byte)(51)))));
+            this.labTitle.Location = new System.Drawing.Point(33, 25);
+            this.labTitle.Name = "labTitle";
+            this.labTitle.Size = new System.Drawing.Size(300, 31);
+            this.labTitle.Style = Sunny.UI.UIStyle.Custom;
+            this.labTitle.StyleCustomMode = true;
+            this.labTitle.TabIndex = 0;
+            this.labTitle.Text = "身份信息采集";
+            this.labTitle.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.labTitle.MouseDown += new System.Windows.Forms.MouseEventHandler(this.control_MouseDown);
             // 
             // btnClose
             // 
@@ -156,7 +156,7 @@ namespace ExpertFaceLib.BusinessForms
             this.AllowShowTitle = false;
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.ClientSize = new System.Drawing.Size(650, 520);
-            this.Controls.Add(this.labTittle);
+            this.Controls.Add(this.labTitle);
             this.Controls.Add(this.btnClose);
             this.Controls.Add(this.uiLine1);
             this.Controls.Add(this.videoPlayer);
@@ -182,7 +182,7 @@ namespace ExpertFaceLib.BusinessForms
         }
 
         #endregion
-        private Sunny.UI.UILabel labTittle;
+        private Sunny.UI.UILabel labTitle;
         private Sunny.UI.UIImageButton btnClose;
         private Sunny.UI.UILine uiLine1;
         private AForge.Controls.VideoSourcePlayer videoPlayer;
