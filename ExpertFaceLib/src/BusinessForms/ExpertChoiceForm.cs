@@ -30,8 +30,8 @@ namespace ExpertFaceLib.BusinessForms
             ArcFaceSDK.Entity.SDKVersion version = new ArcFaceSDK.Entity.SDKVersion();
             var retCode = engine.ASFGetVersion(out version);
             //判断参数是否合格
-            var flag = Checkparameter();
-            if (!flag)
+            var parametersValid = CheckParameters();
+            if (!parametersValid)
             {
                 // Abort closes the dialog when it is shown modally, so the caller can tell that
                 // the parameters were rejected.
@@ -54,7 +54,7 @@ namespace ExpertFaceLib.BusinessForms
             cboName.DataSource = GlobalVariable.AutographDto.expertsInfo;
             cboName.DataBind();
             // Selecting index 0 raises SelectedIndexChanged, which fills the ID and phone labels.
-            // Checkparameter has already ensured the list is not empty.
+            // CheckParameters has already ensured the list is not empty.
             cboName.SelectedIndex = 0;
         }
 
@@ -159,7 +159,7 @@ namespace ExpertFaceLib.BusinessForms
         /// 参数值校验
         /// </summary>
         /// <returns></returns>
-        private bool Checkparameter()
+        private bool CheckParameters()
         {
             // Checks run in order, and only the first failure is shown to the user.
             if (GlobalVariable.AutographDto == null)
