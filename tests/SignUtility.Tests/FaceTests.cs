@@ -168,7 +168,7 @@ public class FaceTests
         Environment.SetEnvironmentVariable("CAMERA_IMAGE", picture);
         var dto = new AutographDto
         {
-            ApiAdress = _s.Url, SignApiAddress = _s.Url + "receiveAppLogController/receiveFaceswipingInfo", APPID = "YOUR_APP_ID",
+            ApiAddress = _s.Url, SignApiAddress = _s.Url + "receiveAppLogController/receiveFaceswipingInfo", APPID = "YOUR_APP_ID",
             SDKKEY32 = "YOUR_SDK_KEY", SDKKEY64 = "YOUR_SDK_KEY", Tid = Guid.NewGuid().ToString("N"),
             expertInfoDtos = new List<ExpertInfoDto> { new ExpertInfoDto { expertIdCard = card, expertMobileNum = "1", expertName = "X" } }
         };

@@ -1030,7 +1030,7 @@ namespace App_SignUtility
             string signApiAddress = GlobalParams.serviceUrl + "receiveAppLogController/receiveFaceswipingInfo";
             AutographDto autographDto = new AutographDto
             {
-                ApiAdress = GlobalParams.serviceUrl,
+                ApiAddress = GlobalParams.serviceUrl,
                 SignApiAddress = signApiAddress,
                 APPID = "YOUR_APP_ID",
                 SDKKEY32 = "YOUR_SDK_KEY",

@@ -44,11 +44,11 @@ namespace ExpertFaceLib.BusinessForms
             Constant.SDKKEY64 = GlobalVariable.AutographDto.SDKKEY64;
             // A single trailing slash is trimmed before the address is stored as the base URL, so
             // "/api/" becomes "/api".
-            if (GlobalVariable.AutographDto.ApiAdress.EndsWith("/"))
+            if (GlobalVariable.AutographDto.ApiAddress.EndsWith("/"))
             {
-                GlobalVariable.AutographDto.ApiAdress = GlobalVariable.AutographDto.ApiAdress.Substring(0, GlobalVariable.AutographDto.ApiAdress.Length - 1);
+                GlobalVariable.AutographDto.ApiAddress = GlobalVariable.AutographDto.ApiAddress.Substring(0, GlobalVariable.AutographDto.ApiAddress.Length - 1);
             }
-            RequestUrl.SubstationUrl = GlobalVariable.AutographDto.ApiAdress;
+            RequestUrl.SubstationUrl = GlobalVariable.AutographDto.ApiAddress;
 
             //生成
             cboName.DataSource = GlobalVariable.AutographDto.expertsInfo;
@@ -167,7 +167,7 @@ namespace ExpertFaceLib.BusinessForms
                 TipFrmHelper.ShowDialogInfo(this, "参数不能为空！");
                 return false;
             }
-            if (string.IsNullOrWhiteSpace(GlobalVariable.AutographDto.ApiAdress))
+            if (string.IsNullOrWhiteSpace(GlobalVariable.AutographDto.ApiAddress))
             {
                 TipFrmHelper.ShowDialogInfo(this, "ApiAdress不能为空！");
                 return false;

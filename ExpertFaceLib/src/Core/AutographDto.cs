@@ -9,7 +9,7 @@ namespace ExpertFaceLib.Core
         public string SDKKEY32 { get; set; }
         public string SDKKEY64 { get; set; }
         /// <summary>Base address of the service.</summary>
-        public string ApiAdress { get; set; }
+        public string ApiAddress { get; set; }
         /// <summary>Address the face-sign record is posted to.</summary>
         public string SignApiAddress { get; set; }
         public string Tid { get; set; }

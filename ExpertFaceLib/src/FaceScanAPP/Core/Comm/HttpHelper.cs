@@ -1,5 +1,5 @@
 /*
- * The service calls of the face library. Base = RequestUrl.SubstationUrl (the caller's ApiAdress without
+ * The service calls of the face library. Base = RequestUrl.SubstationUrl (the caller's ApiAddress without
  * its trailing slash). Bodies and answers are UTF-8 JSON; a byte[] is Base64 in JSON.
  *
  * 1. GET  {base}/expertFaceController/getExpertInfoByIdCard?idCard={idCard, URL-encoded}
