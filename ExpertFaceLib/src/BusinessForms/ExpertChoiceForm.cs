@@ -1,7 +1,5 @@
-using DSkin.Controls.DSkinComboBoxInn;
 using ExpertFaceLib.Base;
 using ExpertFaceLib.Core;
-using ExpertFaceLib.Properties;
 using FaceScanAPP.Core;
 using FaceScanAPP.Core.Comm;
 using FaceScanAPP.Core.Models.Dtos;

@@ -3,10 +3,8 @@ using AForge.Video;
 using AForge.Video.DirectShow;
 using ArcFaceSDK;
 using ArcFaceSDK.ArcSoftFace.Entity;
-using ArcFaceSDK.ArcSoftFace.Utils;
 using ArcFaceSDK.Entity;
 using ArcFaceSDK.SDKModels;
-using ArcFaceSDK.Utils;
 using Sunny.UI;
 using System;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using static AForge.Video.DirectShow.FilterInfo;
 using Timer = System.Windows.Forms.Timer;
 
 namespace ExpertFaceLib.Core

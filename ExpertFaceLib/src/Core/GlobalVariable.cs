@@ -1,5 +1,3 @@
-using FaceScanAPP.Core.DTO.Response;
-
 namespace ExpertFaceLib.Core
 {
     public class GlobalVariable
