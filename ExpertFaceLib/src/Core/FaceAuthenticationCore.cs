@@ -392,8 +392,8 @@ namespace ExpertFaceLib.Core
                 filterInfoCollection = new FilterInfoCollection(FilterCategory.VideoInputDevice);
                 // The start button and countdown label are shown only when at least one camera
                 // exists.
-                btnStartVideo.Enabled = filterInfoCollection.Count == 0 ? false : true;
-                lab_timerInfo.Visible = filterInfoCollection.Count == 0 ? false : true;
+                btnStartVideo.Enabled = filterInfoCollection.Count != 0;
+                lab_timerInfo.Visible = filterInfoCollection.Count != 0;
             }
             catch (Exception ex)
             {
