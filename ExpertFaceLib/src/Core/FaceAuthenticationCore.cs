@@ -428,10 +428,10 @@ namespace ExpertFaceLib.Core
                         foreach (int _faceTrackID in _faceTrackKeys)
                         {
                             if (!rgbLivenessTryDict.ContainsKey(_faceTrackID)) continue;
-                            int _faceLivenessMatchTimer = rgbLivenessTryDict.GetElementByKey(_faceTrackID);
+                            int livenessTryCount = rgbLivenessTryDict.GetElementByKey(_faceTrackID);
 
                             //该人员特征已被抓取则不再抓取
-                            if (_faceLivenessMatchTimer >= liveMatchTime) continue;
+                            if (livenessTryCount >= liveMatchTime) continue;
                             if (!trackRGBUnitDict.ContainsKey(_faceTrackID)) continue;
                             #region NoteThat
 
@@ -443,7 +443,7 @@ namespace ExpertFaceLib.Core
                             #endregion
                             IsVideoRGBLiveness = false;
 
-                            _faceLivenessMatchTimer++;
+                            livenessTryCount++;
 
                             FaceTrackUnit faceUnit = trackRGBUnitDict.GetElementByKey(_faceTrackID);
 
@@ -478,7 +478,7 @@ namespace ExpertFaceLib.Core
                                         // this face is not checked again. IsVideoRGBLiveness then
                                         // stays true until CloseVideo or a new track ID, which
                                         // keeps the matching loop going.
-                                        _faceLivenessMatchTimer = liveMatchTime;
+                                        livenessTryCount = liveMatchTime;
                                     }
                                 }
                             }
@@ -491,7 +491,7 @@ namespace ExpertFaceLib.Core
                                 if (capturedImg != null) capturedImg.Dispose();
                                 // Counter is stored even after a failed or thrown attempt, so a
                                 // face gets at most liveMatchTime tries.
-                                rgbLivenessTryDict.UpdateDictionaryElement(_faceTrackID, _faceLivenessMatchTimer);
+                                rgbLivenessTryDict.UpdateDictionaryElement(_faceTrackID, livenessTryCount);
                             }
                         }
                     }
@@ -547,14 +547,14 @@ namespace ExpertFaceLib.Core
                         foreach (int _faceTrackID in _faceTrackKeys)
                         {
                             if (!rgbFeatureTryDict.ContainsKey(_faceTrackID)) continue;
-                            int _faceMatchTimer = rgbFeatureTryDict.GetElementByKey(_faceTrackID);
+                            int matchTryCount = rgbFeatureTryDict.GetElementByKey(_faceTrackID);
 
                             //该人员特征已被抓取则不再抓取
-                            if (_faceMatchTimer >= frMatchTime) continue;
+                            if (matchTryCount >= frMatchTime) continue;
                             if (!trackRGBUnitDict.ContainsKey(_faceTrackID)) continue;
 
                             FaceTrackUnit trackUnit = trackRGBUnitDict.GetElementByKey(_faceTrackID);
-                            _faceMatchTimer++;
+                            matchTryCount++;
 
                             int pid = -1;
                             float similarity = 0;
@@ -590,7 +590,7 @@ namespace ExpertFaceLib.Core
                                     if (pid > -1)
                                     {
                                         //成功后不再抓取
-                                        _faceMatchTimer = frMatchTime;
+                                        matchTryCount = frMatchTime;
                                         // This runs on a pool thread. CloseVideo sends its UI work
                                         // through form.Invoke, so this thread blocks until the UI
                                         // thread has stopped the stream. VerifySuccessAction is
@@ -628,7 +628,7 @@ namespace ExpertFaceLib.Core
                                 if (capturedImg != null) capturedImg.Dispose();
                                 // Each attempt counts, so a face that never matches is tried at
                                 // most frMatchTime times.
-                                rgbFeatureTryDict.UpdateDictionaryElement(_faceTrackID, _faceMatchTimer);
+                                rgbFeatureTryDict.UpdateDictionaryElement(_faceTrackID, matchTryCount);
                             }
                         }
                     }
