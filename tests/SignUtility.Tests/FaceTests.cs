@@ -72,7 +72,7 @@ public class FaceTests
         bool closed = false;
         Ui(() => new Form(), () =>
         {
-            using (var verify = new FaceForm(true, FaceAuthenticationCore.ExtractFeature(Picture(false)).facture, "身份验证")) { verify.Show(); verify.Close(); }
+            using (var verify = new FaceForm(true, FaceAuthenticationCore.ExtractFeature(Picture(false)).feature, "身份验证")) { verify.Show(); verify.Close(); }
             using (var photo = new FaceForm(false, null, "采集")) photo.ShowDialog();
         }, f =>
         {
@@ -168,7 +168,7 @@ public class FaceTests
         Environment.SetEnvironmentVariable("CAMERA_IMAGE", picture);
         var dto = new AutographDto
         {
-            ApiAdress = _s.Url, SignApiAddress = _s.Url + "receiveAppLogController/receiveFaceswipingInfo", APPID = "YOUR_APP_ID",
+            ApiAddress = _s.Url, SignApiAddress = _s.Url + "receiveAppLogController/receiveFaceswipingInfo", APPID = "YOUR_APP_ID",
             SDKKEY32 = "YOUR_SDK_KEY", SDKKEY64 = "YOUR_SDK_KEY", Tid = Guid.NewGuid().ToString("N"),
             expertInfoDtos = new List<ExpertInfoDto> { new ExpertInfoDto { expertIdCard = card, expertMobileNum = "1", expertName = "X" } }
         };
@@ -261,7 +261,7 @@ public class FaceTests
     {
         InitEnginesBehindTheLicenceCheck();
         RequestUrl.SubstationUrl = _s.Url.TrimEnd('/');
-        var feature = FaceAuthenticationCore.ExtractFeature(picture).facture;
+        var feature = FaceAuthenticationCore.ExtractFeature(picture).feature;
         Assert.True(new HttpHelper().SaveExpertFaceInfo(new ExpertInfoDto { expertIdCard = card }, feature.feature, "").Result.success);
     }
 

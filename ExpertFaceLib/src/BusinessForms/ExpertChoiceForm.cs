@@ -1,7 +1,5 @@
-using DSkin.Controls.DSkinComboBoxInn;
 using ExpertFaceLib.Base;
 using ExpertFaceLib.Core;
-using ExpertFaceLib.Properties;
 using FaceScanAPP.Core;
 using FaceScanAPP.Core.Comm;
 using FaceScanAPP.Core.Models.Dtos;
@@ -30,8 +28,8 @@ namespace ExpertFaceLib.BusinessForms
             ArcFaceSDK.Entity.SDKVersion version = new ArcFaceSDK.Entity.SDKVersion();
             var retCode = engine.ASFGetVersion(out version);
             //判断参数是否合格
-            var flag = Checkparameter();
-            if (!flag)
+            var parametersValid = CheckParameters();
+            if (!parametersValid)
             {
                 // Abort closes the dialog when it is shown modally, so the caller can tell that
                 // the parameters were rejected.
@@ -44,17 +42,17 @@ namespace ExpertFaceLib.BusinessForms
             Constant.SDKKEY64 = GlobalVariable.AutographDto.SDKKEY64;
             // A single trailing slash is trimmed before the address is stored as the base URL, so
             // "/api/" becomes "/api".
-            if (GlobalVariable.AutographDto.ApiAdress.EndsWith("/"))
+            if (GlobalVariable.AutographDto.ApiAddress.EndsWith("/"))
             {
-                GlobalVariable.AutographDto.ApiAdress = GlobalVariable.AutographDto.ApiAdress.Substring(0, GlobalVariable.AutographDto.ApiAdress.Length - 1);
+                GlobalVariable.AutographDto.ApiAddress = GlobalVariable.AutographDto.ApiAddress.Substring(0, GlobalVariable.AutographDto.ApiAddress.Length - 1);
             }
-            RequestUrl.SubstationUrl = GlobalVariable.AutographDto.ApiAdress;
+            RequestUrl.SubstationUrl = GlobalVariable.AutographDto.ApiAddress;
 
             //生成
             cboName.DataSource = GlobalVariable.AutographDto.expertsInfo;
             cboName.DataBind();
             // Selecting index 0 raises SelectedIndexChanged, which fills the ID and phone labels.
-            // Checkparameter has already ensured the list is not empty.
+            // CheckParameters has already ensured the list is not empty.
             cboName.SelectedIndex = 0;
         }
 
@@ -83,7 +81,7 @@ namespace ExpertFaceLib.BusinessForms
         protected void control_MouseDown(object sender, MouseEventArgs e)
         {
             ReleaseCapture();
-            SendMessage(this.Handle, WM_SYSCOMMAND, 61458, 0);
+            SendMessage(this.Handle, WM_SYSCOMMAND, SC_MOVE_HTCAPTION, 0);
         }
 
 
@@ -159,7 +157,7 @@ namespace ExpertFaceLib.BusinessForms
         /// 参数值校验
         /// </summary>
         /// <returns></returns>
-        private bool Checkparameter()
+        private bool CheckParameters()
         {
             // Checks run in order, and only the first failure is shown to the user.
             if (GlobalVariable.AutographDto == null)
@@ -167,7 +165,7 @@ namespace ExpertFaceLib.BusinessForms
                 TipFrmHelper.ShowDialogInfo(this, "参数不能为空！");
                 return false;
             }
-            if (string.IsNullOrWhiteSpace(GlobalVariable.AutographDto.ApiAdress))
+            if (string.IsNullOrWhiteSpace(GlobalVariable.AutographDto.ApiAddress))
             {
                 TipFrmHelper.ShowDialogInfo(this, "ApiAdress不能为空！");
                 return false;

@@ -3,10 +3,8 @@ using AForge.Video;
 using AForge.Video.DirectShow;
 using ArcFaceSDK;
 using ArcFaceSDK.ArcSoftFace.Entity;
-using ArcFaceSDK.ArcSoftFace.Utils;
 using ArcFaceSDK.Entity;
 using ArcFaceSDK.SDKModels;
-using ArcFaceSDK.Utils;
 using Sunny.UI;
 using System;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using static AForge.Video.DirectShow.FilterInfo;
 using Timer = System.Windows.Forms.Timer;
 
 namespace ExpertFaceLib.Core
@@ -30,7 +27,7 @@ namespace ExpertFaceLib.Core
         /// 设置参数
         /// </summary>
         private static bool IsVerify { get; set; }
-        private static FaceFeature facture { get; set; }
+        private static FaceFeature feature { get; set; }
         private static PictureBox pictureBox { get; set; }
         private static UIForm form { get; set; }
         private static VideoSourcePlayer rgbVideoSource { get; set; }
@@ -194,7 +191,7 @@ namespace ExpertFaceLib.Core
             try
             {
                 IsVerify = dto.IsVerify;
-                facture = dto.facture;
+                feature = dto.feature;
                 pictureBox = dto.pictureBox;
                 form = dto.form;
                 rgbVideoSource = dto.rgbVideoSource;
@@ -226,7 +223,7 @@ namespace ExpertFaceLib.Core
                 IsExtractFeatureSleep = false;
                 // In verify mode a null stored feature leaves the comparison list empty, and
                 // ChooseMultiImg then disables the start button.
-                if (IsVerify) ChooseMultiImg(facture);
+                if (IsVerify) ChooseMultiImg(feature);
                 else
                 {
                     // Photo mode compares with nothing, so a feature left by an earlier
@@ -321,24 +318,22 @@ namespace ExpertFaceLib.Core
 
                 DetectionMode detectMode;
                 ASF_OrientPriority imgOrientPriority, videoOrientPriority;
-                int maxDetectFaceNumber, combinedMask;
-                int scale;
+                int detectFaceScaleVal, combinedMask;
+                int detectFaceMaxNum;
 
                 //图片
                 detectMode = DetectionMode.ASF_DETECT_MODE_IMAGE;
-                // Both priorities hold the same value, so it does not matter which one each init
-                // call receives.
                 imgOrientPriority = ASF_OrientPriority.ASF_OP_ALL_OUT;
                 videoOrientPriority = ASF_OrientPriority.ASF_OP_ALL_OUT;
-                // Up to 16 faces can be detected, though the paint handler keeps only frames with
-                // exactly one.
-                maxDetectFaceNumber = 16;
-                scale = 1;
+                // 16 is the engine's face scale value (how small a face it still finds); at most one
+                // face is detected.
+                detectFaceScaleVal = 16;
+                detectFaceMaxNum = 1;
                 combinedMask = 61;
                 //初始化引擎，下载模型的时候需要选择对应的模型版本  
                 if (!imageEngine.GetEngineStatus())
                 {
-                    retCode = imageEngine.ASFInitEngine(detectMode, videoOrientPriority, maxDetectFaceNumber, scale, combinedMask);
+                    retCode = imageEngine.ASFInitEngine(detectMode, imgOrientPriority, detectFaceScaleVal, detectFaceMaxNum, combinedMask);
                     if (retCode != 0)
                     {
                         LogAsyncWriter.Default.Error("初始化图片处理引擎失败:" + retCode.ToString(), "InitEngines");
@@ -355,7 +350,7 @@ namespace ExpertFaceLib.Core
                 //初始化引擎，下载模型的时候需要选择对应的模型版本  
                 if (!videoEngine.GetEngineStatus())
                 {
-                    retCode = videoEngine.ASFInitEngine(detectMode, imgOrientPriority, maxDetectFaceNumber, scale, combinedMask);
+                    retCode = videoEngine.ASFInitEngine(detectMode, videoOrientPriority, detectFaceScaleVal, detectFaceMaxNum, combinedMask);
                     if (retCode != 0)
                     {
                         LogAsyncWriter.Default.Error("初始化视频引擎失败:" + retCode.ToString(), "InitEngines");
@@ -367,7 +362,7 @@ namespace ExpertFaceLib.Core
                 combinedMask = 133;
                 if (!videoRGBImageEngine.GetEngineStatus())
                 {
-                    retCode = videoRGBImageEngine.ASFInitEngine(detectMode, imgOrientPriority, maxDetectFaceNumber, scale, combinedMask);
+                    retCode = videoRGBImageEngine.ASFInitEngine(detectMode, videoOrientPriority, detectFaceScaleVal, detectFaceMaxNum, combinedMask);
                     if (retCode != 0)
                     {
                         LogAsyncWriter.Default.Error("初始化RGB视频引擎失败:" + retCode.ToString(), "InitEngines");
@@ -397,8 +392,8 @@ namespace ExpertFaceLib.Core
                 filterInfoCollection = new FilterInfoCollection(FilterCategory.VideoInputDevice);
                 // The start button and countdown label are shown only when at least one camera
                 // exists.
-                btnStartVideo.Enabled = filterInfoCollection.Count == 0 ? false : true;
-                lab_timerInfo.Visible = filterInfoCollection.Count == 0 ? false : true;
+                btnStartVideo.Enabled = filterInfoCollection.Count != 0;
+                lab_timerInfo.Visible = filterInfoCollection.Count != 0;
             }
             catch (Exception ex)
             {
@@ -433,10 +428,10 @@ namespace ExpertFaceLib.Core
                         foreach (int _faceTrackID in _faceTrackKeys)
                         {
                             if (!rgbLivenessTryDict.ContainsKey(_faceTrackID)) continue;
-                            int _faceLivenessMatchTimer = rgbLivenessTryDict.GetElementByKey(_faceTrackID);
+                            int livenessTryCount = rgbLivenessTryDict.GetElementByKey(_faceTrackID);
 
                             //该人员特征已被抓取则不再抓取
-                            if (_faceLivenessMatchTimer >= liveMatchTime) continue;
+                            if (livenessTryCount >= liveMatchTime) continue;
                             if (!trackRGBUnitDict.ContainsKey(_faceTrackID)) continue;
                             #region NoteThat
 
@@ -448,7 +443,7 @@ namespace ExpertFaceLib.Core
                             #endregion
                             IsVideoRGBLiveness = false;
 
-                            _faceLivenessMatchTimer++;
+                            livenessTryCount++;
 
                             FaceTrackUnit faceUnit = trackRGBUnitDict.GetElementByKey(_faceTrackID);
 
@@ -483,7 +478,7 @@ namespace ExpertFaceLib.Core
                                         // this face is not checked again. IsVideoRGBLiveness then
                                         // stays true until CloseVideo or a new track ID, which
                                         // keeps the matching loop going.
-                                        _faceLivenessMatchTimer = liveMatchTime;
+                                        livenessTryCount = liveMatchTime;
                                     }
                                 }
                             }
@@ -496,7 +491,7 @@ namespace ExpertFaceLib.Core
                                 if (capturedImg != null) capturedImg.Dispose();
                                 // Counter is stored even after a failed or thrown attempt, so a
                                 // face gets at most liveMatchTime tries.
-                                rgbLivenessTryDict.UpdateDictionaryElement(_faceTrackID, _faceLivenessMatchTimer);
+                                rgbLivenessTryDict.UpdateDictionaryElement(_faceTrackID, livenessTryCount);
                             }
                         }
                     }
@@ -552,14 +547,14 @@ namespace ExpertFaceLib.Core
                         foreach (int _faceTrackID in _faceTrackKeys)
                         {
                             if (!rgbFeatureTryDict.ContainsKey(_faceTrackID)) continue;
-                            int _faceMatchTimer = rgbFeatureTryDict.GetElementByKey(_faceTrackID);
+                            int matchTryCount = rgbFeatureTryDict.GetElementByKey(_faceTrackID);
 
                             //该人员特征已被抓取则不再抓取
-                            if (_faceMatchTimer >= frMatchTime) continue;
+                            if (matchTryCount >= frMatchTime) continue;
                             if (!trackRGBUnitDict.ContainsKey(_faceTrackID)) continue;
 
                             FaceTrackUnit trackUnit = trackRGBUnitDict.GetElementByKey(_faceTrackID);
-                            _faceMatchTimer++;
+                            matchTryCount++;
 
                             int pid = -1;
                             float similarity = 0;
@@ -595,7 +590,7 @@ namespace ExpertFaceLib.Core
                                     if (pid > -1)
                                     {
                                         //成功后不再抓取
-                                        _faceMatchTimer = frMatchTime;
+                                        matchTryCount = frMatchTime;
                                         // This runs on a pool thread. CloseVideo sends its UI work
                                         // through form.Invoke, so this thread blocks until the UI
                                         // thread has stopped the stream. VerifySuccessAction is
@@ -633,7 +628,7 @@ namespace ExpertFaceLib.Core
                                 if (capturedImg != null) capturedImg.Dispose();
                                 // Each attempt counts, so a face that never matches is tried at
                                 // most frMatchTime times.
-                                rgbFeatureTryDict.UpdateDictionaryElement(_faceTrackID, _faceMatchTimer);
+                                rgbFeatureTryDict.UpdateDictionaryElement(_faceTrackID, matchTryCount);
                             }
                         }
                     }
@@ -743,7 +738,7 @@ namespace ExpertFaceLib.Core
                         float x = faceRect.left * scaleX;
                         float rwidth = faceRect.right * scaleX - x;
                         float y = faceRect.top * scaleY;
-                        float rheigth = faceRect.bottom * scaleY - y;
+                        float rheight = faceRect.bottom * scaleY - y;
                         int rgb_trackID = multiFaceInfo.faceID[t];
 
                         // On a new ID's first frame there is no unit yet, so a plain red box is
@@ -756,7 +751,7 @@ namespace ExpertFaceLib.Core
                             if (faceTrackUnit != null)
                             {
                                 p.Color = faceTrackUnit.CertifySuccess() ? Color.Green : Color.Red;
-                                g.DrawRectangle(p, x, y, rwidth, rheigth);
+                                g.DrawRectangle(p, x, y, rwidth, rheight);
                                 // Text goes 15 pixels above the box, and only when the box starts
                                 // inside the frame.
                                 if (!string.IsNullOrWhiteSpace(faceTrackUnit.GetCombineMessageV2()) && x > 0 && y > 0)
@@ -766,7 +761,7 @@ namespace ExpertFaceLib.Core
                             }
                             else
                             {
-                                g.DrawRectangle(p, x, y, rwidth, rheigth);
+                                g.DrawRectangle(p, x, y, rwidth, rheight);
                             }
                         }
 
@@ -795,9 +790,9 @@ namespace ExpertFaceLib.Core
                     }
 
                     //更新追踪器，移除本帧未出现的人脸
-                    rgbFeatureTryDict.RefershElements(_faceTrackKeys);
-                    rgbLivenessTryDict.RefershElements(_faceTrackKeys);
-                    trackRGBUnitDict.RefershElements(_faceTrackKeys);
+                    rgbFeatureTryDict.RefreshElements(_faceTrackKeys);
+                    rgbLivenessTryDict.RefreshElements(_faceTrackKeys);
+                    trackRGBUnitDict.RefreshElements(_faceTrackKeys);
                 }
                 catch
                 {
@@ -885,22 +880,22 @@ namespace ExpertFaceLib.Core
         /// </summary>
         private static VideoCaptureDevice SetRgbDeviceVideo()
         {
-            int CameraCount = filterInfoCollection.Count;
+            int cameraCount = filterInfoCollection.Count;
             // A configured index past the end of the device list falls back to the first camera.
             // With two cameras and index 5, device 0 is opened.
-            rgbDeviceVideo = new VideoCaptureDevice(filterInfoCollection[rgbCameraIndex < CameraCount ? rgbCameraIndex : 0].MonikerString);//连接摄像头。 
-            var _maxW = 640;
-            var _maxH = 480;
+            rgbDeviceVideo = new VideoCaptureDevice(filterInfoCollection[rgbCameraIndex < cameraCount ? rgbCameraIndex : 0].MonikerString);//连接摄像头。 
+            var minWidth = 640;
+            var minHeight = 480;
             //资源占用严重导致为内存溢出(OOM)，所以需要对摄像头的分辨率做限制
             if (rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height)
-                                                .Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Count() > 0)
+                                                .Where(a => a.FrameSize.Width >= minWidth && a.FrameSize.Height >= minHeight).Count() > 0)
             {
                 // Picks the smallest mode that is still at least 640x480. Modes are sorted largest
                 // first, so Last() is the smallest one that qualifies. With 1920x1080, 1280x720
                 // and 640x480 on offer this picks 640x480. Frame size stays low, which keeps
                 // memory down in the per-frame clones.
                 rgbDeviceVideo.VideoResolution = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height)
-                                                        .Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Last();
+                                                        .Where(a => a.FrameSize.Width >= minWidth && a.FrameSize.Height >= minHeight).Last();
             }
             else
             {
@@ -1104,13 +1099,13 @@ namespace ExpertFaceLib.Core
                         Bitmap frame;
                         lock (rgbVideoImageLocker) frame = (Bitmap)rgbVideoBitmap.Clone();
                         //获取优化后的图片和特征值
-                        (Image img, FaceFeature facture, string errMsg) = ExtractFeature(frame, true, false);
+                        (Image img, FaceFeature feature, string errMsg) = ExtractFeature(frame, true, false);
                         if (img != null)
                         {
                             // The camera is closed before the callback, so the callback sees a
                             // stopped stream.
                             CloseVideo();
-                            PhotoSuccessAction(img, facture);
+                            PhotoSuccessAction(img, feature);
                         }
                         else
                         {
@@ -1142,7 +1137,7 @@ namespace ExpertFaceLib.Core
         /// <param name="IsCur">是否截图</param>
         /// <param name="IsDrawFaceFrame">是否绘制人脸框</param>
         /// <returns></returns>
-        public static (Image img, FaceFeature facture, string errMsg) ExtractFeature(Object _image, bool IsCur = false, bool IsDrawFaceFrame = false)
+        public static (Image img, FaceFeature feature, string errMsg) ExtractFeature(Object _image, bool IsCur = false, bool IsDrawFaceFrame = false)
         {
             // Never throws. Failures come back as a null image and null feature with a message in
             // errMsg.
@@ -1186,14 +1181,14 @@ namespace ExpertFaceLib.Core
                     float x = rect.left;
                     float rwidth = rect.right - x;
                     float y = rect.top;
-                    float rheigth = rect.bottom - y;
+                    float rheight = rect.bottom - y;
 
                     // Draws onto the image itself, so the returned image carries the box.
                     Graphics g = Graphics.FromImage(image);
                     lock (rgbVideoImageLocker)
                     {
                         Pen p = new Pen(Color.Red, 1.0f);
-                        g.DrawRectangle(p, x, y, rwidth, rheigth);
+                        g.DrawRectangle(p, x, y, rwidth, rheight);
                     }
                 }
 

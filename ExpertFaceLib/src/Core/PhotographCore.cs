@@ -6,12 +6,10 @@ using ArcFaceSDK.ArcSoftFace.Entity;
 using ArcFaceSDK.ArcSoftFace.Utils;
 using ArcFaceSDK.Entity;
 using ArcFaceSDK.SDKModels;
-using ArcFaceSDK.Utils;
 using Sunny.UI;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -23,7 +21,7 @@ namespace ExpertFaceLib.Core
     {
         //本类是个静态工具类，所以所有的参数都赋予默认值
         private static bool IsVerify = false;
-        private static FaceFeature facture;
+        private static FaceFeature feature;
         private static PictureBox pictureBox;
         private static UIForm form;
         private static VideoSourcePlayer rgbVideoSource;
@@ -58,7 +56,7 @@ namespace ExpertFaceLib.Core
             {
                 //初始化成员
                 IsVerify = dto.IsVerify;
-                facture = dto.facture;
+                feature = dto.feature;
                 pictureBox = dto.pictureBox;
                 form = dto.form;
                 rgbVideoSource = dto.rgbVideoSource;
@@ -85,7 +83,7 @@ namespace ExpertFaceLib.Core
                 IsVideoRGBLiveness = false;
                 IsExtractFeatureSleep = false;
 
-                if (IsVerify) ChooseMultiImg(facture);
+                if (IsVerify) ChooseMultiImg(feature);
                 else
                 {
                     // Photo mode compares with nothing, so a feature left by an earlier
@@ -188,12 +186,11 @@ namespace ExpertFaceLib.Core
                         return;
                     }
                 }
-                DetectionMode detectMode2 = DetectionMode.ASF_DETECT_MODE_VIDEO;
                 //RGB视频检测
                 if (!videoEngine.GetEngineStatus())
                 {
                     int mask = (int)(EnumHelper.FaceEngineMask.ASF_FACE_DETECT | EnumHelper.FaceEngineMask.ASF_FACERECOGNITION);
-                    retCode = videoEngine.ASFInitEngine(detectMode2, videoDetectOrientPriority, detectFaceScaleVal, detectFaceMaxNum, mask);
+                    retCode = videoEngine.ASFInitEngine(detectMode, videoDetectOrientPriority, detectFaceScaleVal, detectFaceMaxNum, mask);
 
                     if (retCode != 0)
                     {
@@ -518,17 +515,17 @@ namespace ExpertFaceLib.Core
                     // Scale factors from frame pixels to control pixels. With a 320-wide control
                     // showing a 640-wide frame the factor is 0.5, so a face left edge at 200 is
                     // drawn at x 100. Width and height are scaled separately.
-                    float width1 = rgbVideoSource.Width * 1f / bitmap.Width;
-                    float width2 = rgbVideoSource.Height * 1f / bitmap.Height;
+                    float scaleX = rgbVideoSource.Width * 1f / bitmap.Width;
+                    float scaleY = rgbVideoSource.Height * 1f / bitmap.Height;
 
                     List<int> keys = new List<int>();
                     for (int i = 0; i < multiFaceInfo.faceNum; i++)
                     {
                         MRECT rect = multiFaceInfo.faceRects[i];
-                        float x = rect.left * width1;
-                        float width = rect.right * width1 - x;
-                        float y = rect.top * width2;
-                        float height = rect.bottom * width2 - y;
+                        float x = rect.left * scaleX;
+                        float width = rect.right * scaleX - x;
+                        float y = rect.top * scaleY;
+                        float height = rect.bottom * scaleY - y;
                         int trackId = multiFaceInfo.faceID[i];
                         FaceTrackUnit face = trackRGBUnitDict.GetElementByKey(trackId);
                         lock (rgbVideoImageLocker)
@@ -576,9 +573,9 @@ namespace ExpertFaceLib.Core
                         keys.Add(trackId);
                     }
 
-                    rgbFeatureTryDict.RefershElements(keys);
-                    rgbLivenessTryDict.RefershElements(keys);
-                    trackRGBUnitDict.RefershElements(keys);
+                    rgbFeatureTryDict.RefreshElements(keys);
+                    rgbLivenessTryDict.RefreshElements(keys);
+                    trackRGBUnitDict.RefreshElements(keys);
                 }
                 catch { }
                 finally
@@ -660,15 +657,15 @@ namespace ExpertFaceLib.Core
             int count = filterInfoCollection.Count;
             rgbDeviceVideo = new VideoCaptureDevice(filterInfoCollection[rgbCameraIndex < count ? rgbCameraIndex : 0].MonikerString); //检查是否有视频输入设备
 
-            int _maxW = 640;
-            int _maxH = 480;
+            int minWidth = 640;
+            int minHeight = 480;
             //寻找分辨率大于640*480的摄像头支持功能
             //当没有达到该分辨率的摄像头时默认选择第一个
-            int maxWidthValue = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height).Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Count();
-            if (maxWidthValue > 0)
+            int largeEnoughCount = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height).Where(a => a.FrameSize.Width >= minWidth && a.FrameSize.Height >= minHeight).Count();
+            if (largeEnoughCount > 0)
             {
                 rgbDeviceVideo.VideoResolution = rgbDeviceVideo.VideoCapabilities.OrderByDescending(a => a.FrameSize.Width).ThenByDescending(a => a.FrameSize.Height)
-                              .Where(a => a.FrameSize.Width >= _maxW && a.FrameSize.Height >= _maxH).Last();
+                              .Where(a => a.FrameSize.Width >= minWidth && a.FrameSize.Height >= minHeight).Last();
             }
             else
             {
@@ -840,11 +837,11 @@ namespace ExpertFaceLib.Core
                         // failure, so it is given a copy taken under the lock.
                         Bitmap frame;
                         lock (rgbVideoImageLocker) frame = (Bitmap)rgbVideoBitmap.Clone();
-                        var (img, facture, errMsg) = ExtractFeature(frame, IsCur: true, IsDrawFaceFrame: false);
+                        var (img, feature, errMsg) = ExtractFeature(frame, IsCur: true, IsDrawFaceFrame: false);
                         if (img != null)
                         {
                             CloseVideo();
-                            PhotoSuccessAction(img, facture);
+                            PhotoSuccessAction(img, feature);
                         }
                         else
                         {
@@ -868,7 +865,7 @@ namespace ExpertFaceLib.Core
 
         #region 提取特征工具类
 
-        public static (Image img, FaceFeature facture, string errMsg) ExtractFeature(object _image, bool IsCur = false, bool IsDrawFaceFrame = false)
+        public static (Image img, FaceFeature feature, string errMsg) ExtractFeature(object _image, bool IsCur = false, bool IsDrawFaceFrame = false)
         {
             try
             {
@@ -894,10 +891,10 @@ namespace ExpertFaceLib.Core
 
                 int retCode = -1;
                 SingleFaceInfo rgbSingleFaceInfo = new SingleFaceInfo();
-                FaceFeature face = FaceUtil.ExtractFeature(imageEngine, image, out rgbSingleFaceInfo, ref retCode, out MultiFaceInfo multiFaceInfo);
+                FaceFeature faceFeature = FaceUtil.ExtractFeature(imageEngine, image, out rgbSingleFaceInfo, ref retCode, out MultiFaceInfo multiFaceInfo);
                 // A nonzero code, an empty feature and no detected face all produce the same
                 // failure message.
-                if (retCode != 0 || face.featureSize.Equals(0) || multiFaceInfo.faceNum.Equals(0))
+                if (retCode != 0 || faceFeature.featureSize.Equals(0) || multiFaceInfo.faceNum.Equals(0))
                 {
                     // The image is disposed on failure, including when it is the object the caller
                     // passed in and no rescaling replaced it.
@@ -929,7 +926,7 @@ namespace ExpertFaceLib.Core
                     // spanning 200 to 400 horizontally becomes 100 to 500.
                     image = ImageUtil.CutImage(image, faceRect.left - 100, faceRect.top - 100, faceRect.right + 100, faceRect.bottom + 100);
                 }
-                return (image, face, "检测成功");
+                return (image, faceFeature, "检测成功");
             }
             catch (Exception)
             {
