@@ -39,7 +39,7 @@ public class FaceTests
     public FaceTests(SignServerFixture s) { _s = s; }
 
     [Fact]
-    public void F1_SameFacePassesAndRegistersTheSignAnotherFails()
+    public void SameFacePassesAndRegistersTheSignAnotherFails()
     {
         StoreFace(Card1, Picture(false));
         var other = Choose(Card1, Picture(true), 40);
@@ -51,7 +51,7 @@ public class FaceTests
     }
 
     [Fact]
-    public void F2_FaceIsCollectedWhenNoneIsStoredThenVerified()
+    public void FaceIsCollectedWhenNoneIsStoredThenVerified()
     {
         bool collectionClosed = false;
         var closed = Choose(Card2, Picture(false), 40, f => f is InfoCollectionForm ? collectionClosed = Click(f, "btnClose")
@@ -66,7 +66,7 @@ public class FaceTests
     }
 
     [Fact]
-    public void F3_PhotoModeAfterAVerificationKeepsTheCameraOpenPastTheMatchingWait()
+    public void PhotoModeAfterAVerificationKeepsTheCameraOpenPastTheMatchingWait()
     {
         Environment.SetEnvironmentVariable("CAMERA_IMAGE", Picture(false));
         bool closed = false;
@@ -86,7 +86,7 @@ public class FaceTests
     }
 
     [Fact]
-    public void F4_PhotographCoreWithoutPhotoButtonOrPictureBoxStartsAndStopsTheCamera()
+    public void PhotographCoreWithoutPhotoButtonOrPictureBoxStartsAndStopsTheCamera()
     {
         Environment.SetEnvironmentVariable("CAMERA_IMAGE", Picture(false));
         bool running = false;
@@ -113,7 +113,7 @@ public class FaceTests
     }
 
     [Fact]
-    public void S6_FaceSignSignsThePdf()
+    public void FaceSignSignsThePdf()
     {
         var viewer = SignByFace(() => { });
         Assert.Equal(1, viewer.GetSignatureCount());
@@ -122,7 +122,7 @@ public class FaceTests
     }
 
     [Fact]
-    public void S7_FaceRemovalRemovesTheSeal()
+    public void FaceRemovalRemovesTheSeal()
     {
         int before = -1;
         var viewer = SignByFace(() => { before = Viewer.GetSignatureCount(); Click(Main, "buttonRemoveSign"); });
