@@ -7,14 +7,11 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using alnedor.CyptExtend;
 using Newtonsoft.Json;
 using alnedor.Business.Dto;
 using alnedor.Business.Vo;
-using App_SignUtility.Extend;
 using App_SignUtility.Business.Vo;
 using System.Linq;
-using App_SignUtility.Extend.FaceLib;
 
 namespace alnedor.Business
 {
