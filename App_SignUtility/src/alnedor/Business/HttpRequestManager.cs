@@ -497,17 +497,17 @@ namespace alnedor.Business
         public static bool GetQRCodeIsScanned(string serviceUrl, string tid, out string strDesc)
         {
             var vo = new ScanStatusVo();
-            bool flag = GetQRCodeIsScanned(serviceUrl, new ScanStatusDto
+            bool succeeded = GetQRCodeIsScanned(serviceUrl, new ScanStatusDto
             {
                 tId = tid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 // On success strDesc is reused to carry the isScaned value instead of an error
                 // text. A caller cannot tell the two apart without the return value.
                 strDesc = vo.isScaned;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -578,7 +578,7 @@ namespace alnedor.Business
         public static bool SetSignHashListToAppService(string serviceUrl, string platformCode, string hashCodeList, string continueSign, QRCodeVo qRCodeInfo, SignImageVo signImage, UserInfoVo userInfo, out string strDesc)
         {
             var vo = "";
-            bool flag = SetSignHashListToAppService(serviceUrl, new SetSignHashDto
+            bool succeeded = SetSignHashListToAppService(serviceUrl, new SetSignHashDto
             {
                 platformCode = platformCode,
                 hashCodeList = hashCodeList,
@@ -595,11 +595,11 @@ namespace alnedor.Business
             // On success the QR info's tid is overwritten with the tid of the signing transaction.
             // Later polling with this QRCodeVo, such as GetSignValue or GetQRCodeIsScanned,
             // follows the new transaction, not the original QR code.
-            if (flag)
+            if (succeeded)
             {
                 qRCodeInfo.tid = vo;
             }
-            return flag;
+            return succeeded;
         }
 
 
@@ -1126,16 +1126,16 @@ namespace alnedor.Business
         {
             var vo = new SignValueListVo();
             signValueList = new List<string>();
-            bool flag = GetSignValue(serviceUrl, new SignValueDto
+            bool succeeded = GetSignValue(serviceUrl, new SignValueDto
             {
                 tId = tid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 // signValueList is the VO's own list instance, not a copy.
                 signValueList = vo.signValueResults;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -1150,18 +1150,18 @@ namespace alnedor.Business
             var vo = new SignValueListVo();
             signValueList = new List<string>();
             pubCert = "";
-            bool flag = GetSignValue(serviceUrl, new SignValueDto
+            bool succeeded = GetSignValue(serviceUrl, new SignValueDto
             {
                 tId = tid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 signValueList = vo.signValueResults;
                 // pubCert comes from the same response as the signatures and is only set when the
                 // call succeeds.
                 pubCert = vo.pubCert;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -1175,16 +1175,16 @@ namespace alnedor.Business
         {
             var vo = new ExitSignStatusVo();
             exitType = "";
-            bool flag = GetIsExitSignCntn(serviceUrl, new ExitSignStatusDto
+            bool succeeded = GetIsExitSignCntn(serviceUrl, new ExitSignStatusDto
             {
                 PId = pid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 // exitType is copied only on success and stays "" otherwise.
                 exitType = vo.exitType;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -1261,11 +1261,11 @@ namespace alnedor.Business
             encPubCert = "";
             encCertSn = "";
             caOrgType = "";
-            bool flag = GetEncCertInfo(serviceUrl, new EncryptCertDto
+            bool succeeded = GetEncCertInfo(serviceUrl, new EncryptCertDto
             {
                 tId = qRCodeInfo.tid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 // The encryption certificate fields stay empty unless the call succeeds. A null
                 // data block yields a default EncryptCertVo, so these can be null on success.
@@ -1273,7 +1273,7 @@ namespace alnedor.Business
                 encCertSn = vo.encCertSn;
                 caOrgType = vo.caOrgType;
             }
-            return flag;
+            return succeeded;
         }
 
 
@@ -1333,14 +1333,14 @@ namespace alnedor.Business
             decData = "";
             decValue = "";
             List<DecryptDataVo> vo;
-            var flag = HttpRequestManager.GetDecryptedData(serviceUrl, new DecryptDataDto
+            var succeeded = HttpRequestManager.GetDecryptedData(serviceUrl, new DecryptDataDto
             {
                 tId = qRCodeInfo.tid
             }, out vo, out strDesc);
             // Only the first entry's decryptStatus decides the outcome; "0" means decrypted. Any
             // other status turns a successful call into a failure carrying that entry's
-            // decryptStatusInfo. An empty list leaves flag true, with empty decData and decValue.
-            if (flag && vo != null && vo.Count > 0)
+            // decryptStatusInfo. An empty list still succeeds, with empty decData and decValue.
+            if (succeeded && vo != null && vo.Count > 0)
             {
                 if (vo[0].decryptStatus == "0")
                 {
@@ -1348,15 +1348,15 @@ namespace alnedor.Business
                     // holds only the first entry's decrypted string.
                     decData = JsonConvert.SerializeObject(vo, Formatting.Indented);
                     decValue = vo[0].decryptStr;
-                    flag = true;
+                    succeeded = true;
                 }
                 else
                 {
                     strDesc = vo[0].decryptStatusInfo;
-                    flag = false;
+                    succeeded = false;
                 }
             }
-            return flag;
+            return succeeded;
         }
         #endregion
 
