@@ -92,7 +92,7 @@ public class SignFlowTests
                 Form ask = App.Wait(() => Win.OpenForms().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"));
                 ask.BeginInvoke((Action)(() => ask.DialogResult = DialogResult.No));
                 App.Wait(() => last("EXIT pid=(\\w+) by client"));
-                App.Wait(() => !app.Ui(() => Get<Form>(app.Form, "formStatus1").Visible));
+                App.Wait(() => !app.Ui(() => Get<Form>(app.Form, "formStatus").Visible));
                 Assert.Equal(0, app.Ui(() => app.Viewer.GetSignatureCount()));
             }
         }
@@ -194,7 +194,7 @@ public class SignFlowTests
             Form.BeginInvoke((Action)(() => Call("buttonScanSign_Click")));
             ChooseSeal(choose);
             if (page > 0) Click(page, x, y, before + 1);
-            else Wait(() => Ui(() => Viewer.GetSignatureCount() > before && !Get<Form>(Form, "formStatus1").Visible));
+            else Wait(() => Ui(() => Viewer.GetSignatureCount() > before && !Get<Form>(Form, "formStatus").Visible));
         }
 
         /// <summary>Clicks the viewer in click-to-place mode at page point (x, y), as a mouse click does.</summary>
@@ -209,7 +209,7 @@ public class SignFlowTests
                 var args = new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(box.X + x * scale), (int)Math.Round(box.Y + (Viewer.GetPageHeight(page) - y) * scale), 0);
                 Viewer.GetType().GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Viewer, new object[] { args });
             }));
-            if (countAfter > 0) Wait(() => Ui(() => Viewer.GetSignatureCount() >= countAfter && !Get<Form>(Form, "formStatus1").Visible));
+            if (countAfter > 0) Wait(() => Ui(() => Viewer.GetSignatureCount() >= countAfter && !Get<Form>(Form, "formStatus").Visible));
         }
 
         public float[][] Rects(int index) => Ui(() =>

@@ -35,8 +35,8 @@ namespace App_SignUtility
     public partial class FormMainV2 : FormBase
     {
         private IOcxSignPdf ocxSignPdf;
-        FormSettings formSettings1;
-        FormStatus formStatus1;
+        FormSettings formSettings;
+        FormStatus formStatus;
 
         public List<ExpertFaceInfoVo> expertFaceInfos;
 
@@ -58,8 +58,8 @@ namespace App_SignUtility
                 this.Text = "CA共享互认电子签章" + GlobalParams.ClientVersion;
                 InitializeComponentEvent();
                 SetFormType(this.Text, true, FormWindowState.Maximized);
-                formSettings1 = new FormSettings();
-                formStatus1 = new FormStatus(this);
+                formSettings = new FormSettings();
+                formStatus = new FormStatus(this);
 
                 LogHelper.LogMessage("程序启动...");
             }
@@ -74,8 +74,8 @@ namespace App_SignUtility
         {
             Thread.Sleep(500);
 
-            var process1 = new Process();
-            process1.StartInfo.FileName = GlobalParams.assemblyDir + @"File\TrustSignPDFPlugin.Standard.exe";
+            var process = new Process();
+            process.StartInfo.FileName = GlobalParams.assemblyDir + @"File\TrustSignPDFPlugin.Standard.exe";
 
             string argsStr = "";
             if (GlobalParams.args != null)
@@ -87,7 +87,7 @@ namespace App_SignUtility
                 File.WriteAllText(GlobalParams.assemblyDir + "startinfo.param", argsStr.Trim(), Encoding.UTF8);
             }
 
-            process1.Start();
+            process.Start();
         }
 
         private void SendError()
@@ -99,7 +99,7 @@ namespace App_SignUtility
                 // 第 2 个参数 制定POST
                 // 第 3 个参数是本地文件路径 
                 byte[] result = client.UploadFile(new Uri(GlobalParams.sendErrorUrl), "POST", ocxSignPdf._pdfFilePath);
-                string lastWord = Encoding.UTF8.GetString(result);
+                string responseText = Encoding.UTF8.GetString(result);
                 client.Dispose();
             }
             catch (Exception ex)
@@ -176,17 +176,17 @@ namespace App_SignUtility
                         openPage = 1;
                     }
 
-                    if (formSettings1.LogSetting != null)
+                    if (formSettings.LogSetting != null)
                     {
-                        log4net.Config.XmlConfigurator.Configure(formSettings1.LogSetting);
+                        log4net.Config.XmlConfigurator.Configure(formSettings.LogSetting);
                     }
                     LogInternal.Init(LogHelper.LogMessage);
-                    if (!formSettings1.CanSet)
+                    if (!formSettings.CanSet)
                     {
                         this.buttonSettings.Visible = false;
                     }
 
-                    if (!formSettings1.CanExchange)
+                    if (!formSettings.CanExchange)
                     {
                         this.panelAppEdition.Visible = false;
                     }
@@ -194,18 +194,18 @@ namespace App_SignUtility
                     GlobalParams.appType = basicSettingsDto.appType;
                     if (basicSettingsDto.appType == 1)
                     {
-                        GlobalParams.serviceUrl = formSettings1.BuyerServiceUrl;
-                        GlobalParams.platformCode = formSettings1.BuyerPlatformCode;
+                        GlobalParams.serviceUrl = formSettings.BuyerServiceUrl;
+                        GlobalParams.platformCode = formSettings.BuyerPlatformCode;
                         this.labelTitle.Text = "CA电子签章" + GlobalParams.ClientVersion;
                         this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.apptenderer;
 
                         ocxSignPdf = new OcxTrustSignPDFBuyer(axAxPDFViewer1, ScanBuyerRemoveSignQR);
-                        GlobalParams.toolCode = string.IsNullOrEmpty(basicSettingsDto.buyerToolCode) ? formSettings1.BuyerToolCode : basicSettingsDto.buyerToolCode;
+                        GlobalParams.toolCode = string.IsNullOrEmpty(basicSettingsDto.buyerToolCode) ? formSettings.BuyerToolCode : basicSettingsDto.buyerToolCode;
                     }
                     else if (basicSettingsDto.appType == 2)
                     {
-                        GlobalParams.serviceUrl = formSettings1.ExpertServiceUrl;
-                        GlobalParams.platformCode = formSettings1.ExpertPlatformCode;
+                        GlobalParams.serviceUrl = formSettings.ExpertServiceUrl;
+                        GlobalParams.platformCode = formSettings.ExpertPlatformCode;
 
                         if ("01".Equals(GlobalParams.verifyType))
                         {
@@ -218,12 +218,12 @@ namespace App_SignUtility
                         this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.appexpert;
 
                         ocxSignPdf = new OcxTrustSignPDFExpert(axAxPDFViewer1, ScanExpertRemoveSignQR);
-                        GlobalParams.toolCode = string.IsNullOrEmpty(basicSettingsDto.buyerToolCode) ? formSettings1.ExpertToolCode : basicSettingsDto.buyerToolCode;
+                        GlobalParams.toolCode = string.IsNullOrEmpty(basicSettingsDto.buyerToolCode) ? formSettings.ExpertToolCode : basicSettingsDto.buyerToolCode;
                     }
                     else
                     {
-                        GlobalParams.serviceUrl = formSettings1.ServiceUrl;
-                        GlobalParams.platformCode = formSettings1.PlatformCode;
+                        GlobalParams.serviceUrl = formSettings.ServiceUrl;
+                        GlobalParams.platformCode = formSettings.PlatformCode;
                         this.labelTitle.Text = "CA共享互认电子签章" + GlobalParams.ClientVersion;
                         this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.appcommon;
 
@@ -263,24 +263,24 @@ namespace App_SignUtility
 
                             try
                             {
-                                var requestUrl = (HttpWebRequest)WebRequest.Create(fileHttpPath);
-                                requestUrl.UserAgent = "PostmanRuntime/7.28.4";
-                                requestUrl.ContentType = "application/json; charset=UTF-8";
-                                requestUrl.Method = "GET";
-                                requestUrl.Timeout = 50000;
-                                using (var response = (HttpWebResponse)requestUrl.GetResponse())
-                                using (var gxsr = response.GetResponseStream())
-                                using (var gsr = File.Create(fi.FullName))
+                                var request = (HttpWebRequest)WebRequest.Create(fileHttpPath);
+                                request.UserAgent = "PostmanRuntime/7.28.4";
+                                request.ContentType = "application/json; charset=UTF-8";
+                                request.Method = "GET";
+                                request.Timeout = 50000;
+                                using (var response = (HttpWebResponse)request.GetResponse())
+                                using (var responseStream = response.GetResponseStream())
+                                using (var fileStream = File.Create(fi.FullName))
                                 {
-                                    byte[] by = new byte[1024];
-                                    int size = gxsr.Read(by, 0, by.Length);
+                                    byte[] buffer = new byte[1024];
+                                    int size = responseStream.Read(buffer, 0, buffer.Length);
                                     while (size > 0)
                                     {
-                                        gsr.Write(by, 0, size);
-                                        size = gxsr.Read(by, 0, by.Length);
+                                        fileStream.Write(buffer, 0, size);
+                                        size = responseStream.Read(buffer, 0, buffer.Length);
                                     }
-                                    gsr.Close();
-                                    gxsr.Close();
+                                    fileStream.Close();
+                                    responseStream.Close();
                                 }
                             }
                             catch (Exception ex)
@@ -351,11 +351,11 @@ namespace App_SignUtility
                             string fileType = FileTypeHelper.GetFileType(fileHttpPath);
                             if ("ZIP".Equals(fileType))
                             {
-                                FileInfo fii = new FileInfo(fileHttpPath);
-                                fi = new FileInfo(GlobalParams.assemblyDir + @"Cache\" + fii.Name);
-                                if (fii.FullName != fi.FullName)
+                                FileInfo sourceFile = new FileInfo(fileHttpPath);
+                                fi = new FileInfo(GlobalParams.assemblyDir + @"Cache\" + sourceFile.Name);
+                                if (sourceFile.FullName != fi.FullName)
                                 {
-                                    File.Copy(fii.FullName, GlobalParams.assemblyDir + @"Cache\" + fii.Name, true);
+                                    File.Copy(sourceFile.FullName, GlobalParams.assemblyDir + @"Cache\" + sourceFile.Name, true);
                                 }
 
                                 GlobalParams.IsZip = true;
@@ -395,17 +395,17 @@ namespace App_SignUtility
                             }
                             else if ("PDF".Equals(fileType))
                             {
-                                FileInfo fii = new FileInfo(fileHttpPath);
-                                fi = new FileInfo(GlobalParams.assemblyDir + @"Cache\" + fii.Name);
-                                if (fii.FullName != fi.FullName)
+                                FileInfo sourceFile = new FileInfo(fileHttpPath);
+                                fi = new FileInfo(GlobalParams.assemblyDir + @"Cache\" + sourceFile.Name);
+                                if (sourceFile.FullName != fi.FullName)
                                 {
-                                    File.Copy(fii.FullName, GlobalParams.assemblyDir + @"Cache\" + fii.Name, true);
+                                    File.Copy(sourceFile.FullName, GlobalParams.assemblyDir + @"Cache\" + sourceFile.Name, true);
                                 }
 
-                                GlobalParams.fileOriPath = fii.FullName;
+                                GlobalParams.fileOriPath = sourceFile.FullName;
                                 signFilePath = fi.FullName;
 
-                                listBoxFileList.Items.Add(fii.Name);
+                                listBoxFileList.Items.Add(sourceFile.Name);
                                 if (File.Exists(Path.ChangeExtension(fi.FullName, ".xml")))
                                 {
                                     File.Delete(Path.ChangeExtension(fi.FullName, ".xml"));
@@ -487,36 +487,36 @@ namespace App_SignUtility
                 }
                 else
                 {
-                    if (formSettings1.LogSetting != null)
+                    if (formSettings.LogSetting != null)
                     {
-                        log4net.Config.XmlConfigurator.Configure(formSettings1.LogSetting);
+                        log4net.Config.XmlConfigurator.Configure(formSettings.LogSetting);
                     }
                     LogInternal.Init(LogHelper.LogMessage);
 
-                    if (!formSettings1.CanSet)
+                    if (!formSettings.CanSet)
                     {
                         this.buttonSettings.Visible = false;
                     }
 
-                    if (!formSettings1.CanExchange)
+                    if (!formSettings.CanExchange)
                     {
                         this.panelAppEdition.Visible = false;
                     }
 
                     if (GlobalParams.appType == 1)
                     {
-                        GlobalParams.serviceUrl = formSettings1.BuyerServiceUrl;
-                        GlobalParams.platformCode = formSettings1.BuyerPlatformCode;
+                        GlobalParams.serviceUrl = formSettings.BuyerServiceUrl;
+                        GlobalParams.platformCode = formSettings.BuyerPlatformCode;
                         this.labelTitle.Text = "CA电子签章" + GlobalParams.ClientVersion;
                         this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.apptenderer;
 
                         ocxSignPdf = new OcxTrustSignPDFBuyer(axAxPDFViewer1, ScanBuyerRemoveSignQR);
-                        GlobalParams.toolCode = string.IsNullOrEmpty(basicSettingsDto?.buyerToolCode) ? formSettings1.BuyerToolCode : basicSettingsDto.buyerToolCode;
+                        GlobalParams.toolCode = string.IsNullOrEmpty(basicSettingsDto?.buyerToolCode) ? formSettings.BuyerToolCode : basicSettingsDto.buyerToolCode;
                     }
                     else if (GlobalParams.appType == 2)
                     {
-                        GlobalParams.serviceUrl = formSettings1.ExpertServiceUrl;
-                        GlobalParams.platformCode = formSettings1.ExpertPlatformCode;
+                        GlobalParams.serviceUrl = formSettings.ExpertServiceUrl;
+                        GlobalParams.platformCode = formSettings.ExpertPlatformCode;
                         expertFaceInfos = basicSettingsDto?.expertFaceInfoVos;
 
                         this.buttonScanSign.Text = "扫脸签章";
@@ -526,12 +526,12 @@ namespace App_SignUtility
                         this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.appexpert;
 
                         ocxSignPdf = new OcxTrustSignPDFExpert(axAxPDFViewer1, ScanExpertRemoveSignQR);
-                        GlobalParams.toolCode = formSettings1.ExpertToolCode;
+                        GlobalParams.toolCode = formSettings.ExpertToolCode;
                     }
                     else
                     {
-                        GlobalParams.serviceUrl = formSettings1.ServiceUrl;
-                        GlobalParams.platformCode = formSettings1.PlatformCode;
+                        GlobalParams.serviceUrl = formSettings.ServiceUrl;
+                        GlobalParams.platformCode = formSettings.PlatformCode;
                         this.labelTitle.Text = "CA共享互认电子签章" + GlobalParams.ClientVersion;
                         this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.appcommon;
 
@@ -557,26 +557,26 @@ namespace App_SignUtility
 
         private void buttonSettings_Click(object sender, EventArgs e)
         {
-            formSettings1 = new FormSettings();
+            formSettings = new FormSettings();
 
-            if (formSettings1.ShowDialog(this) == DialogResult.OK)
+            if (formSettings.ShowDialog(this) == DialogResult.OK)
             {
                 if (GlobalParams.appType == 1)
                 {
-                    GlobalParams.serviceUrl = formSettings1.BuyerServiceUrl;
-                    GlobalParams.platformCode = formSettings1.BuyerPlatformCode;
-                    GlobalParams.toolCode = formSettings1.BuyerToolCode;
+                    GlobalParams.serviceUrl = formSettings.BuyerServiceUrl;
+                    GlobalParams.platformCode = formSettings.BuyerPlatformCode;
+                    GlobalParams.toolCode = formSettings.BuyerToolCode;
                 }
                 else if (GlobalParams.appType == 2)
                 {
-                    GlobalParams.serviceUrl = formSettings1.ExpertServiceUrl;
-                    GlobalParams.platformCode = formSettings1.ExpertPlatformCode;
-                    GlobalParams.toolCode = formSettings1.ExpertToolCode;
+                    GlobalParams.serviceUrl = formSettings.ExpertServiceUrl;
+                    GlobalParams.platformCode = formSettings.ExpertPlatformCode;
+                    GlobalParams.toolCode = formSettings.ExpertToolCode;
                 }
                 else
                 {
-                    GlobalParams.serviceUrl = formSettings1.ServiceUrl;
-                    GlobalParams.platformCode = formSettings1.PlatformCode;
+                    GlobalParams.serviceUrl = formSettings.ServiceUrl;
+                    GlobalParams.platformCode = formSettings.PlatformCode;
                     GlobalParams.toolCode = "";
                 }
             }
@@ -591,7 +591,7 @@ namespace App_SignUtility
 
             if (GlobalParams.appType == 1)
             {
-                formSettings1.ExchangeConfig(2);
+                formSettings.ExchangeConfig(2);
                 this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.appexpert;
                 this.labelTitle.Text = "CA电子签章" + GlobalParams.ClientVersion;
                 string pdfFilePathPublic = ocxSignPdf._pdfFilePath;
@@ -603,13 +603,13 @@ namespace App_SignUtility
                 ocxSignPdf.OnGottenSignVal += OcxSignPdf_OnGottenSignVal;
                 ocxSignPdf.OnExitSign += OcxSignPdf_OnExitSign;
                 ocxSignPdf._pdfFilePath = pdfFilePathPublic;
-                GlobalParams.serviceUrl = formSettings1.ExpertServiceUrl;
-                GlobalParams.platformCode = formSettings1.ExpertPlatformCode;
-                GlobalParams.toolCode = formSettings1.ExpertToolCode;
+                GlobalParams.serviceUrl = formSettings.ExpertServiceUrl;
+                GlobalParams.platformCode = formSettings.ExpertPlatformCode;
+                GlobalParams.toolCode = formSettings.ExpertToolCode;
             }
             else if (GlobalParams.appType == 2)
             {
-                formSettings1.ExchangeConfig(0);
+                formSettings.ExchangeConfig(0);
                 this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.appcommon;
                 this.labelTitle.Text = "CA共享互认电子签章" + GlobalParams.ClientVersion;
                 string pdfFilePathPublic = ocxSignPdf._pdfFilePath;
@@ -621,13 +621,13 @@ namespace App_SignUtility
                 ocxSignPdf.OnGottenSignVal += OcxSignPdf_OnGottenSignVal;
                 ocxSignPdf.OnExitSign += OcxSignPdf_OnExitSign;
                 ocxSignPdf._pdfFilePath = pdfFilePathPublic;
-                GlobalParams.serviceUrl = formSettings1.ServiceUrl;
-                GlobalParams.platformCode = formSettings1.PlatformCode;
+                GlobalParams.serviceUrl = formSettings.ServiceUrl;
+                GlobalParams.platformCode = formSettings.PlatformCode;
                 GlobalParams.toolCode = "";
             }
             else
             {
-                formSettings1.ExchangeConfig(1);
+                formSettings.ExchangeConfig(1);
                 this.btnVersion.BackgroundImage = global::App_SignUtility.Properties.Resources.apptenderer;
                 this.labelTitle.Text = "CA电子签章" + GlobalParams.ClientVersion;
                 string pdfFilePathPublic = ocxSignPdf._pdfFilePath;
@@ -639,9 +639,9 @@ namespace App_SignUtility
                 ocxSignPdf.OnGottenSignVal += OcxSignPdf_OnGottenSignVal;
                 ocxSignPdf.OnExitSign += OcxSignPdf_OnExitSign;
                 ocxSignPdf._pdfFilePath = pdfFilePathPublic;
-                GlobalParams.serviceUrl = formSettings1.BuyerServiceUrl;
-                GlobalParams.platformCode = formSettings1.BuyerPlatformCode;
-                GlobalParams.toolCode = formSettings1.BuyerToolCode;
+                GlobalParams.serviceUrl = formSettings.BuyerServiceUrl;
+                GlobalParams.platformCode = formSettings.BuyerPlatformCode;
+                GlobalParams.toolCode = formSettings.BuyerToolCode;
             }
         }
 
@@ -690,7 +690,7 @@ namespace App_SignUtility
                                     // 第 2 个参数 制定POST
                                     // 第 3 个参数是本地文件路径 
                                     byte[] result = client.UploadFile(new Uri(GlobalParams.fileDestPath), "POST", ocxSignPdf._pdfFilePath);
-                                    string lastWord = Encoding.UTF8.GetString(result);
+                                    string responseText = Encoding.UTF8.GetString(result);
                                     client.Dispose();
                                 }
                                 catch (Exception ex)
@@ -1190,25 +1190,25 @@ namespace App_SignUtility
                 {
                     try
                     {
-                        SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+                        SaveFileDialog saveFileDialog = new SaveFileDialog();
 
                         if (GlobalParams.fileOriPath.StartsWith("http"))
                         {
-                            saveFileDialog1.FileName = GlobalParams.fileOriPath;
+                            saveFileDialog.FileName = GlobalParams.fileOriPath;
                         }
                         else
                         {
                             FileInfo fiOriFilePath = new FileInfo(GlobalParams.fileOriPath);
-                            saveFileDialog1.InitialDirectory = fiOriFilePath.DirectoryName;
-                            saveFileDialog1.FileName = fiOriFilePath.Name;
+                            saveFileDialog.InitialDirectory = fiOriFilePath.DirectoryName;
+                            saveFileDialog.FileName = fiOriFilePath.Name;
                         }
-                        saveFileDialog1.Title = "保存PDF文件到";
-                        saveFileDialog1.Filter = "PDF文件|*.pdf";
-                        saveFileDialog1.RestoreDirectory = true;
-                        saveFileDialog1.FilterIndex = 1; //设置默认文件类型显示顺序
-                        if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+                        saveFileDialog.Title = "保存PDF文件到";
+                        saveFileDialog.Filter = "PDF文件|*.pdf";
+                        saveFileDialog.RestoreDirectory = true;
+                        saveFileDialog.FilterIndex = 1; //设置默认文件类型显示顺序
+                        if (saveFileDialog.ShowDialog() == DialogResult.OK)
                         {
-                            GlobalParams.fileDestPath = saveFileDialog1.FileName;
+                            GlobalParams.fileDestPath = saveFileDialog.FileName;
 
                             if (ocxSignPdf._pdfFilePath == GlobalParams.fileDestPath)
                             {
@@ -1277,8 +1277,8 @@ namespace App_SignUtility
                                         // 第 2 个参数 制定POST
                                         // 第 3 个参数是本地文件路径 
                                         byte[] result = client.UploadFile(new Uri(GlobalParams.fileDestPath), "POST", ocxSignPdf._pdfFilePath);
-                                        string lastWord = Encoding.UTF8.GetString(result);
-                                        LogHelper.LogMessage("文件上传请求响应..." + lastWord);
+                                        string responseText = Encoding.UTF8.GetString(result);
+                                        LogHelper.LogMessage("文件上传请求响应..." + responseText);
                                         client.Dispose();
                                     }
                                     catch (Exception ex)
@@ -1375,8 +1375,8 @@ namespace App_SignUtility
                                         // 第 2 个参数 制定POST
                                         // 第 3 个参数是本地文件路径 
                                         byte[] result = client.UploadFile(new Uri(GlobalParams.fileDestPathList[i]), "POST", GlobalParams.fileCachePathList[i]);
-                                        string lastWord = Encoding.UTF8.GetString(result);
-                                        LogHelper.LogMessage("文件上传请求响应..." + lastWord);
+                                        string responseText = Encoding.UTF8.GetString(result);
+                                        LogHelper.LogMessage("文件上传请求响应..." + responseText);
                                         client.Dispose();
                                     }
                                     catch (Exception ex)
@@ -1426,24 +1426,24 @@ namespace App_SignUtility
                         if (GlobalParams.IsZip)
                         {
                             string message = string.Empty;
-                            bool flag = false;
+                            bool succeeded = false;
                             if (GlobalParams.fileDestPath.StartsWith("http"))
                             {
-                                flag = Business.DownloadUploadMultipleFiles.CompressFileAndUpload(out message);
+                                succeeded = Business.DownloadUploadMultipleFiles.CompressFileAndUpload(out message);
                             }
                             else
                             {
-                                flag = Business.DownloadUploadMultipleFiles.CompressFileAndExport(out message);
+                                succeeded = Business.DownloadUploadMultipleFiles.CompressFileAndExport(out message);
                             }
-                            if (!flag)
+                            if (!succeeded)
                             {
                                 MessageBox.Show(message, "错误");
                                 return;
                             }
                             if (signFiles.Count > 0 && !string.IsNullOrEmpty(GlobalParams.callbackrequest))
                             {
-                                string message1 = string.Empty;
-                                HttpRequestManagerV2.CallbackAfterSigning(signFiles, out message1);
+                                string callbackMessage = string.Empty;
+                                HttpRequestManagerV2.CallbackAfterSigning(signFiles, out callbackMessage);
                             }
                         }
                         else
@@ -1461,8 +1461,8 @@ namespace App_SignUtility
                                             // 第 2 个参数 制定POST
                                             // 第 3 个参数是本地文件路径 
                                             byte[] result = client.UploadFile(new Uri(GlobalParams.fileDestPathList[i]), "POST", GlobalParams.fileCachePathList[i]);
-                                            string lastWord = Encoding.UTF8.GetString(result);
-                                            LogHelper.LogMessage("文件上传请求响应..." + lastWord);
+                                            string responseText = Encoding.UTF8.GetString(result);
+                                            LogHelper.LogMessage("文件上传请求响应..." + responseText);
                                             client.Dispose();
                                         }
                                         catch (Exception ex)
@@ -1557,20 +1557,20 @@ namespace App_SignUtility
                 System.Xml.XmlElement root = doc.DocumentElement;
                 if (root.SelectNodes("PdfPageCount").Count == 0)
                 {
-                    System.Xml.XmlElement xmlElement1 = doc.CreateElement("PdfPageCount");
-                    xmlElement1.InnerText = pdfPages.ToString();
-                    root.AppendChild(xmlElement1);
+                    System.Xml.XmlElement pageCountElement = doc.CreateElement("PdfPageCount");
+                    pageCountElement.InnerText = pdfPages.ToString();
+                    root.AppendChild(pageCountElement);
                     doc.Save(xmlFilePath);
                 }
             }
             else
             {
                 var doc = new System.Xml.XmlDocument();
-                System.Xml.XmlElement xmlElement = doc.CreateElement("FileSignatureList");
-                System.Xml.XmlElement xmlElement1 = doc.CreateElement("PdfPageCount");
-                xmlElement1.InnerText = pdfPages.ToString();
-                xmlElement.AppendChild(xmlElement1);
-                doc.AppendChild(xmlElement);
+                System.Xml.XmlElement rootElement = doc.CreateElement("FileSignatureList");
+                System.Xml.XmlElement pageCountElement = doc.CreateElement("PdfPageCount");
+                pageCountElement.InnerText = pdfPages.ToString();
+                rootElement.AppendChild(pageCountElement);
+                doc.AppendChild(rootElement);
                 doc.Save(xmlFilePath);
             }
         }
@@ -1598,13 +1598,13 @@ namespace App_SignUtility
                     }
                     return true;
                 }
-                int i = 0;
+                int unsignedCount = 0;
                 foreach (string s in GlobalParams.fileCachePathList)
                 {
                     string xmlFilePath = Path.ChangeExtension(s, ".xml");
                     if (!File.Exists(xmlFilePath))
                     {
-                        i += 1;
+                        unsignedCount += 1;
                     }
                     else
                     {
@@ -1612,11 +1612,11 @@ namespace App_SignUtility
                         doc.Load(xmlFilePath);
                         if (doc.DocumentElement.SelectNodes("SignInfo").Count == 0)
                         {
-                            i += 1;
+                            unsignedCount += 1;
                         }
                     }
                 }
-                if (i == 0)
+                if (unsignedCount == 0)
                 {
                     return true;
                 }
@@ -1668,14 +1668,14 @@ namespace App_SignUtility
                 }
                 else
                 {
-                    int i = 0;
+                    int unsignedCount = 0;
                     foreach (string s in GlobalParams.fileCachePathList)
                     {
                         string xmlFilePath = Path.ChangeExtension(s, ".xml");
                         if (!File.Exists(xmlFilePath))
                         {
                             signFiles.Add(new SignFileInfoDto { filename = Path.GetFileName(s), issign = false });
-                            i += 1;
+                            unsignedCount += 1;
                         }
                         else
                         {
@@ -1684,7 +1684,7 @@ namespace App_SignUtility
                             if (doc.DocumentElement.SelectNodes("SignInfo").Count == 0)
                             {
                                 signFiles.Add(new SignFileInfoDto { filename = Path.GetFileName(s), issign = false });
-                                i += 1;
+                                unsignedCount += 1;
                             }
                             else
                             {
@@ -1692,7 +1692,7 @@ namespace App_SignUtility
                             }
                         }
                     }
-                    if (i > 0)
+                    if (unsignedCount > 0)
                     {
                         if (MessageBox.Show("存在未使用本工具进行签章的文件，是否确认继续导出？", "提示", MessageBoxButtons.YesNo) != DialogResult.Yes)
                         {
@@ -1793,7 +1793,7 @@ namespace App_SignUtility
 
         private void OcxSignPdf_OnGetImages(object sender, EventArgs e)
         {
-            System.Threading.Thread subThread = new Thread(formStatus1.ShowFormDialog);
+            System.Threading.Thread subThread = new Thread(formStatus.ShowFormDialog);
             subThread.Start("正在获取图章信息...");
         }
 
@@ -1801,7 +1801,7 @@ namespace App_SignUtility
         {
             try
             {
-                formStatus1.DialogResult = DialogResult.OK;
+                formStatus.DialogResult = DialogResult.OK;
             }
             catch (Exception ex)
             {
@@ -1812,15 +1812,15 @@ namespace App_SignUtility
 
         private void OcxSignPdf_OnSetSignHash(object sender, EventArgs e)
         {
-            System.Threading.Thread subThread = new Thread(formStatus1.ShowFormDialog);
+            System.Threading.Thread subThread = new Thread(formStatus.ShowFormDialog);
             subThread.Start("正在上传hash信息...");
         }
 
         private void OcxSignPdf_OnGetSignVal(object sender, EventArgs e)
         {
-            InvokeHelper.Invoke(formStatus1, new MethodInvoker(() =>
+            InvokeHelper.Invoke(formStatus, new MethodInvoker(() =>
             {
-                formStatus1.labelMsg.Text = "正在获取签名值...";
+                formStatus.labelMsg.Text = "正在获取签名值...";
             }));
         }
 
@@ -1828,7 +1828,7 @@ namespace App_SignUtility
         {
             try
             {
-                formStatus1.DialogResult = DialogResult.OK;
+                formStatus.DialogResult = DialogResult.OK;
             }
             catch (Exception ex)
             {
@@ -1842,7 +1842,7 @@ namespace App_SignUtility
             try
             {
                 FunctionButtonEnable(4);
-                formStatus1.DialogResult = DialogResult.Abort;
+                formStatus.DialogResult = DialogResult.Abort;
 
                 this.listBoxFileList.Enabled = true;
                 if (ocxSignPdf.signFunction.isContinueSign && buttonExitSign.Visible)
@@ -1905,8 +1905,8 @@ namespace App_SignUtility
                     return;
                 }
 
-                var srv = new FormSoftUpdate();
-                if (srv.ShowDialog(this) == DialogResult.OK)
+                var updateForm = new FormSoftUpdate();
+                if (updateForm.ShowDialog(this) == DialogResult.OK)
                 {
                     InvokeHelper.Invoke(this, new MethodInvoker(() =>
                     {
