@@ -1640,7 +1640,6 @@ namespace App_SignUtility.Business
             bool ret = false;
             strDesc = "";
             vo = new BuyerUserInfoVo();
-            HeaderDataVo<BuyerUserInfoVo> headerDataVo = new HeaderDataVo<BuyerUserInfoVo>();
             try
             {
                 LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
@@ -2168,7 +2167,6 @@ namespace App_SignUtility.Business
             bool ret = false;
             strDesc = "";
             vo = new ExpertUserInfoVo();
-            HeaderDataVo<ExpertUserInfoVo> headerDataVo = new HeaderDataVo<ExpertUserInfoVo>();
             try
             {
                 LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());

@@ -627,13 +627,13 @@ namespace alnedor.Business
                 if (strDesc == "")
                 {
                     LogInternal.AddLog("response:" + response);
-                    var vo2 = new QRCodeVo();
-                    if (!ParseHeader<QRCodeVo>(response, out vo2, out strDesc))
+                    var qrCodeVo = new QRCodeVo();
+                    if (!ParseHeader<QRCodeVo>(response, out qrCodeVo, out strDesc))
                         return false;
                     // The tid is copied out before the blank check, so on the "new tid is null"
                     // path the caller still receives the blank value in vo.
-                    vo = vo2.tid;
-                    if (!string.IsNullOrWhiteSpace(vo2.tid))
+                    vo = qrCodeVo.tid;
+                    if (!string.IsNullOrWhiteSpace(qrCodeVo.tid))
                     {
                         result = true;
                     }
@@ -1198,13 +1198,12 @@ namespace alnedor.Business
         /// <returns></returns>
         public static bool SetExitSignCntn(string serviceUrl, string platformCode, string pid, string accessToken, out string strDesc)
         {
-            string text;
             return HttpRequestManager.SetExitSignCntn(serviceUrl, new SetExitSignStatusDto
             {
                 accessToken = accessToken,
                 PId = pid,
                 platformCode = platformCode
-            }, out text, out strDesc);
+            }, out _, out strDesc);
         }
 
         /// <summary>
@@ -1308,7 +1307,6 @@ namespace alnedor.Business
         /// <returns></returns>
         public static bool SetDecInfo(string serviceUrl, QRCodeVo qRCodeInfo, UserInfoVo userInfo, string decInfo, out string strDesc)
         {
-            string text;
             return HttpRequestManager.SetEncryptEnvelopeInfo(serviceUrl, new SetEncryptEnvelopeDto
             {
                 tId = qRCodeInfo.tid,
@@ -1316,7 +1314,7 @@ namespace alnedor.Business
                 unifiedTransactionCode = userInfo.unifiedTransactionCode,
                 accessToken = userInfo.accessToken,
                 encryptInfoJson = decInfo
-            }, out text, out strDesc);
+            }, out _, out strDesc);
         }
 
         /// <summary>
@@ -1578,8 +1576,6 @@ namespace alnedor.Business
             var result = false;
             strDesc = "";
             vo = new BuyerUserInfoVo();
-            // vo2 is built here but not read in this method.
-            var vo2 = new HeaderDataVo<BuyerUserInfoVo>();
             try
             {
                 LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
@@ -2107,7 +2103,6 @@ namespace alnedor.Business
             var result = false;
             strDesc = "";
             vo = new ExpertUserInfoVo();
-            var vo2 = new HeaderDataVo<ExpertUserInfoVo>();
             try
             {
                 LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
