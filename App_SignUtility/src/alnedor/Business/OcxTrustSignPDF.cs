@@ -208,20 +208,20 @@ namespace alnedor.Business
                         XmlDocument xmlDoc = new XmlDocument();
                         xmlDoc.Load(filePath);
 
-                        XmlElement nodeList = (XmlElement)xmlDoc.FirstChild;
-                        if (nodeList.LastChild != null)
+                        XmlElement rootElement = (XmlElement)xmlDoc.FirstChild;
+                        if (rootElement.LastChild != null)
                         {
-                            nodeList.RemoveChild(nodeList.LastChild);
+                            rootElement.RemoveChild(rootElement.LastChild);
                         }
                         else
                         {
-                            if (nodeList.Attributes.Count == 0)
+                            if (rootElement.Attributes.Count == 0)
                             {
-                                nodeList.SetAttribute("RemoveOriginSign", "1");
+                                rootElement.SetAttribute("RemoveOriginSign", "1");
                             }
                             else
                             {
-                                nodeList.SetAttribute("RemoveOriginSign", (Convert.ToInt32(nodeList.Attributes[0].Value) + 1).ToString());
+                                rootElement.SetAttribute("RemoveOriginSign", (Convert.ToInt32(rootElement.Attributes[0].Value) + 1).ToString());
                             }
                         }
 
@@ -230,15 +230,15 @@ namespace alnedor.Business
                     else
                     {
                         XmlDocument xmlDoc = new XmlDocument();
-                        XmlElement nodeList = xmlDoc.CreateElement("FileSignatureList");
-                        xmlDoc.AppendChild(nodeList);
-                        if (nodeList.Attributes.Count == 0)
+                        XmlElement rootElement = xmlDoc.CreateElement("FileSignatureList");
+                        xmlDoc.AppendChild(rootElement);
+                        if (rootElement.Attributes.Count == 0)
                         {
-                            nodeList.SetAttribute("RemoveOriginSign", "1");
+                            rootElement.SetAttribute("RemoveOriginSign", "1");
                         }
                         else
                         {
-                            nodeList.SetAttribute("RemoveOriginSign", (Convert.ToInt32(nodeList.Attributes[0].Value) + 1).ToString());
+                            rootElement.SetAttribute("RemoveOriginSign", (Convert.ToInt32(rootElement.Attributes[0].Value) + 1).ToString());
                         }
                         xmlDoc.Save(filePath);
                     }
@@ -250,14 +250,14 @@ namespace alnedor.Business
                     if (signNO > 0)//验签
                     {
                         XmlDocument xmlDoc = new XmlDocument();
-                        XmlElement nodeList;
-                        int sice = 0;
+                        XmlElement rootElement;
+                        int signInfoCount = 0;
                         if (System.IO.File.Exists(filePath))
                         {
                             xmlDoc.Load(filePath);
-                            nodeList = (XmlElement)xmlDoc.FirstChild;
-                            XmlNodeList nodes = nodeList.SelectNodes("SignInfo/SignIndex");
-                            sice = nodes.Count;
+                            rootElement = (XmlElement)xmlDoc.FirstChild;
+                            XmlNodeList nodes = rootElement.SelectNodes("SignInfo/SignIndex");
+                            signInfoCount = nodes.Count;
                             if (nodes.Count > 0)
                             {
                                 lastIndex = Convert.ToInt32(nodes[nodes.Count - 1].InnerText.Substring(nodes[nodes.Count - 1].InnerText.LastIndexOf("-") + 1));
@@ -265,18 +265,18 @@ namespace alnedor.Business
                         }
                         else
                         {
-                            nodeList = xmlDoc.CreateElement("FileSignatureList");
-                            xmlDoc.AppendChild(nodeList);
+                            rootElement = xmlDoc.CreateElement("FileSignatureList");
+                            xmlDoc.AppendChild(rootElement);
                         }
 
                         PDFViewerLib.PDFSignature pdfSignature = axAxPDFViewer1.VerifySignature(signNO - 1);
 
                         XmlElement userNode = xmlDoc.CreateElement("SignInfo");
 
-                        nodeList.AppendChild(userNode);
+                        rootElement.AppendChild(userNode);
 
                         XmlElement node = xmlDoc.CreateElement("No");
-                        node.InnerText = (sice + 1).ToString();
+                        node.InnerText = (signInfoCount + 1).ToString();
                         userNode.AppendChild(node);
 
                         node = xmlDoc.CreateElement("SignIndex");
@@ -660,8 +660,8 @@ namespace alnedor.Business
                 setSignHashDto.unifiedTransactionCode = _user.unifiedTransactionCode;
                 setSignHashDto.userType = _user.userType;
                 setSignHashDto.loginUserType = _user.loginUserType;
-                bool b = HttpRequestManager.SetSignHashListToAppService(_serviceUrl, setSignHashDto, out tidNew, out strDesc);
-                if (b)
+                bool hashSent = HttpRequestManager.SetSignHashListToAppService(_serviceUrl, setSignHashDto, out tidNew, out strDesc);
+                if (hashSent)
                 {
                     //获取签名值
                     LogInternal.AddLog("开始获取签名值...");
@@ -798,8 +798,7 @@ namespace alnedor.Business
             bool result = false;
             if (AxResetMouseAction(out strDesc))
             {
-                string tidNew;
-                if (HttpRequestManager.SetExitSignCntn(_serviceUrl, new SetExitSignStatusDto { accessToken = _user.accessToken, PId = _qRCode.pid, platformCode = _platformCode }, out tidNew, out strDesc))
+                if (HttpRequestManager.SetExitSignCntn(_serviceUrl, new SetExitSignStatusDto { accessToken = _user.accessToken, PId = _qRCode.pid, platformCode = _platformCode }, out _, out strDesc))
                 {
                     strDesc = "退出连续签章成功";
                     result = true;
@@ -825,8 +824,7 @@ namespace alnedor.Business
             bool result = false;
             if (AxResetMouseAction(out strDesc))
             {
-                string tidNew;
-                if (HttpRequestManager.SetExitSignCntn(_serviceUrl, new SetExitSignStatusDto { accessToken = _user.accessToken, PId = _qRCode.pid, platformCode = _platformCode }, out tidNew, out strDesc))
+                if (HttpRequestManager.SetExitSignCntn(_serviceUrl, new SetExitSignStatusDto { accessToken = _user.accessToken, PId = _qRCode.pid, platformCode = _platformCode }, out _, out strDesc))
                 {
                     strDesc = "退出连续签章成功";
                     result = true;

@@ -328,17 +328,17 @@ namespace alnedor.Business
                         LogInternal.AddLog(strDesc);
                         return false;
                     }
-                    FindResult fr = axAxPDFViewer1.GetFindResult(0);
-                    // Every match is registered as an extra signature position. After the loop, fr
-                    // holds the last match, and that match is passed to SignFile_Image.
+                    FindResult match = axAxPDFViewer1.GetFindResult(0);
+                    // Every match is registered as an extra signature position. After the loop, match
+                    // holds the last one, and that one is passed to SignFile_Image.
                     for (int i = 0; i < keywordNo; i++)
                     {
-                        fr = axAxPDFViewer1.GetFindResult(i);
+                        match = axAxPDFViewer1.GetFindResult(i);
 
-                        axAxPDFViewer1.AddSignaturePosition(fr.pageNo, fr.x0, fr.y0);
-                        strPositions += ";(page:" + fr.pageNo + ",x:" + fr.x0 + ",y:" + fr.y0 + ")";
+                        axAxPDFViewer1.AddSignaturePosition(match.pageNo, match.x0, match.y0);
+                        strPositions += ";(page:" + match.pageNo + ",x:" + match.x0 + ",y:" + match.y0 + ")";
                     }
-                    axAxPDFViewer1.SignFile_Image(fr.pageNo, fr.x0, fr.y0, sealImage);
+                    axAxPDFViewer1.SignFile_Image(match.pageNo, match.x0, match.y0, sealImage);
                     //记录文件签章日志
                     this.GenerateFileSignatureXml(strPositions, sealImage, signatureCountBefore >= 0 ? signatureCountBefore - 1 : -1);
                 }
@@ -1129,14 +1129,14 @@ namespace alnedor.Business
                             int signCertStatus = pdfSignature.GetSignCertStatus();
                             int timestampStatus = pdfSignature.GetTimestampStatus();
                             string signTime = pdfSignature.GetSignTime(Type.Missing);
-                            string IssuerCN = pdfSignature.GetSignCertInfo("SubjectDN");
-                            string IssuerCA = pdfSignature.GetSignCertInfo("IssuerDN");
-                            string SerialNumber = pdfSignature.GetSignCertInfo("SerialNumber");
-                            string CertAlgorithm = pdfSignature.GetSignCertInfo("CertAlgorithm");
+                            string subjectDN = pdfSignature.GetSignCertInfo("SubjectDN");
+                            string issuerDN = pdfSignature.GetSignCertInfo("IssuerDN");
+                            string serialNumber = pdfSignature.GetSignCertInfo("SerialNumber");
+                            string certAlgorithm = pdfSignature.GetSignCertInfo("CertAlgorithm");
                             if (signatureStatus != 0)
                             {
                                 bret = false;
-                                strDesc += "文件" + filePath + "验章出错,signStatus=" + signatureStatus + ",certStatus=" + signCertStatus + ",timestampStatus=," + timestampStatus + "signTime=" + signTime + ",证书自" + IssuerCA + "发给" + IssuerCN + ",序号" + SerialNumber + ";";
+                                strDesc += "文件" + filePath + "验章出错,signStatus=" + signatureStatus + ",certStatus=" + signCertStatus + ",timestampStatus=," + timestampStatus + "signTime=" + signTime + ",证书自" + issuerDN + "发给" + subjectDN + ",序号" + serialNumber + ";";
                             }
                         }
                     }

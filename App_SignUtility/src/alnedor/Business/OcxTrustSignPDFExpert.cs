@@ -323,8 +323,6 @@ namespace alnedor.Business
         private void AxPDFViewer1_NotifyClickPoint(
     object sender, AxPDFViewerLib._IAxPDFViewerEvents_NotifyClickPointEvent e)
         {
-            string tmp;
-
             int clickX = 0;
             int clickY = 0;
             int pageNumber = 1;
@@ -424,7 +422,7 @@ namespace alnedor.Business
             }
             catch (Exception ex)
             {
-                SetExitSign(out tmp);
+                SetExitSign(out _);
                 LogInternal.AddLog(ex.ToString());
                 // Position failures are recognised by the method name in the stack trace, and the
                 // user is shown the page size to choose another spot.
@@ -470,19 +468,19 @@ namespace alnedor.Business
                     _qRCode.tid = tid;
                     string retSignatureVal = "";
                     ExpertSignValueListVo signValueResultObj = null;
-                    int iForTime = 0;
+                    int pollCount = 0;
                     // The first pass polls silently. Every later pass asks the user first. "Yes"
                     // resets the counter, so one more silent poll runs before the next prompt.
                     // Each poll waits 2 seconds.
                     do
                     {
-                        iForTime++;
-                        if (iForTime > 1)
+                        pollCount++;
+                        if (pollCount > 1)
                         {
                             var result = System.Windows.Forms.MessageBox.Show("获取签名超时，请确认APP界面处于签章状态。继续获取选择“是”，取消当前签章动作选择“否”，请选择？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
                             if (result == DialogResult.Yes)
                             {
-                                iForTime = 0;
+                                pollCount = 0;
                             }
                             else if (result == DialogResult.No)
                             {
@@ -747,25 +745,25 @@ namespace alnedor.Business
             bool bReturn = false;
             strCertSN = "";
             strDesc = "";
-            int iC = axAxPDFViewer1.GetSignatureCount();
-            if (iC == 0)
+            int signatureCount = axAxPDFViewer1.GetSignatureCount();
+            if (signatureCount == 0)
             {
                 strDesc = "无签章";
                 return bReturn;
             }
-            PDFSignature tmpSignatur = axAxPDFViewer1.VerifySignature(iC - 1);
-            if (tmpSignatur.GetSignatureStatus() != 0)
+            PDFSignature lastSignature = axAxPDFViewer1.VerifySignature(signatureCount - 1);
+            if (lastSignature.GetSignatureStatus() != 0)
             {
                 strDesc = "最后的签章无效";
             }
             if ("01".Equals(GlobalParams.verifyType))
             {
                 //验证时有的电脑PDF不显示序列号，有的显示null
-                strCertSN = tmpSignatur.GetSignCertInfo("SubjectCN");//主题
+                strCertSN = lastSignature.GetSignCertInfo("SubjectCN");//主题
             }
             else
             {
-                strCertSN = tmpSignatur.GetSignCertInfo("SerialNumber");//序列号
+                strCertSN = lastSignature.GetSignCertInfo("SerialNumber");//序列号
             }
             bReturn = true;
             return bReturn;
@@ -1029,15 +1027,15 @@ namespace alnedor.Business
                     {
                         for (int i = 0; i < newCount; i++)
                         {
-                            PDFSignature tmpSignatur = axAxPDFViewer1.VerifySignature(i);
-                            int signStatus = tmpSignatur.GetSignatureStatus();
-                            int certStatus = tmpSignatur.GetSignCertStatus();
-                            int timestampStatus = tmpSignatur.GetTimestampStatus();
-                            string signTime = tmpSignatur.GetSignTime();
-                            string subjectCert = tmpSignatur.GetSignCertInfo("SubjectDN");
-                            string issuerCert = tmpSignatur.GetSignCertInfo("IssuerDN");
-                            string serialNumber = tmpSignatur.GetSignCertInfo("SerialNumber");
-                            string cert = tmpSignatur.GetSignCertInfo("CertAlgorithm");
+                            PDFSignature signature = axAxPDFViewer1.VerifySignature(i);
+                            int signStatus = signature.GetSignatureStatus();
+                            int certStatus = signature.GetSignCertStatus();
+                            int timestampStatus = signature.GetTimestampStatus();
+                            string signTime = signature.GetSignTime();
+                            string subjectCert = signature.GetSignCertInfo("SubjectDN");
+                            string issuerCert = signature.GetSignCertInfo("IssuerDN");
+                            string serialNumber = signature.GetSignCertInfo("SerialNumber");
+                            string cert = signature.GetSignCertInfo("CertAlgorithm");
                             if (signStatus != 0)
                             {
                                 bReturn = false;

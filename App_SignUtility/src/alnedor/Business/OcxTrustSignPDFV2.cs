@@ -241,7 +241,7 @@ namespace alnedor.Business
 
                         XmlElement signInfo = xmlDoc.CreateElement("SignInfo"); fileSignRoot.AppendChild(signInfo);
 
-                        XmlElement signSNode = xmlDoc.CreateElement("No"); signSNode.InnerText = (totalSignInfo + 1).ToString(); signInfo.AppendChild(signSNode);
+                        XmlElement signNo = xmlDoc.CreateElement("No"); signNo.InnerText = (totalSignInfo + 1).ToString(); signInfo.AppendChild(signNo);
                         XmlElement signSeal = xmlDoc.CreateElement("SignIndex");
                         if (lastIndex + 1 == signCount - 1)
                         {
@@ -254,8 +254,8 @@ namespace alnedor.Business
                         signInfo.AppendChild(signSeal);
 
                         XmlElement signValueType = xmlDoc.CreateElement("SignValueType"); signValueType.InnerText = this.currentSignImage.signTypeValue; signInfo.AppendChild(signValueType);
-                        XmlElement signFunc = xmlDoc.CreateElement("SignPattern"); signFunc.InnerText = signPattern; signInfo.AppendChild(signFunc);
-                        XmlElement signImag = xmlDoc.CreateElement("SignImage"); signImag.InnerText = signImage; signInfo.AppendChild(signImag);
+                        XmlElement signPatternElement = xmlDoc.CreateElement("SignPattern"); signPatternElement.InnerText = signPattern; signInfo.AppendChild(signPatternElement);
+                        XmlElement signImageElement = xmlDoc.CreateElement("SignImage"); signImageElement.InnerText = signImage; signInfo.AppendChild(signImageElement);
                         XmlElement signStatus = xmlDoc.CreateElement("SignatureStatus");
                         if (validSignature.GetSignatureStatus() == 0)
                         {
@@ -312,15 +312,15 @@ namespace alnedor.Business
                             certInfo = "IssuerDN";
                             XmlElement issuerDN = xmlDoc.CreateElement(certInfo); issuerDN.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(issuerDN);
                             certInfo = "SerialNumber";
-                            XmlElement serialN = xmlDoc.CreateElement(certInfo); serialN.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(serialN);
+                            XmlElement serialNumber = xmlDoc.CreateElement(certInfo); serialNumber.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(serialNumber);
                             certInfo = "ValidFrom";
                             XmlElement validFrom = xmlDoc.CreateElement(certInfo); validFrom.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(validFrom);
                             certInfo = "ValidTo";
                             XmlElement validTo = xmlDoc.CreateElement(certInfo); validTo.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(validTo);
                             certInfo = "CertAlgorithm";
-                            XmlElement certAlgori = xmlDoc.CreateElement(certInfo); certAlgori.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(certAlgori);
+                            XmlElement certAlgorithm = xmlDoc.CreateElement(certInfo); certAlgorithm.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(certAlgorithm);
                             certInfo = "CertContent";
-                            XmlElement certCont = xmlDoc.CreateElement(certInfo); certCont.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(certCont);
+                            XmlElement certContent = xmlDoc.CreateElement(certInfo); certContent.InnerText = validSignature.GetSignCertInfo(certInfo); signInfo.AppendChild(certContent);
                         }
 
                         xmlDoc.Save(fileSignXmlPath);
@@ -882,23 +882,23 @@ namespace alnedor.Business
                         for (int i = 0; i < sigCount; i++)
                         {
                             PDFSignature sig = axAxPDFViewer1.VerifySignature(i);
-                            int errsign = sig.GetSignatureStatus();
-                            int errcert = sig.GetSignCertStatus();
-                            int errTimestamp = sig.GetTimestampStatus();
+                            int signStatus = sig.GetSignatureStatus();
+                            int certStatus = sig.GetSignCertStatus();
+                            int timestampStatus = sig.GetTimestampStatus();
                             string signTime = sig.GetSignTime(Type.Missing);
                             string subjectDN = sig.GetSignCertInfo("SubjectDN");
-                            string issuser = sig.GetSignCertInfo("IssuerDN");
-                            string SerialNumber = sig.GetSignCertInfo("SerialNumber");
-                            string CertAlgorithm = sig.GetSignCertInfo("CertAlgorithm");
+                            string issuerDN = sig.GetSignCertInfo("IssuerDN");
+                            string serialNumber = sig.GetSignCertInfo("SerialNumber");
+                            string certAlgorithm = sig.GetSignCertInfo("CertAlgorithm");
 
-                            if (errsign != 0)
+                            if (signStatus != 0)
                             {
                                 retVal = false;
-                                strDesc += "文件" + filePath + "验章出错,signStatus=" + errsign.ToString()
-                                    + ",certStatus=" + errcert.ToString()
-                                    + ",timestampStatus=," + errTimestamp.ToString()
+                                strDesc += "文件" + filePath + "验章出错,signStatus=" + signStatus.ToString()
+                                    + ",certStatus=" + certStatus.ToString()
+                                    + ",timestampStatus=," + timestampStatus.ToString()
                                     + "signTime=" + signTime
-                                    + ",证书自" + issuser + "发给" + subjectDN + ",序列号" + SerialNumber + ";";
+                                    + ",证书自" + issuerDN + "发给" + subjectDN + ",序列号" + serialNumber + ";";
                             }
                         }
                     }
