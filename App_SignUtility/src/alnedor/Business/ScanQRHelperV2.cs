@@ -134,7 +134,7 @@ namespace alnedor.Business
         /// Counts the polling ticks left in the current phase. It is reset to overTimeLimit when a
         /// code is shown and again when the scan is detected.
         /// </summary>
-        private int overTime = 36;
+        private int overTime = overTimeLimit;
         /// <summary>
         /// 加载二维码代理
         /// </summary>
@@ -302,15 +302,15 @@ namespace alnedor.Business
         private void GetBuyerSignValue()
         {
             string errMsg;
-            BuyerSignValueListVo list;
-            if (HttpRequestManagerV2.GetSignValue(_serviceUrl, new BuyerSignValueDto() { tid = this.QRCode.tid }, out list, out errMsg))
+            BuyerSignValueListVo signValues;
+            if (HttpRequestManagerV2.GetSignValue(_serviceUrl, new BuyerSignValueDto() { tid = this.QRCode.tid }, out signValues, out errMsg))
             {
                 // Completion requires at least one signature, with the first one non-blank. An
                 // empty list keeps polling.
-                if (list.signValueResults.Count > 0 && !string.IsNullOrWhiteSpace(list.signValueResults[0]))
+                if (signValues.signValueResults.Count > 0 && !string.IsNullOrWhiteSpace(signValues.signValueResults[0]))
                 {
-                    this.SignValueList = list.signValueResults;
-                    this.PubCert = list.pubCert;
+                    this.SignValueList = signValues.signValueResults;
+                    this.PubCert = signValues.pubCert;
                     if (_interval == 0) return;
                     timer2.Stop();
                     Finish(DialogResult.OK);
@@ -467,13 +467,13 @@ namespace alnedor.Business
         private void GetExpertSignValue()
         {
             string errMsg;
-            ExpertSignValueListVo list;
-            if (HttpRequestManagerV2.GetSignValue(_serviceUrl, new ExpertSignValueDto() { tid = this.QRCode.tid }, out list, out errMsg))
+            ExpertSignValueListVo signValues;
+            if (HttpRequestManagerV2.GetSignValue(_serviceUrl, new ExpertSignValueDto() { tid = this.QRCode.tid }, out signValues, out errMsg))
             {
-                if (list.signValueResults.Count > 0 && !string.IsNullOrWhiteSpace(list.signValueResults[0]))
+                if (signValues.signValueResults.Count > 0 && !string.IsNullOrWhiteSpace(signValues.signValueResults[0]))
                 {
-                    this.SignValueList = list.signValueResults;
-                    this.PubCert = list.pubCert;
+                    this.SignValueList = signValues.signValueResults;
+                    this.PubCert = signValues.pubCert;
                     if (_interval == 0) return;
                     timer2.Stop();
                     Finish(DialogResult.OK);
