@@ -15,7 +15,7 @@ using App_SignUtility;
 using AxPDFViewerLib;
 using Xunit;
 
-/// <summary>Scan-sign (S3 common, S4 buyer, S5 expert by QR) through FormMainV2 and the viewer stand-in.</summary>
+/// <summary>Scan-sign (common, buyer, expert by QR) through FormMainV2 and the viewer stand-in.</summary>
 [Collection("SignServer")]
 public class SignFlowTests
 {
@@ -25,9 +25,9 @@ public class SignFlowTests
     private string CertSn(string output, string user) => Regex.Match(output, "USER " + user + " .*?certSn=(\\w+)").Groups[1].Value;
 
     [Theory]
-    [InlineData(0, "user1")] // S3: OcxTrustSignPDFV2
-    [InlineData(1, "user1")] // S4: OcxTrustSignPDFBuyer
-    [InlineData(2, "expert1")] // S5: OcxTrustSignPDFExpert by QR, no verifyType given
+    [InlineData(0, "user1")] // OcxTrustSignPDFV2
+    [InlineData(1, "user1")] // OcxTrustSignPDFBuyer
+    [InlineData(2, "expert1")] // OcxTrustSignPDFExpert by QR, no verifyType given
     public void ScanSignPlacesTheSealWhereClickedAndSignsIt(int appType, string user)
     {
         using (var app = new App(appType, _server.Url))
@@ -132,7 +132,7 @@ public class SignFlowTests
     private static void Check(Form p, string name) => Get<ButtonBase>(p, name).GetType().GetProperty("Checked").SetValue(Get<ButtonBase>(p, name), true);
     private static void Set(Form p, string name, decimal v) => Get<NumericUpDown>(p, name).Value = v;
 
-    /// <summary>FormMainV2 started as S1 starts it (base64 JSON argument) on a 3-page PDF, on its own UI thread.</summary>
+    /// <summary>FormMainV2 started as Program starts it (base64 JSON argument) on a 3-page PDF, on its own UI thread.</summary>
     private sealed class App : IDisposable
     {
         public FormMainV2 Form;

@@ -10,8 +10,8 @@ using iTextSharp.text;
 using iTextSharp.text.pdf;
 using Xunit;
 
-// S1, S2: the sign utility started as Program starts it (FormMainV2 with the exe folder and one argument).
-// in the service tests' collection: the app's state is static, so these never run beside them
+// The sign utility started as Program starts it (FormMainV2 with the exe folder and one argument).
+// They run in the service tests' collection: the app's state is static, so these never run beside them
 [Collection("SignServer")]
 public class StartTests
 {
