@@ -7,14 +7,11 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using alnedor.CyptExtend;
 using Newtonsoft.Json;
 using alnedor.Business.Dto;
 using alnedor.Business.Vo;
-using App_SignUtility.Extend;
 using App_SignUtility.Business.Vo;
 using System.Linq;
-using App_SignUtility.Extend.FaceLib;
 
 namespace alnedor.Business
 {
@@ -500,17 +497,17 @@ namespace alnedor.Business
         public static bool GetQRCodeIsScanned(string serviceUrl, string tid, out string strDesc)
         {
             var vo = new ScanStatusVo();
-            bool flag = GetQRCodeIsScanned(serviceUrl, new ScanStatusDto
+            bool succeeded = GetQRCodeIsScanned(serviceUrl, new ScanStatusDto
             {
                 tId = tid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 // On success strDesc is reused to carry the isScaned value instead of an error
                 // text. A caller cannot tell the two apart without the return value.
                 strDesc = vo.isScaned;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -581,7 +578,7 @@ namespace alnedor.Business
         public static bool SetSignHashListToAppService(string serviceUrl, string platformCode, string hashCodeList, string continueSign, QRCodeVo qRCodeInfo, SignImageVo signImage, UserInfoVo userInfo, out string strDesc)
         {
             var vo = "";
-            bool flag = SetSignHashListToAppService(serviceUrl, new SetSignHashDto
+            bool succeeded = SetSignHashListToAppService(serviceUrl, new SetSignHashDto
             {
                 platformCode = platformCode,
                 hashCodeList = hashCodeList,
@@ -598,11 +595,11 @@ namespace alnedor.Business
             // On success the QR info's tid is overwritten with the tid of the signing transaction.
             // Later polling with this QRCodeVo, such as GetSignValue or GetQRCodeIsScanned,
             // follows the new transaction, not the original QR code.
-            if (flag)
+            if (succeeded)
             {
                 qRCodeInfo.tid = vo;
             }
-            return flag;
+            return succeeded;
         }
 
 
@@ -630,13 +627,13 @@ namespace alnedor.Business
                 if (strDesc == "")
                 {
                     LogInternal.AddLog("response:" + response);
-                    var vo2 = new QRCodeVo();
-                    if (!ParseHeader<QRCodeVo>(response, out vo2, out strDesc))
+                    var qrCodeVo = new QRCodeVo();
+                    if (!ParseHeader<QRCodeVo>(response, out qrCodeVo, out strDesc))
                         return false;
                     // The tid is copied out before the blank check, so on the "new tid is null"
                     // path the caller still receives the blank value in vo.
-                    vo = vo2.tid;
-                    if (!string.IsNullOrWhiteSpace(vo2.tid))
+                    vo = qrCodeVo.tid;
+                    if (!string.IsNullOrWhiteSpace(qrCodeVo.tid))
                     {
                         result = true;
                     }
@@ -1129,16 +1126,16 @@ namespace alnedor.Business
         {
             var vo = new SignValueListVo();
             signValueList = new List<string>();
-            bool flag = GetSignValue(serviceUrl, new SignValueDto
+            bool succeeded = GetSignValue(serviceUrl, new SignValueDto
             {
                 tId = tid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 // signValueList is the VO's own list instance, not a copy.
                 signValueList = vo.signValueResults;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -1153,18 +1150,18 @@ namespace alnedor.Business
             var vo = new SignValueListVo();
             signValueList = new List<string>();
             pubCert = "";
-            bool flag = GetSignValue(serviceUrl, new SignValueDto
+            bool succeeded = GetSignValue(serviceUrl, new SignValueDto
             {
                 tId = tid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 signValueList = vo.signValueResults;
                 // pubCert comes from the same response as the signatures and is only set when the
                 // call succeeds.
                 pubCert = vo.pubCert;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -1178,16 +1175,16 @@ namespace alnedor.Business
         {
             var vo = new ExitSignStatusVo();
             exitType = "";
-            bool flag = GetIsExitSignCntn(serviceUrl, new ExitSignStatusDto
+            bool succeeded = GetIsExitSignCntn(serviceUrl, new ExitSignStatusDto
             {
                 PId = pid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 // exitType is copied only on success and stays "" otherwise.
                 exitType = vo.exitType;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -1201,13 +1198,12 @@ namespace alnedor.Business
         /// <returns></returns>
         public static bool SetExitSignCntn(string serviceUrl, string platformCode, string pid, string accessToken, out string strDesc)
         {
-            string text;
             return HttpRequestManager.SetExitSignCntn(serviceUrl, new SetExitSignStatusDto
             {
                 accessToken = accessToken,
                 PId = pid,
                 platformCode = platformCode
-            }, out text, out strDesc);
+            }, out _, out strDesc);
         }
 
         /// <summary>
@@ -1264,11 +1260,11 @@ namespace alnedor.Business
             encPubCert = "";
             encCertSn = "";
             caOrgType = "";
-            bool flag = GetEncCertInfo(serviceUrl, new EncryptCertDto
+            bool succeeded = GetEncCertInfo(serviceUrl, new EncryptCertDto
             {
                 tId = qRCodeInfo.tid
             }, out vo, out strDesc);
-            if (flag)
+            if (succeeded)
             {
                 // The encryption certificate fields stay empty unless the call succeeds. A null
                 // data block yields a default EncryptCertVo, so these can be null on success.
@@ -1276,7 +1272,7 @@ namespace alnedor.Business
                 encCertSn = vo.encCertSn;
                 caOrgType = vo.caOrgType;
             }
-            return flag;
+            return succeeded;
         }
 
 
@@ -1311,7 +1307,6 @@ namespace alnedor.Business
         /// <returns></returns>
         public static bool SetDecInfo(string serviceUrl, QRCodeVo qRCodeInfo, UserInfoVo userInfo, string decInfo, out string strDesc)
         {
-            string text;
             return HttpRequestManager.SetEncryptEnvelopeInfo(serviceUrl, new SetEncryptEnvelopeDto
             {
                 tId = qRCodeInfo.tid,
@@ -1319,7 +1314,7 @@ namespace alnedor.Business
                 unifiedTransactionCode = userInfo.unifiedTransactionCode,
                 accessToken = userInfo.accessToken,
                 encryptInfoJson = decInfo
-            }, out text, out strDesc);
+            }, out _, out strDesc);
         }
 
         /// <summary>
@@ -1336,14 +1331,14 @@ namespace alnedor.Business
             decData = "";
             decValue = "";
             List<DecryptDataVo> vo;
-            var flag = HttpRequestManager.GetDecryptedData(serviceUrl, new DecryptDataDto
+            var succeeded = HttpRequestManager.GetDecryptedData(serviceUrl, new DecryptDataDto
             {
                 tId = qRCodeInfo.tid
             }, out vo, out strDesc);
             // Only the first entry's decryptStatus decides the outcome; "0" means decrypted. Any
             // other status turns a successful call into a failure carrying that entry's
-            // decryptStatusInfo. An empty list leaves flag true, with empty decData and decValue.
-            if (flag && vo != null && vo.Count > 0)
+            // decryptStatusInfo. An empty list still succeeds, with empty decData and decValue.
+            if (succeeded && vo != null && vo.Count > 0)
             {
                 if (vo[0].decryptStatus == "0")
                 {
@@ -1351,15 +1346,15 @@ namespace alnedor.Business
                     // holds only the first entry's decrypted string.
                     decData = JsonConvert.SerializeObject(vo, Formatting.Indented);
                     decValue = vo[0].decryptStr;
-                    flag = true;
+                    succeeded = true;
                 }
                 else
                 {
                     strDesc = vo[0].decryptStatusInfo;
-                    flag = false;
+                    succeeded = false;
                 }
             }
-            return flag;
+            return succeeded;
         }
         #endregion
 
@@ -1581,8 +1576,6 @@ namespace alnedor.Business
             var result = false;
             strDesc = "";
             vo = new BuyerUserInfoVo();
-            // vo2 is built here but not read in this method.
-            var vo2 = new HeaderDataVo<BuyerUserInfoVo>();
             try
             {
                 LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
@@ -2110,7 +2103,6 @@ namespace alnedor.Business
             var result = false;
             strDesc = "";
             vo = new ExpertUserInfoVo();
-            var vo2 = new HeaderDataVo<ExpertUserInfoVo>();
             try
             {
                 LogInternal.AddLog("request:" + serviceUrl + dto.GetUrlWithQuery());
