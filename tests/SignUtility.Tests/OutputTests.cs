@@ -162,7 +162,7 @@ public class OutputTests : IDisposable
     [InlineData(0)]
     [InlineData(1)]
     [InlineData(2)]
-    public void S7_RemoveLastSignatureByScan_ButtonAndViewerMenu(int app)
+    public void RemoveLastSignatureByScan_ButtonAndViewerMenu(int app)
     {
         var f = Win.Start(_s, J(app));
         var ax = Win.Viewer(f);
@@ -179,7 +179,7 @@ public class OutputTests : IDisposable
     }
 
     [Fact]
-    public void S7_CancelledScanKeepsTheSeal()
+    public void CancelledScanKeepsTheSeal()
     {
         var f = Win.Start(_s, J(0));
         Win.Sign(f);
@@ -195,7 +195,7 @@ public class OutputTests : IDisposable
     [InlineData(0)]
     [InlineData(1)]
     [InlineData(2)]
-    public void S8_PhoneExitSeenByTheExitPoll(int app)
+    public void PhoneExitSeenByTheExitPoll(int app)
     {
         var f = Win.Start(_s, J(app));
         Win.Continuous = true;
@@ -214,7 +214,7 @@ public class OutputTests : IDisposable
     [InlineData(0)]
     [InlineData(1)]
     [InlineData(2)]
-    public void S8_FailingExitPollPausesWhileItsMessageIsOpen(int app)
+    public void FailingExitPollPausesWhileItsMessageIsOpen(int app)
     {
         var f = Win.Start(_s, J(app));
         Win.Continuous = true;
@@ -229,7 +229,7 @@ public class OutputTests : IDisposable
     }
 
     [Fact]
-    public void S1_FailedDownloadOfTheSourceEndsAtItsMessage()
+    public void FailedDownloadOfTheSourceEndsAtItsMessage()
     {
         var f = Win.Start(_s, J(0).Replace("DIRa.pdf", "URLfiles/none.pdf"));
         Assert.StartsWith("下载文件异常", Win.Messages.Single());
@@ -238,7 +238,7 @@ public class OutputTests : IDisposable
     }
 
     [Fact]
-    public void S8_ExitButtonEndsContinuousSigning()
+    public void ExitButtonEndsContinuousSigning()
     {
         var f = Win.Start(_s, J(0));
         Win.Continuous = true;
@@ -253,7 +253,7 @@ public class OutputTests : IDisposable
     }
 
     [Fact]
-    public void S9_OutputUploadsWithPageCountAndCallsBack()
+    public void OutputUploadsWithPageCountAndCallsBack()
     {
         var f = Win.Start(_s, J(0, _s.Url + "upload/s9.pdf", _s.Url + "callback/s9"));
         Win.Sign(f);
@@ -265,7 +265,7 @@ public class OutputTests : IDisposable
     }
 
     [Fact]
-    public void S9_UnsignedFileIsRefusedWhenTheUserSaysNo()
+    public void UnsignedFileIsRefusedWhenTheUserSaysNo()
     {
         var f = Win.Start(_s, J(0));
         Win.Reply = DialogResult.No;
@@ -277,7 +277,7 @@ public class OutputTests : IDisposable
     }
 
     [Fact]
-    public void S9_ZipStartIsRepackedAndExported()
+    public void ZipStartIsRepackedAndExported()
     {
         var f0 = Win.Start(_s, null);
         f0.Dispose();
@@ -296,7 +296,7 @@ public class OutputTests : IDisposable
     }
 
     [Fact]
-    public void S7_RemovalAfterAnOutputAttemptDropsTheSignInfoNotThePageCount()
+    public void RemovalAfterAnOutputAttemptDropsTheSignInfoNotThePageCount()
     {
         var f = Win.Start(_s, J(0, ""));
         Win.Sign(f);
@@ -311,7 +311,7 @@ public class OutputTests : IDisposable
     }
 
     [Fact]
-    public void S12_CloseAsksWhenUnsignedAndOutputsWhenSigned()
+    public void CloseAsksWhenUnsignedAndOutputsWhenSigned()
     {
         var f = Win.Start(_s, J(0));
         Win.Reply = DialogResult.No;

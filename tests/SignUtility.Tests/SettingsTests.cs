@@ -13,7 +13,7 @@ public class SettingsTests : System.IDisposable
     const string Json = "{\"appType\":APP,\"serviceUrl\":\"URL\",\"platformCode\":\"P1\",\"verifyType\":\"00\",\"srcPath\":\"DIRa.pdf\",\"destPath\":\"DIRout/a.pdf\"}";
 
     [Fact]
-    public void S10_SettingsDialogIsKeptAndReadBackAtTheNextStart()
+    public void SettingsDialogIsKeptAndReadBackAtTheNextStart()
     {
         var f = Win.Start(_s, null, "{\"AppType\":1,\"CanExchange\":false,\"LogLevel\":\"WARN\",\"BuyerServiceUrl\":\"" + _s.Url + "\"}");
         Assert.False(((Panel)Win.Get(f, "panelAppEdition")).Visible);
@@ -31,7 +31,7 @@ public class SettingsTests : System.IDisposable
     }
 
     [Fact]
-    public void S11_VersionSwitchCyclesBuyerExpertCommonOnTheSameFile()
+    public void VersionSwitchCyclesBuyerExpertCommonOnTheSameFile()
     {
         var f = Win.Start(_s, Json.Replace("APP", "1"));
         Win.Sign(f);
@@ -58,7 +58,7 @@ public class SettingsTests : System.IDisposable
     }
 
     [Fact]
-    public void S13_ExternalInterfaceOnASignedFile()
+    public void ExternalInterfaceOnASignedFile()
     {
         var f = Win.Start(_s, Json.Replace("APP", "0"));
         Win.Sign(f);

@@ -49,7 +49,7 @@ public class StartTests
     [InlineData(0, "", "CA共享互认电子签章", "appcommon")]
     [InlineData(1, "zzappsignutility://", "CA电子签章", "apptenderer")]
     [InlineData(2, "", "CA电子签章", "appexpert")]
-    public void S1_OpensTheSourceOnTheGivenPage(int appType, string prefix, string title, string icon)
+    public void OpensTheSourceOnTheGivenPage(int appType, string prefix, string title, string icon)
     {
         string src = Pdf("doc.pdf", 3);
         string json = "{\"appType\":" + appType + ",\"serviceUrl\":\"http://127.0.0.1:18080/\",\"platformCode\":\"P1\",\"srcPath\":\"" + src + "\",\"openPage\":2}";
@@ -65,7 +65,7 @@ public class StartTests
     }
 
     [Fact]
-    public void S2_OpenSeveralFilesAndPickOneInTheList()
+    public void OpenSeveralFilesAndPickOneInTheList()
     {
         Pdf("a.pdf", 1);
         Pdf("b.pdf", 2);
