@@ -1298,9 +1298,9 @@ namespace App_SignUtility.Business
         /// <param name="exitType"></param>
         /// <param name="strDesc"></param>
         /// <returns></returns>
-        public static bool GetQRCodeInfoCancelSign(string serviceUrl, string platformCode, string cerSn, out QRCodeVo qRCodeInfo, out string strDesc)
+        public static bool GetQRCodeInfoCancelSign(string serviceUrl, string platformCode, string certSn, out QRCodeVo qRCodeInfo, out string strDesc)
         {
-            return GetRemoveSignQRCode(serviceUrl, new RemoveSignQRCodeDto { platformCode=platformCode, certSn=cerSn }, out qRCodeInfo, out strDesc);
+            return GetRemoveSignQRCode(serviceUrl, new RemoveSignQRCodeDto { platformCode=platformCode, certSn=certSn }, out qRCodeInfo, out strDesc);
         }
 
         /// <summary>

@@ -1211,16 +1211,16 @@ namespace alnedor.Business
         /// </summary>
         /// <param name="serviceUrl"></param>
         /// <param name="platformCode"></param>
-        /// <param name="cerSn"></param>
+        /// <param name="certSn"></param>
         /// <param name="qRCodeInfo"></param>
         /// <param name="strDesc"></param>
         /// <returns></returns>
-        public static bool GetQRCodeInfoCancelSign(string serviceUrl, string platformCode, string cerSn, out QRCodeVo qRCodeInfo, out string strDesc)
+        public static bool GetQRCodeInfoCancelSign(string serviceUrl, string platformCode, string certSn, out QRCodeVo qRCodeInfo, out string strDesc)
         {
             return GetRemoveSignQRCode(serviceUrl, new RemoveSignQRCodeDto
             {
                 platformCode = platformCode,
-                certSn = cerSn
+                certSn = certSn
             }, out qRCodeInfo, out strDesc);
         }
 

@@ -543,10 +543,10 @@ namespace alnedor.Business
         /// Result is assigned on every Finish, even when the value is unchanged, so the event fires
         /// each time.
         /// </summary>
-        private void Finish(DialogResult resultDto)
+        private void Finish(DialogResult dialogResult)
         {
             StopScanning();
-            this.Result = resultDto;
+            this.Result = dialogResult;
         }
 
         /// <summary>
@@ -619,7 +619,7 @@ namespace alnedor.Business
         /// <summary>
         /// 心跳获取已扫描账号
         /// </summary>
-        public void GetQRCodeIsScaned()
+        public void GetQRCodeIsScanned()
         {
             var message = "";
             try
@@ -753,7 +753,7 @@ namespace alnedor.Business
         {
             if (overTime > 0)
             {
-                GetQRCodeIsScaned();
+                GetQRCodeIsScanned();
             }
             else
             {

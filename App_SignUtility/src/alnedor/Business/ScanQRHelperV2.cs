@@ -867,7 +867,7 @@ namespace alnedor.Business
         /// <param name="isImageMode">是否直接使用base64码作为图片显示，否，则使用内容生成图片</param>
         private bool ShowQRCodeImage(string QRCodeContent, string QRCodeBase64Img, bool isImageMode = false)
         {
-            Bitmap map;
+            Bitmap qrCodeBitmap;
             bool res = false;
             string errMsg = "";
             try
@@ -881,7 +881,7 @@ namespace alnedor.Business
                     {
                         QRCodeBase64Img = QRCodeBase64Img.Substring(QRCodeBase64Img.IndexOf("base64,", StringComparison.OrdinalIgnoreCase) + "base64,".Length);
                     }
-                    map = (Bitmap)Image.FromStream(new MemoryStream(Convert.FromBase64String(QRCodeBase64Img)));
+                    qrCodeBitmap = (Bitmap)Image.FromStream(new MemoryStream(Convert.FromBase64String(QRCodeBase64Img)));
 
                 }
                 else
@@ -900,12 +900,12 @@ namespace alnedor.Business
                     barcodeWriter.Options = qrCodeEncodingOptions;
                     barcodeWriter.Format = BarcodeFormat.QR_CODE;
                     // Local generation uses UTF-8 at 300x300 with error correction level M.
-                    map = barcodeWriter.Write(QRCodeContent);
+                    qrCodeBitmap = barcodeWriter.Write(QRCodeContent);
                 }
                 //加载图片
                 InvokeHelper.Invoke(_picQRCode, delegate ()
                 {
-                    _picQRCode.Image = map;
+                    _picQRCode.Image = qrCodeBitmap;
                     if (_picScanned != null && _picScanned.Visible)
                     {
                         _picScanned.Visible = false;
@@ -929,13 +929,13 @@ namespace alnedor.Business
         /// <summary>
         /// 结束处理
         /// </summary>
-        private void Finish(DialogResult resultDto)
+        private void Finish(DialogResult dialogResult)
         {
             // The timers are stopped before Result is set. OnQRScanOver handlers therefore never
             // race a further tick.
             this.StopScanning();
             //通知结果
-            this.Result = resultDto;
+            this.Result = dialogResult;
         }
         /// <summary>
         /// 停止定时扫描
@@ -997,7 +997,7 @@ namespace alnedor.Business
             }
         }
         //获取扫码标志
-        public void GetQRCodeIsScaned()
+        public void GetQRCodeIsScanned()
         {
             string errMsg = "";
             try
@@ -1121,7 +1121,7 @@ namespace alnedor.Business
         }
         /// <summary>
         /// 这段代码似乎是一个定时器的事件处理函数，每隔一段时间就会触发。
-        /// 在触发时，如果一个名为"overTime"的变量大于0，就会执行GetQRCodeIsScaned函数，否则执行QRCodeOverTime函数。
+        /// 在触发时，如果一个名为"overTime"的变量大于0，就会执行GetQRCodeIsScanned函数，否则执行QRCodeOverTime函数。
         /// 在执行这两个函数之后，会检查一个名为"ErrorDesc"的变量是否有内容，
         /// 如果有内容，则执行Finish函数。
         /// </summary>
@@ -1131,7 +1131,7 @@ namespace alnedor.Business
             // countdown reaches zero it shows the refresh image instead.
             if (overTime > 0)
             {
-                GetQRCodeIsScaned();
+                GetQRCodeIsScanned();
             }
             else
             {

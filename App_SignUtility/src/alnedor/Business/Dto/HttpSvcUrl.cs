@@ -15,7 +15,7 @@ namespace alnedor.Business.Dto
         //获取交易主体扫码后的相关信息
         public static string GetUserInfo = "/loginController/getQRCodeSignInfo";
         //设置APP端唯一标识信息
-        public static string SetBingingInfo = "/loginController/setBindingInfoToAppService";
+        public static string SetBindingInfo = "/loginController/setBindingInfoToAppService";
         //上传二维码解析后的内容，获取云间数据流转二维码
         public static string GetSignQRCode = "/noIdentitySignatureController/getNoIdentitySignatureQRCodeContent";
 

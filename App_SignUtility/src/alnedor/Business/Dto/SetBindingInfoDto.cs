@@ -41,7 +41,7 @@ namespace alnedor.Business.Dto
 
         public string url
         {
-            get { return HttpSvcUrl.SetBingingInfo; }
+            get { return HttpSvcUrl.SetBindingInfo; }
 
         }
     }
